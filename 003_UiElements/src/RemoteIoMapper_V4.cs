@@ -1,0 +1,12 @@
+namespace UiElements
+{
+    public class RemoteIoMapper_V4 : DgvEditorTab
+    {
+
+        public RemoteIoMapper_V4() : base()
+        {
+
+        }
+
+    }
+}

@@ -1,0 +1,793 @@
+namespace BelteRel
+{
+	partial class frmLinkedTextConfig
+	{
+		private enum InputColumnIndex
+		{
+			ID,
+			DataLink
+		}
+
+		/// <summary>
+		/// Required designer variable.
+		/// </summary>
+		private System.ComponentModel.IContainer components = null;
+		private System.Windows.Forms.TableLayoutPanel tlpMain;
+		private System.Windows.Forms.FlowLayoutPanel flpFormButtons;
+		private System.Windows.Forms.TableLayoutPanel tlpInputPane;
+		private System.Windows.Forms.Label lblInputs;
+		private System.Windows.Forms.FlowLayoutPanel flpInputButtons;
+		private System.Windows.Forms.Label lblTextExpression;
+		private System.Windows.Forms.Button btnAddInput;
+		private System.Windows.Forms.Button btnOK;
+		private System.Windows.Forms.Button btnReset;
+		private System.Windows.Forms.DataGridView dgvInputs;
+		private System.Windows.Forms.ContextMenuStrip mnuInputRowRightClick;
+		private System.Windows.Forms.ToolStripMenuItem tsmiRemoveInput;
+		private System.Windows.Forms.TableLayoutPanel tlpTextPane;
+		private System.Windows.Forms.FlowLayoutPanel flpExpressionOperators;
+		private System.Windows.Forms.Button btnOperatorHex;
+		private System.Windows.Forms.Button btnOperatorBinary;
+		private System.Windows.Forms.Button btnOperatorTrue;
+		private System.Windows.Forms.Button btnOperatorFalse;
+		private System.Windows.Forms.Button btnOperatorAnd;
+		private System.Windows.Forms.Button btnOperatorOr;
+		private System.Windows.Forms.Button btnOperatorNot;
+		private System.Windows.Forms.Button btnOperatorEqual;
+		private System.Windows.Forms.Button btnOperatorNotEqual;
+		private System.Windows.Forms.Button btnOperatorLessThan;
+		private System.Windows.Forms.Button btnOperatorLessThanEqual;
+		private System.Windows.Forms.Button btnOperatorGreaterThan;
+		private System.Windows.Forms.Button btnOperatorGreaterThanEqual;
+		private System.Windows.Forms.Button btnOperatorLeftParenthesis;
+		private System.Windows.Forms.Button btnOperatorRightParenthesis;
+		private System.Windows.Forms.Button btnOperatorAddition;
+		private System.Windows.Forms.Button btnOperatorSubtraction;
+		private System.Windows.Forms.Button btnOperatorMultiplication;
+		private System.Windows.Forms.Button btnOperatorDivision;
+		private System.Windows.Forms.Button btnOperatorModulus;
+		private System.Windows.Forms.Button btnNumericalExpressionWrapper;
+		private System.Windows.Forms.Button btnBooleanExpressionWrapper;
+		private System.Windows.Forms.Button btnOperatorIIFFunction;
+		private System.Windows.Forms.ToolStripMenuItem tsmiInputMoveUp;
+		private System.Windows.Forms.ToolStripMenuItem tsmiInputMoveDown;
+		private System.Windows.Forms.Button btnOperatorHexOffline;
+		private System.Windows.Forms.Button btnOperatorBinaryOffline;
+		private System.Windows.Forms.Button btnOperatorOffline;
+		private System.Windows.Forms.Button btnOperatorUpperLimit;
+		private System.Windows.Forms.Button btnOperatorLowerLimit;
+		private System.Windows.Forms.Button btnOperatorDescription;
+		private System.Windows.Forms.Button btnOperatorDescriptionUpperCase;
+		private System.Windows.Forms.Button btnCancel;
+		private System.Windows.Forms.Panel pnlTextExpression;
+		internal System.Windows.Forms.TextBox txtbxTextExpression;
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		/// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		#region Windows Form Designer generated code
+
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.components = new System.ComponentModel.Container();
+			this.tlpMain = new System.Windows.Forms.TableLayoutPanel();
+			this.tlpInputPane = new System.Windows.Forms.TableLayoutPanel();
+			this.lblInputs = new System.Windows.Forms.Label();
+			this.dgvInputs = new System.Windows.Forms.DataGridView();
+			this.flpInputButtons = new System.Windows.Forms.FlowLayoutPanel();
+			this.btnAddInput = new System.Windows.Forms.Button();
+			this.flpFormButtons = new System.Windows.Forms.FlowLayoutPanel();
+			this.btnReset = new System.Windows.Forms.Button();
+			this.btnCancel = new System.Windows.Forms.Button();
+			this.btnOK = new System.Windows.Forms.Button();
+			this.tlpTextPane = new System.Windows.Forms.TableLayoutPanel();
+			this.lblTextExpression = new System.Windows.Forms.Label();
+			this.flpExpressionOperators = new System.Windows.Forms.FlowLayoutPanel();
+			this.btnOperatorOffline = new System.Windows.Forms.Button();
+			this.btnOperatorDescription = new System.Windows.Forms.Button();
+			this.btnOperatorDescriptionUpperCase = new System.Windows.Forms.Button();
+			this.btnOperatorLowerLimit = new System.Windows.Forms.Button();
+			this.btnOperatorUpperLimit = new System.Windows.Forms.Button();
+			this.btnOperatorHex = new System.Windows.Forms.Button();
+			this.btnOperatorHexOffline = new System.Windows.Forms.Button();
+			this.btnOperatorBinary = new System.Windows.Forms.Button();
+			this.btnOperatorBinaryOffline = new System.Windows.Forms.Button();
+			this.btnNumericalExpressionWrapper = new System.Windows.Forms.Button();
+			this.btnBooleanExpressionWrapper = new System.Windows.Forms.Button();
+			this.btnOperatorTrue = new System.Windows.Forms.Button();
+			this.btnOperatorFalse = new System.Windows.Forms.Button();
+			this.btnOperatorAnd = new System.Windows.Forms.Button();
+			this.btnOperatorOr = new System.Windows.Forms.Button();
+			this.btnOperatorNot = new System.Windows.Forms.Button();
+			this.btnOperatorEqual = new System.Windows.Forms.Button();
+			this.btnOperatorNotEqual = new System.Windows.Forms.Button();
+			this.btnOperatorLessThan = new System.Windows.Forms.Button();
+			this.btnOperatorLessThanEqual = new System.Windows.Forms.Button();
+			this.btnOperatorGreaterThan = new System.Windows.Forms.Button();
+			this.btnOperatorGreaterThanEqual = new System.Windows.Forms.Button();
+			this.btnOperatorLeftParenthesis = new System.Windows.Forms.Button();
+			this.btnOperatorRightParenthesis = new System.Windows.Forms.Button();
+			this.btnOperatorAddition = new System.Windows.Forms.Button();
+			this.btnOperatorSubtraction = new System.Windows.Forms.Button();
+			this.btnOperatorMultiplication = new System.Windows.Forms.Button();
+			this.btnOperatorDivision = new System.Windows.Forms.Button();
+			this.btnOperatorModulus = new System.Windows.Forms.Button();
+			this.btnOperatorIIFFunction = new System.Windows.Forms.Button();
+			this.pnlTextExpression = new System.Windows.Forms.Panel();
+			this.txtbxTextExpression = new System.Windows.Forms.TextBox();
+			this.mnuInputRowRightClick = new System.Windows.Forms.ContextMenuStrip(this.components);
+			this.tsmiInputMoveUp = new System.Windows.Forms.ToolStripMenuItem();
+			this.tsmiInputMoveDown = new System.Windows.Forms.ToolStripMenuItem();
+			this.tsmiRemoveInput = new System.Windows.Forms.ToolStripMenuItem();
+			this.tlpMain.SuspendLayout();
+			this.tlpInputPane.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.dgvInputs)).BeginInit();
+			this.flpInputButtons.SuspendLayout();
+			this.flpFormButtons.SuspendLayout();
+			this.tlpTextPane.SuspendLayout();
+			this.flpExpressionOperators.SuspendLayout();
+			this.pnlTextExpression.SuspendLayout();
+			this.mnuInputRowRightClick.SuspendLayout();
+			this.SuspendLayout();
+			// 
+			// tlpMain
+			// 
+			this.tlpMain.ColumnCount = 2;
+			this.tlpMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 259F));
+			this.tlpMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+			this.tlpMain.Controls.Add(this.tlpInputPane, 0, 0);
+			this.tlpMain.Controls.Add(this.flpFormButtons, 0, 1);
+			this.tlpMain.Controls.Add(this.tlpTextPane, 1, 0);
+			this.tlpMain.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tlpMain.Location = new System.Drawing.Point(0, 0);
+			this.tlpMain.Name = "tlpMain";
+			this.tlpMain.RowCount = 2;
+			this.tlpMain.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+			this.tlpMain.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
+			this.tlpMain.Size = new System.Drawing.Size(1354, 461);
+			this.tlpMain.TabIndex = 0;
+			// 
+			// tlpInputPane
+			// 
+			this.tlpInputPane.ColumnCount = 2;
+			this.tlpInputPane.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
+			this.tlpInputPane.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
+			this.tlpInputPane.Controls.Add(this.lblInputs, 0, 0);
+			this.tlpInputPane.Controls.Add(this.dgvInputs, 0, 1);
+			this.tlpInputPane.Controls.Add(this.flpInputButtons, 1, 0);
+			this.tlpInputPane.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tlpInputPane.Location = new System.Drawing.Point(0, 0);
+			this.tlpInputPane.Margin = new System.Windows.Forms.Padding(0);
+			this.tlpInputPane.Name = "tlpInputPane";
+			this.tlpInputPane.RowCount = 2;
+			this.tlpInputPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
+			this.tlpInputPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+			this.tlpInputPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 20F));
+			this.tlpInputPane.Size = new System.Drawing.Size(259, 433);
+			this.tlpInputPane.TabIndex = 1;
+			// 
+			// lblInputs
+			// 
+			this.lblInputs.AutoSize = true;
+			this.lblInputs.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.lblInputs.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.lblInputs.Location = new System.Drawing.Point(3, 0);
+			this.lblInputs.Name = "lblInputs";
+			this.lblInputs.Size = new System.Drawing.Size(123, 28);
+			this.lblInputs.TabIndex = 0;
+			this.lblInputs.Text = "Inputs";
+			this.lblInputs.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			// 
+			// dgvInputs
+			// 
+			this.dgvInputs.AllowUserToAddRows = false;
+			this.dgvInputs.AllowUserToDeleteRows = false;
+			this.dgvInputs.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+			this.tlpInputPane.SetColumnSpan(this.dgvInputs, 2);
+			this.dgvInputs.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.dgvInputs.EditMode = System.Windows.Forms.DataGridViewEditMode.EditOnEnter;
+			this.dgvInputs.Location = new System.Drawing.Point(3, 31);
+			this.dgvInputs.Name = "dgvInputs";
+			this.dgvInputs.RowHeadersVisible = false;
+			this.dgvInputs.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+			this.dgvInputs.Size = new System.Drawing.Size(253, 399);
+			this.dgvInputs.TabIndex = 0;
+			this.dgvInputs.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvInputs_CellDoubleClick);
+			this.dgvInputs.CellMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dgvInputs_CellMouseClick);
+			// 
+			// flpInputButtons
+			// 
+			this.flpInputButtons.Controls.Add(this.btnAddInput);
+			this.flpInputButtons.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.flpInputButtons.FlowDirection = System.Windows.Forms.FlowDirection.RightToLeft;
+			this.flpInputButtons.Location = new System.Drawing.Point(129, 0);
+			this.flpInputButtons.Margin = new System.Windows.Forms.Padding(0);
+			this.flpInputButtons.Name = "flpInputButtons";
+			this.flpInputButtons.Size = new System.Drawing.Size(130, 28);
+			this.flpInputButtons.TabIndex = 1;
+			// 
+			// btnAddInput
+			// 
+			this.btnAddInput.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnAddInput.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnAddInput.Location = new System.Drawing.Point(106, 3);
+			this.btnAddInput.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnAddInput.Name = "btnAddInput";
+			this.btnAddInput.Size = new System.Drawing.Size(22, 22);
+			this.btnAddInput.TabIndex = 0;
+			this.btnAddInput.Text = "+";
+			this.btnAddInput.UseVisualStyleBackColor = true;
+			this.btnAddInput.Click += new System.EventHandler(this.btnAddInput_Click);
+			// 
+			// flpFormButtons
+			// 
+			this.tlpMain.SetColumnSpan(this.flpFormButtons, 2);
+			this.flpFormButtons.Controls.Add(this.btnReset);
+			this.flpFormButtons.Controls.Add(this.btnCancel);
+			this.flpFormButtons.Controls.Add(this.btnOK);
+			this.flpFormButtons.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.flpFormButtons.FlowDirection = System.Windows.Forms.FlowDirection.RightToLeft;
+			this.flpFormButtons.Location = new System.Drawing.Point(0, 433);
+			this.flpFormButtons.Margin = new System.Windows.Forms.Padding(0);
+			this.flpFormButtons.Name = "flpFormButtons";
+			this.flpFormButtons.Size = new System.Drawing.Size(1354, 28);
+			this.flpFormButtons.TabIndex = 0;
+			// 
+			// btnReset
+			// 
+			this.btnReset.Location = new System.Drawing.Point(1276, 3);
+			this.btnReset.Name = "btnReset";
+			this.btnReset.Size = new System.Drawing.Size(75, 22);
+			this.btnReset.TabIndex = 1;
+			this.btnReset.Text = "Reset";
+			this.btnReset.UseVisualStyleBackColor = true;
+			this.btnReset.Click += new System.EventHandler(this.btnReset_Click);
+			// 
+			// btnCancel
+			// 
+			this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.btnCancel.Location = new System.Drawing.Point(1195, 3);
+			this.btnCancel.Name = "btnCancel";
+			this.btnCancel.Size = new System.Drawing.Size(75, 23);
+			this.btnCancel.TabIndex = 2;
+			this.btnCancel.Text = "Cancel";
+			this.btnCancel.UseVisualStyleBackColor = true;
+			// 
+			// btnOK
+			// 
+			this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.btnOK.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOK.Location = new System.Drawing.Point(1114, 3);
+			this.btnOK.Name = "btnOK";
+			this.btnOK.Size = new System.Drawing.Size(75, 22);
+			this.btnOK.TabIndex = 0;
+			this.btnOK.Text = "OK";
+			this.btnOK.UseVisualStyleBackColor = true;
+			this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
+			// 
+			// tlpTextPane
+			// 
+			this.tlpTextPane.ColumnCount = 1;
+			this.tlpTextPane.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+			this.tlpTextPane.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 20F));
+			this.tlpTextPane.Controls.Add(this.lblTextExpression, 0, 0);
+			this.tlpTextPane.Controls.Add(this.flpExpressionOperators, 0, 2);
+			this.tlpTextPane.Controls.Add(this.pnlTextExpression, 0, 1);
+			this.tlpTextPane.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tlpTextPane.Location = new System.Drawing.Point(259, 0);
+			this.tlpTextPane.Margin = new System.Windows.Forms.Padding(0);
+			this.tlpTextPane.Name = "tlpTextPane";
+			this.tlpTextPane.RowCount = 3;
+			this.tlpTextPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
+			this.tlpTextPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+			this.tlpTextPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
+			this.tlpTextPane.Size = new System.Drawing.Size(1095, 433);
+			this.tlpTextPane.TabIndex = 2;
+			// 
+			// lblTextExpression
+			// 
+			this.lblTextExpression.AutoSize = true;
+			this.lblTextExpression.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.lblTextExpression.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.lblTextExpression.Location = new System.Drawing.Point(3, 0);
+			this.lblTextExpression.Name = "lblTextExpression";
+			this.lblTextExpression.Size = new System.Drawing.Size(1089, 28);
+			this.lblTextExpression.TabIndex = 0;
+			this.lblTextExpression.Text = "Text Expression";
+			this.lblTextExpression.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			// 
+			// flpExpressionOperators
+			// 
+			this.flpExpressionOperators.AutoScroll = true;
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorOffline);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorDescription);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorDescriptionUpperCase);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorLowerLimit);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorUpperLimit);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorHex);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorHexOffline);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorBinary);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorBinaryOffline);
+			this.flpExpressionOperators.Controls.Add(this.btnNumericalExpressionWrapper);
+			this.flpExpressionOperators.Controls.Add(this.btnBooleanExpressionWrapper);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorTrue);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorFalse);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorAnd);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorOr);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorNot);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorEqual);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorNotEqual);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorLessThan);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorLessThanEqual);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorGreaterThan);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorGreaterThanEqual);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorLeftParenthesis);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorRightParenthesis);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorAddition);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorSubtraction);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorMultiplication);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorDivision);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorModulus);
+			this.flpExpressionOperators.Controls.Add(this.btnOperatorIIFFunction);
+			this.flpExpressionOperators.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.flpExpressionOperators.Location = new System.Drawing.Point(0, 405);
+			this.flpExpressionOperators.Margin = new System.Windows.Forms.Padding(0);
+			this.flpExpressionOperators.Name = "flpExpressionOperators";
+			this.flpExpressionOperators.Size = new System.Drawing.Size(1095, 28);
+			this.flpExpressionOperators.TabIndex = 2;
+			// 
+			// btnOperatorOffline
+			// 
+			this.btnOperatorOffline.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorOffline.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorOffline.Location = new System.Drawing.Point(2, 3);
+			this.btnOperatorOffline.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorOffline.Name = "btnOperatorOffline";
+			this.btnOperatorOffline.Size = new System.Drawing.Size(40, 22);
+			this.btnOperatorOffline.TabIndex = 38;
+			this.btnOperatorOffline.Text = "OFL";
+			this.btnOperatorOffline.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorDescription
+			// 
+			this.btnOperatorDescription.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorDescription.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorDescription.Location = new System.Drawing.Point(46, 3);
+			this.btnOperatorDescription.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorDescription.Name = "btnOperatorDescription";
+			this.btnOperatorDescription.Size = new System.Drawing.Size(40, 22);
+			this.btnOperatorDescription.TabIndex = 41;
+			this.btnOperatorDescription.Text = "DSC";
+			this.btnOperatorDescription.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorDescriptionUpperCase
+			// 
+			this.btnOperatorDescriptionUpperCase.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorDescriptionUpperCase.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorDescriptionUpperCase.Location = new System.Drawing.Point(90, 3);
+			this.btnOperatorDescriptionUpperCase.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorDescriptionUpperCase.Name = "btnOperatorDescriptionUpperCase";
+			this.btnOperatorDescriptionUpperCase.Size = new System.Drawing.Size(50, 22);
+			this.btnOperatorDescriptionUpperCase.TabIndex = 42;
+			this.btnOperatorDescriptionUpperCase.Text = "DSCU";
+			this.btnOperatorDescriptionUpperCase.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorLowerLimit
+			// 
+			this.btnOperatorLowerLimit.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorLowerLimit.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorLowerLimit.Location = new System.Drawing.Point(144, 3);
+			this.btnOperatorLowerLimit.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorLowerLimit.Name = "btnOperatorLowerLimit";
+			this.btnOperatorLowerLimit.Size = new System.Drawing.Size(27, 22);
+			this.btnOperatorLowerLimit.TabIndex = 39;
+			this.btnOperatorLowerLimit.Text = "LL";
+			this.btnOperatorLowerLimit.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorUpperLimit
+			// 
+			this.btnOperatorUpperLimit.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorUpperLimit.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorUpperLimit.Location = new System.Drawing.Point(175, 3);
+			this.btnOperatorUpperLimit.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorUpperLimit.Name = "btnOperatorUpperLimit";
+			this.btnOperatorUpperLimit.Size = new System.Drawing.Size(27, 22);
+			this.btnOperatorUpperLimit.TabIndex = 40;
+			this.btnOperatorUpperLimit.Text = "UL";
+			this.btnOperatorUpperLimit.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorHex
+			// 
+			this.btnOperatorHex.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorHex.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorHex.Location = new System.Drawing.Point(206, 3);
+			this.btnOperatorHex.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorHex.Name = "btnOperatorHex";
+			this.btnOperatorHex.Size = new System.Drawing.Size(40, 22);
+			this.btnOperatorHex.TabIndex = 0;
+			this.btnOperatorHex.Text = "HEX";
+			this.btnOperatorHex.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorHexOffline
+			// 
+			this.btnOperatorHexOffline.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorHexOffline.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorHexOffline.Location = new System.Drawing.Point(250, 3);
+			this.btnOperatorHexOffline.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorHexOffline.Name = "btnOperatorHexOffline";
+			this.btnOperatorHexOffline.Size = new System.Drawing.Size(50, 22);
+			this.btnOperatorHexOffline.TabIndex = 43;
+			this.btnOperatorHexOffline.Text = "HEXO";
+			this.btnOperatorHexOffline.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorBinary
+			// 
+			this.btnOperatorBinary.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorBinary.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorBinary.Location = new System.Drawing.Point(304, 3);
+			this.btnOperatorBinary.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorBinary.Name = "btnOperatorBinary";
+			this.btnOperatorBinary.Size = new System.Drawing.Size(40, 22);
+			this.btnOperatorBinary.TabIndex = 1;
+			this.btnOperatorBinary.Text = "BIN";
+			this.btnOperatorBinary.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorBinaryOffline
+			// 
+			this.btnOperatorBinaryOffline.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorBinaryOffline.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorBinaryOffline.Location = new System.Drawing.Point(348, 3);
+			this.btnOperatorBinaryOffline.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorBinaryOffline.Name = "btnOperatorBinaryOffline";
+			this.btnOperatorBinaryOffline.Size = new System.Drawing.Size(50, 22);
+			this.btnOperatorBinaryOffline.TabIndex = 44;
+			this.btnOperatorBinaryOffline.Text = "BINO";
+			this.btnOperatorBinaryOffline.UseVisualStyleBackColor = true;
+			// 
+			// btnNumericalExpressionWrapper
+			// 
+			this.btnNumericalExpressionWrapper.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnNumericalExpressionWrapper.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnNumericalExpressionWrapper.Location = new System.Drawing.Point(402, 3);
+			this.btnNumericalExpressionWrapper.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnNumericalExpressionWrapper.Name = "btnNumericalExpressionWrapper";
+			this.btnNumericalExpressionWrapper.Size = new System.Drawing.Size(40, 22);
+			this.btnNumericalExpressionWrapper.TabIndex = 36;
+			this.btnNumericalExpressionWrapper.Text = "#{ }#";
+			this.btnNumericalExpressionWrapper.UseVisualStyleBackColor = true;
+			// 
+			// btnBooleanExpressionWrapper
+			// 
+			this.btnBooleanExpressionWrapper.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnBooleanExpressionWrapper.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnBooleanExpressionWrapper.Location = new System.Drawing.Point(446, 3);
+			this.btnBooleanExpressionWrapper.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnBooleanExpressionWrapper.Name = "btnBooleanExpressionWrapper";
+			this.btnBooleanExpressionWrapper.Size = new System.Drawing.Size(50, 22);
+			this.btnBooleanExpressionWrapper.TabIndex = 37;
+			this.btnBooleanExpressionWrapper.Text = "%{ }%";
+			this.btnBooleanExpressionWrapper.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorTrue
+			// 
+			this.btnOperatorTrue.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorTrue.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorTrue.Location = new System.Drawing.Point(500, 3);
+			this.btnOperatorTrue.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorTrue.Name = "btnOperatorTrue";
+			this.btnOperatorTrue.Size = new System.Drawing.Size(38, 22);
+			this.btnOperatorTrue.TabIndex = 17;
+			this.btnOperatorTrue.Text = "true";
+			this.btnOperatorTrue.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorFalse
+			// 
+			this.btnOperatorFalse.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorFalse.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorFalse.Location = new System.Drawing.Point(542, 3);
+			this.btnOperatorFalse.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorFalse.Name = "btnOperatorFalse";
+			this.btnOperatorFalse.Size = new System.Drawing.Size(44, 22);
+			this.btnOperatorFalse.TabIndex = 18;
+			this.btnOperatorFalse.Text = "false";
+			this.btnOperatorFalse.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorAnd
+			// 
+			this.btnOperatorAnd.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorAnd.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorAnd.Location = new System.Drawing.Point(590, 3);
+			this.btnOperatorAnd.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorAnd.Name = "btnOperatorAnd";
+			this.btnOperatorAnd.Size = new System.Drawing.Size(33, 22);
+			this.btnOperatorAnd.TabIndex = 19;
+			this.btnOperatorAnd.Text = "and";
+			this.btnOperatorAnd.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorOr
+			// 
+			this.btnOperatorOr.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorOr.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorOr.Location = new System.Drawing.Point(627, 3);
+			this.btnOperatorOr.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorOr.Name = "btnOperatorOr";
+			this.btnOperatorOr.Size = new System.Drawing.Size(22, 22);
+			this.btnOperatorOr.TabIndex = 20;
+			this.btnOperatorOr.Text = "or";
+			this.btnOperatorOr.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorNot
+			// 
+			this.btnOperatorNot.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorNot.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorNot.Location = new System.Drawing.Point(653, 3);
+			this.btnOperatorNot.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorNot.Name = "btnOperatorNot";
+			this.btnOperatorNot.Size = new System.Drawing.Size(33, 22);
+			this.btnOperatorNot.TabIndex = 21;
+			this.btnOperatorNot.Text = "not";
+			this.btnOperatorNot.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorEqual
+			// 
+			this.btnOperatorEqual.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorEqual.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorEqual.Location = new System.Drawing.Point(690, 3);
+			this.btnOperatorEqual.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorEqual.Name = "btnOperatorEqual";
+			this.btnOperatorEqual.Size = new System.Drawing.Size(22, 22);
+			this.btnOperatorEqual.TabIndex = 22;
+			this.btnOperatorEqual.Text = "=";
+			this.btnOperatorEqual.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorNotEqual
+			// 
+			this.btnOperatorNotEqual.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorNotEqual.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorNotEqual.Location = new System.Drawing.Point(716, 3);
+			this.btnOperatorNotEqual.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorNotEqual.Name = "btnOperatorNotEqual";
+			this.btnOperatorNotEqual.Size = new System.Drawing.Size(33, 22);
+			this.btnOperatorNotEqual.TabIndex = 23;
+			this.btnOperatorNotEqual.Text = "<>";
+			this.btnOperatorNotEqual.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorLessThan
+			// 
+			this.btnOperatorLessThan.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorLessThan.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorLessThan.Location = new System.Drawing.Point(753, 3);
+			this.btnOperatorLessThan.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorLessThan.Name = "btnOperatorLessThan";
+			this.btnOperatorLessThan.Size = new System.Drawing.Size(22, 22);
+			this.btnOperatorLessThan.TabIndex = 24;
+			this.btnOperatorLessThan.Text = "<";
+			this.btnOperatorLessThan.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorLessThanEqual
+			// 
+			this.btnOperatorLessThanEqual.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorLessThanEqual.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorLessThanEqual.Location = new System.Drawing.Point(779, 3);
+			this.btnOperatorLessThanEqual.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorLessThanEqual.Name = "btnOperatorLessThanEqual";
+			this.btnOperatorLessThanEqual.Size = new System.Drawing.Size(33, 22);
+			this.btnOperatorLessThanEqual.TabIndex = 25;
+			this.btnOperatorLessThanEqual.Text = "<=";
+			this.btnOperatorLessThanEqual.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorGreaterThan
+			// 
+			this.btnOperatorGreaterThan.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorGreaterThan.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorGreaterThan.Location = new System.Drawing.Point(816, 3);
+			this.btnOperatorGreaterThan.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorGreaterThan.Name = "btnOperatorGreaterThan";
+			this.btnOperatorGreaterThan.Size = new System.Drawing.Size(22, 22);
+			this.btnOperatorGreaterThan.TabIndex = 26;
+			this.btnOperatorGreaterThan.Text = ">";
+			this.btnOperatorGreaterThan.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorGreaterThanEqual
+			// 
+			this.btnOperatorGreaterThanEqual.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorGreaterThanEqual.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorGreaterThanEqual.Location = new System.Drawing.Point(842, 3);
+			this.btnOperatorGreaterThanEqual.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorGreaterThanEqual.Name = "btnOperatorGreaterThanEqual";
+			this.btnOperatorGreaterThanEqual.Size = new System.Drawing.Size(33, 22);
+			this.btnOperatorGreaterThanEqual.TabIndex = 27;
+			this.btnOperatorGreaterThanEqual.Text = ">=";
+			this.btnOperatorGreaterThanEqual.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorLeftParenthesis
+			// 
+			this.btnOperatorLeftParenthesis.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorLeftParenthesis.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorLeftParenthesis.Location = new System.Drawing.Point(879, 3);
+			this.btnOperatorLeftParenthesis.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorLeftParenthesis.Name = "btnOperatorLeftParenthesis";
+			this.btnOperatorLeftParenthesis.Size = new System.Drawing.Size(22, 22);
+			this.btnOperatorLeftParenthesis.TabIndex = 28;
+			this.btnOperatorLeftParenthesis.Text = "(";
+			this.btnOperatorLeftParenthesis.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorRightParenthesis
+			// 
+			this.btnOperatorRightParenthesis.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorRightParenthesis.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorRightParenthesis.Location = new System.Drawing.Point(905, 3);
+			this.btnOperatorRightParenthesis.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorRightParenthesis.Name = "btnOperatorRightParenthesis";
+			this.btnOperatorRightParenthesis.Size = new System.Drawing.Size(22, 22);
+			this.btnOperatorRightParenthesis.TabIndex = 29;
+			this.btnOperatorRightParenthesis.Text = ")";
+			this.btnOperatorRightParenthesis.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorAddition
+			// 
+			this.btnOperatorAddition.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorAddition.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorAddition.Location = new System.Drawing.Point(931, 3);
+			this.btnOperatorAddition.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorAddition.Name = "btnOperatorAddition";
+			this.btnOperatorAddition.Size = new System.Drawing.Size(22, 22);
+			this.btnOperatorAddition.TabIndex = 30;
+			this.btnOperatorAddition.Text = "+";
+			this.btnOperatorAddition.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorSubtraction
+			// 
+			this.btnOperatorSubtraction.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorSubtraction.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorSubtraction.Location = new System.Drawing.Point(957, 3);
+			this.btnOperatorSubtraction.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorSubtraction.Name = "btnOperatorSubtraction";
+			this.btnOperatorSubtraction.Size = new System.Drawing.Size(22, 22);
+			this.btnOperatorSubtraction.TabIndex = 31;
+			this.btnOperatorSubtraction.Text = "-";
+			this.btnOperatorSubtraction.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorMultiplication
+			// 
+			this.btnOperatorMultiplication.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorMultiplication.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorMultiplication.Location = new System.Drawing.Point(983, 3);
+			this.btnOperatorMultiplication.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorMultiplication.Name = "btnOperatorMultiplication";
+			this.btnOperatorMultiplication.Size = new System.Drawing.Size(22, 22);
+			this.btnOperatorMultiplication.TabIndex = 32;
+			this.btnOperatorMultiplication.Text = "*";
+			this.btnOperatorMultiplication.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorDivision
+			// 
+			this.btnOperatorDivision.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorDivision.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorDivision.Location = new System.Drawing.Point(1009, 3);
+			this.btnOperatorDivision.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorDivision.Name = "btnOperatorDivision";
+			this.btnOperatorDivision.Size = new System.Drawing.Size(22, 22);
+			this.btnOperatorDivision.TabIndex = 33;
+			this.btnOperatorDivision.Text = "/";
+			this.btnOperatorDivision.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorModulus
+			// 
+			this.btnOperatorModulus.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorModulus.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorModulus.Location = new System.Drawing.Point(1035, 3);
+			this.btnOperatorModulus.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorModulus.Name = "btnOperatorModulus";
+			this.btnOperatorModulus.Size = new System.Drawing.Size(22, 22);
+			this.btnOperatorModulus.TabIndex = 34;
+			this.btnOperatorModulus.Text = "%";
+			this.btnOperatorModulus.UseVisualStyleBackColor = true;
+			// 
+			// btnOperatorIIFFunction
+			// 
+			this.btnOperatorIIFFunction.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnOperatorIIFFunction.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnOperatorIIFFunction.Location = new System.Drawing.Point(1061, 3);
+			this.btnOperatorIIFFunction.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+			this.btnOperatorIIFFunction.Name = "btnOperatorIIFFunction";
+			this.btnOperatorIIFFunction.Size = new System.Drawing.Size(26, 22);
+			this.btnOperatorIIFFunction.TabIndex = 35;
+			this.btnOperatorIIFFunction.Text = "IIF";
+			this.btnOperatorIIFFunction.UseVisualStyleBackColor = true;
+			// 
+			// pnlTextExpression
+			// 
+			this.pnlTextExpression.AutoScroll = true;
+			this.pnlTextExpression.Controls.Add(this.txtbxTextExpression);
+			this.pnlTextExpression.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.pnlTextExpression.Location = new System.Drawing.Point(0, 28);
+			this.pnlTextExpression.Margin = new System.Windows.Forms.Padding(0);
+			this.pnlTextExpression.Name = "pnlTextExpression";
+			this.pnlTextExpression.Size = new System.Drawing.Size(1095, 377);
+			this.pnlTextExpression.TabIndex = 3;
+			// 
+			// txtbxTextExpression
+			// 
+			this.txtbxTextExpression.BorderStyle = System.Windows.Forms.BorderStyle.None;
+			this.txtbxTextExpression.Location = new System.Drawing.Point(0, 0);
+			this.txtbxTextExpression.Margin = new System.Windows.Forms.Padding(0);
+			this.txtbxTextExpression.Multiline = true;
+			this.txtbxTextExpression.Name = "txtbxTextExpression";
+			this.txtbxTextExpression.Size = new System.Drawing.Size(200, 200);
+			this.txtbxTextExpression.TabIndex = 0;
+			this.txtbxTextExpression.TextChanged += new System.EventHandler(this.txtbxTextExpression_TextChanged);
+			// 
+			// mnuInputRowRightClick
+			// 
+			this.mnuInputRowRightClick.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.tsmiInputMoveUp,
+            this.tsmiInputMoveDown,
+            this.tsmiRemoveInput});
+			this.mnuInputRowRightClick.Name = "mnuInputRowRightClick";
+			this.mnuInputRowRightClick.Size = new System.Drawing.Size(139, 70);
+			// 
+			// tsmiInputMoveUp
+			// 
+			this.tsmiInputMoveUp.Name = "tsmiInputMoveUp";
+			this.tsmiInputMoveUp.Size = new System.Drawing.Size(138, 22);
+			this.tsmiInputMoveUp.Text = "Move Up";
+			this.tsmiInputMoveUp.Click += new System.EventHandler(this.tsmiInputMoveUp_Click);
+			// 
+			// tsmiInputMoveDown
+			// 
+			this.tsmiInputMoveDown.Name = "tsmiInputMoveDown";
+			this.tsmiInputMoveDown.Size = new System.Drawing.Size(138, 22);
+			this.tsmiInputMoveDown.Text = "Move Down";
+			this.tsmiInputMoveDown.Click += new System.EventHandler(this.tsmiInputMoveDown_Click);
+			// 
+			// tsmiRemoveInput
+			// 
+			this.tsmiRemoveInput.Name = "tsmiRemoveInput";
+			this.tsmiRemoveInput.Size = new System.Drawing.Size(138, 22);
+			this.tsmiRemoveInput.Text = "Remove";
+			this.tsmiRemoveInput.Click += new System.EventHandler(this.tsmiRemoveInput_Click);
+			// 
+			// frmLinkedTextConfig
+			// 
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.ClientSize = new System.Drawing.Size(1354, 461);
+			this.Controls.Add(this.tlpMain);
+			this.Name = "frmLinkedTextConfig";
+			this.Text = "Linked Text Configuration";
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmLinkedTextConfig_FormClosing);
+			this.Shown += new System.EventHandler(this.frmLinkedTextConfig_Shown);
+			this.tlpMain.ResumeLayout(false);
+			this.tlpInputPane.ResumeLayout(false);
+			this.tlpInputPane.PerformLayout();
+			((System.ComponentModel.ISupportInitialize)(this.dgvInputs)).EndInit();
+			this.flpInputButtons.ResumeLayout(false);
+			this.flpFormButtons.ResumeLayout(false);
+			this.tlpTextPane.ResumeLayout(false);
+			this.tlpTextPane.PerformLayout();
+			this.flpExpressionOperators.ResumeLayout(false);
+			this.pnlTextExpression.ResumeLayout(false);
+			this.pnlTextExpression.PerformLayout();
+			this.mnuInputRowRightClick.ResumeLayout(false);
+			this.ResumeLayout(false);
+
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,804 @@
+namespace BelteRel
+{
+    partial class frmOperationsConfig
+    {
+        private System.ComponentModel.IContainer components = null;
+
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+
+        #region Windows Form Designer generated code
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.tlpMain = new System.Windows.Forms.TableLayoutPanel();
+            this.tlpInputPane = new System.Windows.Forms.TableLayoutPanel();
+            this.btnSelectedInputID = new System.Windows.Forms.Button();
+            this.lblInputs = new System.Windows.Forms.Label();
+            this.dgvInputs = new System.Windows.Forms.DataGridView();
+            this.flpInputButtons = new System.Windows.Forms.FlowLayoutPanel();
+            this.btnAddInput = new System.Windows.Forms.Button();
+            this.flpFormButtons = new System.Windows.Forms.FlowLayoutPanel();
+            this.btnReset = new System.Windows.Forms.Button();
+            this.btnCancel = new System.Windows.Forms.Button();
+            this.btnOK = new System.Windows.Forms.Button();
+            this.tlpOperationsPane = new System.Windows.Forms.TableLayoutPanel();
+            this.dgvOperations = new System.Windows.Forms.DataGridView();
+            this.lblOperations = new System.Windows.Forms.Label();
+            this.flpExpressionOperators = new System.Windows.Forms.FlowLayoutPanel();
+            this.btnOperatorOffline = new System.Windows.Forms.Button();
+            this.btnOperatorLowerLimit = new System.Windows.Forms.Button();
+            this.btnOperatorUpperLimit = new System.Windows.Forms.Button();
+            this.btnOperatorTrue = new System.Windows.Forms.Button();
+            this.btnOperatorFalse = new System.Windows.Forms.Button();
+            this.btnOperatorAnd = new System.Windows.Forms.Button();
+            this.btnOperatorOr = new System.Windows.Forms.Button();
+            this.btnOperatorNot = new System.Windows.Forms.Button();
+            this.btnOperatorEqual = new System.Windows.Forms.Button();
+            this.btnOperatorNotEqual = new System.Windows.Forms.Button();
+            this.btnOperatorLessThan = new System.Windows.Forms.Button();
+            this.btnOperatorLessThanEqual = new System.Windows.Forms.Button();
+            this.btnOperatorGreaterThan = new System.Windows.Forms.Button();
+            this.btnOperatorGreaterThanEqual = new System.Windows.Forms.Button();
+            this.btnOperatorLeftParenthesis = new System.Windows.Forms.Button();
+            this.btnOperatorRightParenthesis = new System.Windows.Forms.Button();
+            this.btnOperatorAddition = new System.Windows.Forms.Button();
+            this.btnOperatorSubtraction = new System.Windows.Forms.Button();
+            this.btnOperatorMultiplication = new System.Windows.Forms.Button();
+            this.btnOperatorDivision = new System.Windows.Forms.Button();
+            this.btnOperatorModulus = new System.Windows.Forms.Button();
+            this.btnOperatorIIFFunction = new System.Windows.Forms.Button();
+            this.tlpOutputPane = new System.Windows.Forms.TableLayoutPanel();
+            this.dgvOutputs = new System.Windows.Forms.DataGridView();
+            this.lblOutputs = new System.Windows.Forms.Label();
+            this.flpOutputButtons = new System.Windows.Forms.FlowLayoutPanel();
+            this.btnAddOutput = new System.Windows.Forms.Button();
+            this.btnToggleOfflineOutput = new System.Windows.Forms.Button();
+            this.mnuInputRowRightClick = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.tsmiInputMoveUp = new System.Windows.Forms.ToolStripMenuItem();
+            this.tsmiInputMoveDown = new System.Windows.Forms.ToolStripMenuItem();
+            this.tsmiRemoveInput = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnuOutputRowRightClick = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.tsmiOutputMoveUp = new System.Windows.Forms.ToolStripMenuItem();
+            this.tsmiOutputMoveDown = new System.Windows.Forms.ToolStripMenuItem();
+            this.tsmiRemoveOutput = new System.Windows.Forms.ToolStripMenuItem();
+            this.tlpMain.SuspendLayout();
+            this.tlpInputPane.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.dgvInputs)).BeginInit();
+            this.flpInputButtons.SuspendLayout();
+            this.flpFormButtons.SuspendLayout();
+            this.tlpOperationsPane.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.dgvOperations)).BeginInit();
+            this.flpExpressionOperators.SuspendLayout();
+            this.tlpOutputPane.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.dgvOutputs)).BeginInit();
+            this.flpOutputButtons.SuspendLayout();
+            this.mnuInputRowRightClick.SuspendLayout();
+            this.mnuOutputRowRightClick.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // tlpMain
+            // 
+            this.tlpMain.ColumnCount = 3;
+            this.tlpMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 259F));
+            this.tlpMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tlpMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 259F));
+            this.tlpMain.Controls.Add(this.tlpInputPane, 0, 0);
+            this.tlpMain.Controls.Add(this.flpFormButtons, 0, 1);
+            this.tlpMain.Controls.Add(this.tlpOperationsPane, 1, 0);
+            this.tlpMain.Controls.Add(this.tlpOutputPane, 2, 0);
+            this.tlpMain.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tlpMain.Location = new System.Drawing.Point(0, 0);
+            this.tlpMain.Name = "tlpMain";
+            this.tlpMain.RowCount = 2;
+            this.tlpMain.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tlpMain.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
+            this.tlpMain.Size = new System.Drawing.Size(1219, 461);
+            this.tlpMain.TabIndex = 0;
+            // 
+            // tlpInputPane
+            // 
+            this.tlpInputPane.ColumnCount = 2;
+            this.tlpInputPane.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.tlpInputPane.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.tlpInputPane.Controls.Add(this.btnSelectedInputID, 0, 2);
+            this.tlpInputPane.Controls.Add(this.lblInputs, 0, 0);
+            this.tlpInputPane.Controls.Add(this.dgvInputs, 0, 1);
+            this.tlpInputPane.Controls.Add(this.flpInputButtons, 1, 0);
+            this.tlpInputPane.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tlpInputPane.Location = new System.Drawing.Point(0, 0);
+            this.tlpInputPane.Margin = new System.Windows.Forms.Padding(0);
+            this.tlpInputPane.Name = "tlpInputPane";
+            this.tlpInputPane.RowCount = 3;
+            this.tlpInputPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
+            this.tlpInputPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tlpInputPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
+            this.tlpInputPane.Size = new System.Drawing.Size(259, 433);
+            this.tlpInputPane.TabIndex = 1;
+            // 
+            // btnSelectedInputID
+            // 
+            this.tlpInputPane.SetColumnSpan(this.btnSelectedInputID, 2);
+            this.btnSelectedInputID.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.btnSelectedInputID.Location = new System.Drawing.Point(3, 408);
+            this.btnSelectedInputID.Name = "btnSelectedInputID";
+            this.btnSelectedInputID.Size = new System.Drawing.Size(253, 22);
+            this.btnSelectedInputID.TabIndex = 4;
+            this.btnSelectedInputID.UseVisualStyleBackColor = true;
+            this.btnSelectedInputID.Click += new System.EventHandler(this.btnSelectedInputID_Click);
+            // 
+            // lblInputs
+            // 
+            this.lblInputs.AutoSize = true;
+            this.lblInputs.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.lblInputs.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblInputs.Location = new System.Drawing.Point(3, 0);
+            this.lblInputs.Name = "lblInputs";
+            this.lblInputs.Size = new System.Drawing.Size(123, 28);
+            this.lblInputs.TabIndex = 0;
+            this.lblInputs.Text = "Inputs";
+            this.lblInputs.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            // 
+            // dgvInputs
+            // 
+            this.dgvInputs.AllowUserToAddRows = false;
+            this.dgvInputs.AllowUserToDeleteRows = false;
+            this.dgvInputs.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.tlpInputPane.SetColumnSpan(this.dgvInputs, 2);
+            this.dgvInputs.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.dgvInputs.EditMode = System.Windows.Forms.DataGridViewEditMode.EditOnEnter;
+            this.dgvInputs.Location = new System.Drawing.Point(3, 31);
+            this.dgvInputs.Name = "dgvInputs";
+            this.dgvInputs.RowHeadersVisible = false;
+            this.dgvInputs.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+            this.dgvInputs.Size = new System.Drawing.Size(253, 371);
+            this.dgvInputs.TabIndex = 2;
+            this.dgvInputs.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvInputs_CellDoubleClick);
+            this.dgvInputs.CellMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dgvInputs_CellMouseClick);
+            // 
+            // flpInputButtons
+            // 
+            this.flpInputButtons.Controls.Add(this.btnAddInput);
+            this.flpInputButtons.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.flpInputButtons.FlowDirection = System.Windows.Forms.FlowDirection.RightToLeft;
+            this.flpInputButtons.Location = new System.Drawing.Point(129, 0);
+            this.flpInputButtons.Margin = new System.Windows.Forms.Padding(0);
+            this.flpInputButtons.Name = "flpInputButtons";
+            this.flpInputButtons.Size = new System.Drawing.Size(130, 28);
+            this.flpInputButtons.TabIndex = 1;
+            // 
+            // btnAddInput
+            // 
+            this.btnAddInput.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnAddInput.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnAddInput.Location = new System.Drawing.Point(106, 3);
+            this.btnAddInput.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnAddInput.Name = "btnAddInput";
+            this.btnAddInput.Size = new System.Drawing.Size(22, 22);
+            this.btnAddInput.TabIndex = 0;
+            this.btnAddInput.Text = "+";
+            this.btnAddInput.UseVisualStyleBackColor = true;
+            this.btnAddInput.Click += new System.EventHandler(this.btnAddInput_Click);
+            // 
+            // flpFormButtons
+            // 
+            this.tlpMain.SetColumnSpan(this.flpFormButtons, 3);
+            this.flpFormButtons.Controls.Add(this.btnReset);
+            this.flpFormButtons.Controls.Add(this.btnCancel);
+            this.flpFormButtons.Controls.Add(this.btnOK);
+            this.flpFormButtons.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.flpFormButtons.FlowDirection = System.Windows.Forms.FlowDirection.RightToLeft;
+            this.flpFormButtons.Location = new System.Drawing.Point(0, 433);
+            this.flpFormButtons.Margin = new System.Windows.Forms.Padding(0);
+            this.flpFormButtons.Name = "flpFormButtons";
+            this.flpFormButtons.Size = new System.Drawing.Size(1219, 28);
+            this.flpFormButtons.TabIndex = 0;
+            // 
+            // btnReset
+            // 
+            this.btnReset.Location = new System.Drawing.Point(1141, 3);
+            this.btnReset.Name = "btnReset";
+            this.btnReset.Size = new System.Drawing.Size(75, 22);
+            this.btnReset.TabIndex = 1;
+            this.btnReset.Text = "Reset";
+            this.btnReset.UseVisualStyleBackColor = true;
+            this.btnReset.Click += new System.EventHandler(this.btnReset_Click);
+            // 
+            // btnCancel
+            // 
+            this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnCancel.Location = new System.Drawing.Point(1060, 3);
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.Size = new System.Drawing.Size(75, 23);
+            this.btnCancel.TabIndex = 2;
+            this.btnCancel.Text = "Cancel";
+            this.btnCancel.UseVisualStyleBackColor = true;
+            // 
+            // btnOK
+            // 
+            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.btnOK.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOK.Location = new System.Drawing.Point(979, 3);
+            this.btnOK.Name = "btnOK";
+            this.btnOK.Size = new System.Drawing.Size(75, 22);
+            this.btnOK.TabIndex = 0;
+            this.btnOK.Text = "OK";
+            this.btnOK.UseVisualStyleBackColor = true;
+            this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
+            // 
+            // tlpOperationsPane
+            // 
+            this.tlpOperationsPane.ColumnCount = 1;
+            this.tlpOperationsPane.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tlpOperationsPane.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 20F));
+            this.tlpOperationsPane.Controls.Add(this.dgvOperations, 0, 1);
+            this.tlpOperationsPane.Controls.Add(this.lblOperations, 0, 0);
+            this.tlpOperationsPane.Controls.Add(this.flpExpressionOperators, 0, 2);
+            this.tlpOperationsPane.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tlpOperationsPane.Location = new System.Drawing.Point(259, 0);
+            this.tlpOperationsPane.Margin = new System.Windows.Forms.Padding(0);
+            this.tlpOperationsPane.Name = "tlpOperationsPane";
+            this.tlpOperationsPane.RowCount = 3;
+            this.tlpOperationsPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
+            this.tlpOperationsPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tlpOperationsPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
+            this.tlpOperationsPane.Size = new System.Drawing.Size(701, 433);
+            this.tlpOperationsPane.TabIndex = 2;
+            // 
+            // dgvOperations
+            // 
+            this.dgvOperations.AllowUserToAddRows = false;
+            this.dgvOperations.AllowUserToDeleteRows = false;
+            this.dgvOperations.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.dgvOperations.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.dgvOperations.EditMode = System.Windows.Forms.DataGridViewEditMode.EditOnEnter;
+            this.dgvOperations.Location = new System.Drawing.Point(3, 31);
+            this.dgvOperations.Name = "dgvOperations";
+            this.dgvOperations.RowHeadersVisible = false;
+            this.dgvOperations.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.CellSelect;
+            this.dgvOperations.Size = new System.Drawing.Size(695, 371);
+            this.dgvOperations.TabIndex = 3;
+            this.dgvOperations.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvOperations_CellValueChanged);
+            // 
+            // lblOperations
+            // 
+            this.lblOperations.AutoSize = true;
+            this.lblOperations.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.lblOperations.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblOperations.Location = new System.Drawing.Point(3, 0);
+            this.lblOperations.Name = "lblOperations";
+            this.lblOperations.Size = new System.Drawing.Size(695, 28);
+            this.lblOperations.TabIndex = 0;
+            this.lblOperations.Text = "Operations";
+            this.lblOperations.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            // 
+            // flpExpressionOperators
+            // 
+            this.flpExpressionOperators.AutoScroll = true;
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorOffline);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorLowerLimit);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorUpperLimit);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorTrue);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorFalse);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorAnd);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorOr);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorNot);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorEqual);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorNotEqual);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorLessThan);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorLessThanEqual);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorGreaterThan);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorGreaterThanEqual);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorLeftParenthesis);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorRightParenthesis);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorAddition);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorSubtraction);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorMultiplication);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorDivision);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorModulus);
+            this.flpExpressionOperators.Controls.Add(this.btnOperatorIIFFunction);
+            this.flpExpressionOperators.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.flpExpressionOperators.Location = new System.Drawing.Point(0, 405);
+            this.flpExpressionOperators.Margin = new System.Windows.Forms.Padding(0);
+            this.flpExpressionOperators.Name = "flpExpressionOperators";
+            this.flpExpressionOperators.Size = new System.Drawing.Size(701, 28);
+            this.flpExpressionOperators.TabIndex = 4;
+            // 
+            // btnOperatorOffline
+            // 
+            this.btnOperatorOffline.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorOffline.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorOffline.Location = new System.Drawing.Point(2, 3);
+            this.btnOperatorOffline.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorOffline.Name = "btnOperatorOffline";
+            this.btnOperatorOffline.Size = new System.Drawing.Size(40, 22);
+            this.btnOperatorOffline.TabIndex = 40;
+            this.btnOperatorOffline.Text = "OFL";
+            this.btnOperatorOffline.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorLowerLimit
+            // 
+            this.btnOperatorLowerLimit.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorLowerLimit.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorLowerLimit.Location = new System.Drawing.Point(46, 3);
+            this.btnOperatorLowerLimit.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorLowerLimit.Name = "btnOperatorLowerLimit";
+            this.btnOperatorLowerLimit.Size = new System.Drawing.Size(27, 22);
+            this.btnOperatorLowerLimit.TabIndex = 41;
+            this.btnOperatorLowerLimit.Text = "LL";
+            this.btnOperatorLowerLimit.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorUpperLimit
+            // 
+            this.btnOperatorUpperLimit.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorUpperLimit.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorUpperLimit.Location = new System.Drawing.Point(77, 3);
+            this.btnOperatorUpperLimit.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorUpperLimit.Name = "btnOperatorUpperLimit";
+            this.btnOperatorUpperLimit.Size = new System.Drawing.Size(27, 22);
+            this.btnOperatorUpperLimit.TabIndex = 42;
+            this.btnOperatorUpperLimit.Text = "UL";
+            this.btnOperatorUpperLimit.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorTrue
+            // 
+            this.btnOperatorTrue.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorTrue.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorTrue.Location = new System.Drawing.Point(108, 3);
+            this.btnOperatorTrue.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorTrue.Name = "btnOperatorTrue";
+            this.btnOperatorTrue.Size = new System.Drawing.Size(38, 22);
+            this.btnOperatorTrue.TabIndex = 16;
+            this.btnOperatorTrue.Text = "true";
+            this.btnOperatorTrue.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorFalse
+            // 
+            this.btnOperatorFalse.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorFalse.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorFalse.Location = new System.Drawing.Point(150, 3);
+            this.btnOperatorFalse.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorFalse.Name = "btnOperatorFalse";
+            this.btnOperatorFalse.Size = new System.Drawing.Size(44, 22);
+            this.btnOperatorFalse.TabIndex = 17;
+            this.btnOperatorFalse.Text = "false";
+            this.btnOperatorFalse.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorAnd
+            // 
+            this.btnOperatorAnd.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorAnd.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorAnd.Location = new System.Drawing.Point(198, 3);
+            this.btnOperatorAnd.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorAnd.Name = "btnOperatorAnd";
+            this.btnOperatorAnd.Size = new System.Drawing.Size(33, 22);
+            this.btnOperatorAnd.TabIndex = 18;
+            this.btnOperatorAnd.Text = "and";
+            this.btnOperatorAnd.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorOr
+            // 
+            this.btnOperatorOr.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorOr.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorOr.Location = new System.Drawing.Point(235, 3);
+            this.btnOperatorOr.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorOr.Name = "btnOperatorOr";
+            this.btnOperatorOr.Size = new System.Drawing.Size(22, 22);
+            this.btnOperatorOr.TabIndex = 19;
+            this.btnOperatorOr.Text = "or";
+            this.btnOperatorOr.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorNot
+            // 
+            this.btnOperatorNot.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorNot.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorNot.Location = new System.Drawing.Point(261, 3);
+            this.btnOperatorNot.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorNot.Name = "btnOperatorNot";
+            this.btnOperatorNot.Size = new System.Drawing.Size(33, 22);
+            this.btnOperatorNot.TabIndex = 20;
+            this.btnOperatorNot.Text = "not";
+            this.btnOperatorNot.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorEqual
+            // 
+            this.btnOperatorEqual.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorEqual.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorEqual.Location = new System.Drawing.Point(298, 3);
+            this.btnOperatorEqual.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorEqual.Name = "btnOperatorEqual";
+            this.btnOperatorEqual.Size = new System.Drawing.Size(22, 22);
+            this.btnOperatorEqual.TabIndex = 2;
+            this.btnOperatorEqual.Text = "=";
+            this.btnOperatorEqual.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorNotEqual
+            // 
+            this.btnOperatorNotEqual.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorNotEqual.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorNotEqual.Location = new System.Drawing.Point(324, 3);
+            this.btnOperatorNotEqual.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorNotEqual.Name = "btnOperatorNotEqual";
+            this.btnOperatorNotEqual.Size = new System.Drawing.Size(33, 22);
+            this.btnOperatorNotEqual.TabIndex = 3;
+            this.btnOperatorNotEqual.Text = "<>";
+            this.btnOperatorNotEqual.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorLessThan
+            // 
+            this.btnOperatorLessThan.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorLessThan.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorLessThan.Location = new System.Drawing.Point(361, 3);
+            this.btnOperatorLessThan.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorLessThan.Name = "btnOperatorLessThan";
+            this.btnOperatorLessThan.Size = new System.Drawing.Size(22, 22);
+            this.btnOperatorLessThan.TabIndex = 4;
+            this.btnOperatorLessThan.Text = "<";
+            this.btnOperatorLessThan.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorLessThanEqual
+            // 
+            this.btnOperatorLessThanEqual.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorLessThanEqual.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorLessThanEqual.Location = new System.Drawing.Point(387, 3);
+            this.btnOperatorLessThanEqual.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorLessThanEqual.Name = "btnOperatorLessThanEqual";
+            this.btnOperatorLessThanEqual.Size = new System.Drawing.Size(33, 22);
+            this.btnOperatorLessThanEqual.TabIndex = 6;
+            this.btnOperatorLessThanEqual.Text = "<=";
+            this.btnOperatorLessThanEqual.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorGreaterThan
+            // 
+            this.btnOperatorGreaterThan.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorGreaterThan.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorGreaterThan.Location = new System.Drawing.Point(424, 3);
+            this.btnOperatorGreaterThan.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorGreaterThan.Name = "btnOperatorGreaterThan";
+            this.btnOperatorGreaterThan.Size = new System.Drawing.Size(22, 22);
+            this.btnOperatorGreaterThan.TabIndex = 5;
+            this.btnOperatorGreaterThan.Text = ">";
+            this.btnOperatorGreaterThan.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorGreaterThanEqual
+            // 
+            this.btnOperatorGreaterThanEqual.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorGreaterThanEqual.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorGreaterThanEqual.Location = new System.Drawing.Point(450, 3);
+            this.btnOperatorGreaterThanEqual.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorGreaterThanEqual.Name = "btnOperatorGreaterThanEqual";
+            this.btnOperatorGreaterThanEqual.Size = new System.Drawing.Size(33, 22);
+            this.btnOperatorGreaterThanEqual.TabIndex = 7;
+            this.btnOperatorGreaterThanEqual.Text = ">=";
+            this.btnOperatorGreaterThanEqual.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorLeftParenthesis
+            // 
+            this.btnOperatorLeftParenthesis.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorLeftParenthesis.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorLeftParenthesis.Location = new System.Drawing.Point(487, 3);
+            this.btnOperatorLeftParenthesis.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorLeftParenthesis.Name = "btnOperatorLeftParenthesis";
+            this.btnOperatorLeftParenthesis.Size = new System.Drawing.Size(22, 22);
+            this.btnOperatorLeftParenthesis.TabIndex = 13;
+            this.btnOperatorLeftParenthesis.Text = "(";
+            this.btnOperatorLeftParenthesis.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorRightParenthesis
+            // 
+            this.btnOperatorRightParenthesis.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorRightParenthesis.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorRightParenthesis.Location = new System.Drawing.Point(513, 3);
+            this.btnOperatorRightParenthesis.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorRightParenthesis.Name = "btnOperatorRightParenthesis";
+            this.btnOperatorRightParenthesis.Size = new System.Drawing.Size(22, 22);
+            this.btnOperatorRightParenthesis.TabIndex = 14;
+            this.btnOperatorRightParenthesis.Text = ")";
+            this.btnOperatorRightParenthesis.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorAddition
+            // 
+            this.btnOperatorAddition.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorAddition.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorAddition.Location = new System.Drawing.Point(539, 3);
+            this.btnOperatorAddition.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorAddition.Name = "btnOperatorAddition";
+            this.btnOperatorAddition.Size = new System.Drawing.Size(22, 22);
+            this.btnOperatorAddition.TabIndex = 8;
+            this.btnOperatorAddition.Text = "+";
+            this.btnOperatorAddition.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorSubtraction
+            // 
+            this.btnOperatorSubtraction.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorSubtraction.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorSubtraction.Location = new System.Drawing.Point(565, 3);
+            this.btnOperatorSubtraction.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorSubtraction.Name = "btnOperatorSubtraction";
+            this.btnOperatorSubtraction.Size = new System.Drawing.Size(22, 22);
+            this.btnOperatorSubtraction.TabIndex = 9;
+            this.btnOperatorSubtraction.Text = "-";
+            this.btnOperatorSubtraction.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorMultiplication
+            // 
+            this.btnOperatorMultiplication.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorMultiplication.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorMultiplication.Location = new System.Drawing.Point(591, 3);
+            this.btnOperatorMultiplication.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorMultiplication.Name = "btnOperatorMultiplication";
+            this.btnOperatorMultiplication.Size = new System.Drawing.Size(22, 22);
+            this.btnOperatorMultiplication.TabIndex = 10;
+            this.btnOperatorMultiplication.Text = "*";
+            this.btnOperatorMultiplication.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorDivision
+            // 
+            this.btnOperatorDivision.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorDivision.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorDivision.Location = new System.Drawing.Point(617, 3);
+            this.btnOperatorDivision.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorDivision.Name = "btnOperatorDivision";
+            this.btnOperatorDivision.Size = new System.Drawing.Size(22, 22);
+            this.btnOperatorDivision.TabIndex = 11;
+            this.btnOperatorDivision.Text = "/";
+            this.btnOperatorDivision.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorModulus
+            // 
+            this.btnOperatorModulus.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorModulus.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorModulus.Location = new System.Drawing.Point(643, 3);
+            this.btnOperatorModulus.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorModulus.Name = "btnOperatorModulus";
+            this.btnOperatorModulus.Size = new System.Drawing.Size(22, 22);
+            this.btnOperatorModulus.TabIndex = 12;
+            this.btnOperatorModulus.Text = "%";
+            this.btnOperatorModulus.UseVisualStyleBackColor = true;
+            // 
+            // btnOperatorIIFFunction
+            // 
+            this.btnOperatorIIFFunction.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnOperatorIIFFunction.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnOperatorIIFFunction.Location = new System.Drawing.Point(669, 3);
+            this.btnOperatorIIFFunction.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnOperatorIIFFunction.Name = "btnOperatorIIFFunction";
+            this.btnOperatorIIFFunction.Size = new System.Drawing.Size(26, 22);
+            this.btnOperatorIIFFunction.TabIndex = 15;
+            this.btnOperatorIIFFunction.Text = "IIF";
+            this.btnOperatorIIFFunction.UseVisualStyleBackColor = true;
+            // 
+            // tlpOutputPane
+            // 
+            this.tlpOutputPane.ColumnCount = 2;
+            this.tlpOutputPane.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.tlpOutputPane.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.tlpOutputPane.Controls.Add(this.dgvOutputs, 0, 1);
+            this.tlpOutputPane.Controls.Add(this.lblOutputs, 0, 0);
+            this.tlpOutputPane.Controls.Add(this.flpOutputButtons, 1, 0);
+            this.tlpOutputPane.Controls.Add(this.btnToggleOfflineOutput, 0, 2);
+            this.tlpOutputPane.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tlpOutputPane.Location = new System.Drawing.Point(960, 0);
+            this.tlpOutputPane.Margin = new System.Windows.Forms.Padding(0);
+            this.tlpOutputPane.Name = "tlpOutputPane";
+            this.tlpOutputPane.RowCount = 3;
+            this.tlpOutputPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
+            this.tlpOutputPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tlpOutputPane.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
+            this.tlpOutputPane.Size = new System.Drawing.Size(259, 433);
+            this.tlpOutputPane.TabIndex = 3;
+            // 
+            // dgvOutputs
+            // 
+            this.dgvOutputs.AllowUserToAddRows = false;
+            this.dgvOutputs.AllowUserToDeleteRows = false;
+            this.dgvOutputs.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.tlpOutputPane.SetColumnSpan(this.dgvOutputs, 2);
+            this.dgvOutputs.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.dgvOutputs.EditMode = System.Windows.Forms.DataGridViewEditMode.EditOnEnter;
+            this.dgvOutputs.Location = new System.Drawing.Point(3, 31);
+            this.dgvOutputs.Name = "dgvOutputs";
+            this.dgvOutputs.RowHeadersVisible = false;
+            this.dgvOutputs.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+            this.dgvOutputs.Size = new System.Drawing.Size(253, 371);
+            this.dgvOutputs.TabIndex = 3;
+            this.dgvOutputs.CellMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dgvOutputs_CellMouseClick);
+            // 
+            // lblOutputs
+            // 
+            this.lblOutputs.AutoSize = true;
+            this.lblOutputs.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.lblOutputs.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblOutputs.Location = new System.Drawing.Point(3, 0);
+            this.lblOutputs.Name = "lblOutputs";
+            this.lblOutputs.Size = new System.Drawing.Size(123, 28);
+            this.lblOutputs.TabIndex = 1;
+            this.lblOutputs.Text = "Outputs";
+            this.lblOutputs.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            // 
+            // flpOutputButtons
+            // 
+            this.flpOutputButtons.Controls.Add(this.btnAddOutput);
+            this.flpOutputButtons.FlowDirection = System.Windows.Forms.FlowDirection.RightToLeft;
+            this.flpOutputButtons.Location = new System.Drawing.Point(129, 0);
+            this.flpOutputButtons.Margin = new System.Windows.Forms.Padding(0);
+            this.flpOutputButtons.Name = "flpOutputButtons";
+            this.flpOutputButtons.Size = new System.Drawing.Size(130, 28);
+            this.flpOutputButtons.TabIndex = 0;
+            // 
+            // btnAddOutput
+            // 
+            this.btnAddOutput.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnAddOutput.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnAddOutput.Location = new System.Drawing.Point(106, 3);
+            this.btnAddOutput.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
+            this.btnAddOutput.Name = "btnAddOutput";
+            this.btnAddOutput.Size = new System.Drawing.Size(22, 22);
+            this.btnAddOutput.TabIndex = 1;
+            this.btnAddOutput.Text = "+";
+            this.btnAddOutput.UseVisualStyleBackColor = true;
+            this.btnAddOutput.Click += new System.EventHandler(this.btnAddOutput_Click);
+            // 
+            // btnToggleOfflineOutput
+            // 
+            this.tlpOutputPane.SetColumnSpan(this.btnToggleOfflineOutput, 2);
+            this.btnToggleOfflineOutput.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.btnToggleOfflineOutput.Location = new System.Drawing.Point(3, 408);
+            this.btnToggleOfflineOutput.Name = "btnToggleOfflineOutput";
+            this.btnToggleOfflineOutput.Size = new System.Drawing.Size(253, 22);
+            this.btnToggleOfflineOutput.TabIndex = 4;
+            this.btnToggleOfflineOutput.UseVisualStyleBackColor = true;
+            this.btnToggleOfflineOutput.Click += new System.EventHandler(this.btnToggleOfflineOutput_Click);
+            // 
+            // mnuInputRowRightClick
+            // 
+            this.mnuInputRowRightClick.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.tsmiInputMoveUp,
+            this.tsmiInputMoveDown,
+            this.tsmiRemoveInput});
+            this.mnuInputRowRightClick.Name = "mnuInputRowRightClick";
+            this.mnuInputRowRightClick.Size = new System.Drawing.Size(139, 70);
+            // 
+            // tsmiInputMoveUp
+            // 
+            this.tsmiInputMoveUp.Name = "tsmiInputMoveUp";
+            this.tsmiInputMoveUp.Size = new System.Drawing.Size(138, 22);
+            this.tsmiInputMoveUp.Text = "Move Up";
+            this.tsmiInputMoveUp.Click += new System.EventHandler(this.tsmiInputMoveUp_Click);
+            // 
+            // tsmiInputMoveDown
+            // 
+            this.tsmiInputMoveDown.Name = "tsmiInputMoveDown";
+            this.tsmiInputMoveDown.Size = new System.Drawing.Size(138, 22);
+            this.tsmiInputMoveDown.Text = "Move Down";
+            this.tsmiInputMoveDown.Click += new System.EventHandler(this.tsmiInputMoveDown_Click);
+            // 
+            // tsmiRemoveInput
+            // 
+            this.tsmiRemoveInput.Name = "tsmiRemoveInput";
+            this.tsmiRemoveInput.Size = new System.Drawing.Size(138, 22);
+            this.tsmiRemoveInput.Text = "Remove";
+            this.tsmiRemoveInput.Click += new System.EventHandler(this.tsmiRemoveInput_Click);
+            // 
+            // mnuOutputRowRightClick
+            // 
+            this.mnuOutputRowRightClick.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.tsmiOutputMoveUp,
+            this.tsmiOutputMoveDown,
+            this.tsmiRemoveOutput});
+            this.mnuOutputRowRightClick.Name = "mnuOutputRowRightClick";
+            this.mnuOutputRowRightClick.Size = new System.Drawing.Size(139, 70);
+            // 
+            // tsmiOutputMoveUp
+            // 
+            this.tsmiOutputMoveUp.Name = "tsmiOutputMoveUp";
+            this.tsmiOutputMoveUp.Size = new System.Drawing.Size(138, 22);
+            this.tsmiOutputMoveUp.Text = "Move Up";
+            this.tsmiOutputMoveUp.Click += new System.EventHandler(this.tsmiOutputMoveUp_Click);
+            // 
+            // tsmiOutputMoveDown
+            // 
+            this.tsmiOutputMoveDown.Name = "tsmiOutputMoveDown";
+            this.tsmiOutputMoveDown.Size = new System.Drawing.Size(138, 22);
+            this.tsmiOutputMoveDown.Text = "Move Down";
+            this.tsmiOutputMoveDown.Click += new System.EventHandler(this.tsmiOutputMoveDown_Click);
+            // 
+            // tsmiRemoveOutput
+            // 
+            this.tsmiRemoveOutput.Name = "tsmiRemoveOutput";
+            this.tsmiRemoveOutput.Size = new System.Drawing.Size(138, 22);
+            this.tsmiRemoveOutput.Text = "Remove";
+            this.tsmiRemoveOutput.Click += new System.EventHandler(this.tsmiRemoveOutput_Click);
+            // 
+            // frmOperationsConfig
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(1219, 461);
+            this.Controls.Add(this.tlpMain);
+            this.Name = "frmOperationsConfig";
+            this.Text = "Operations Configuration";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmOperationsConfig_FormClosing);
+            this.Shown += new System.EventHandler(this.frmOperationsConfig_Shown);
+            this.tlpMain.ResumeLayout(false);
+            this.tlpInputPane.ResumeLayout(false);
+            this.tlpInputPane.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.dgvInputs)).EndInit();
+            this.flpInputButtons.ResumeLayout(false);
+            this.flpFormButtons.ResumeLayout(false);
+            this.tlpOperationsPane.ResumeLayout(false);
+            this.tlpOperationsPane.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.dgvOperations)).EndInit();
+            this.flpExpressionOperators.ResumeLayout(false);
+            this.tlpOutputPane.ResumeLayout(false);
+            this.tlpOutputPane.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.dgvOutputs)).EndInit();
+            this.flpOutputButtons.ResumeLayout(false);
+            this.mnuInputRowRightClick.ResumeLayout(false);
+            this.mnuOutputRowRightClick.ResumeLayout(false);
+            this.ResumeLayout(false);
+        }
+        #endregion
+
+
+        private System.Windows.Forms.TableLayoutPanel tlpMain;
+        private System.Windows.Forms.FlowLayoutPanel flpFormButtons;
+        private System.Windows.Forms.TableLayoutPanel tlpInputPane;
+        private System.Windows.Forms.Label lblInputs;
+        private System.Windows.Forms.FlowLayoutPanel flpInputButtons;
+        private System.Windows.Forms.TableLayoutPanel tlpOperationsPane;
+        private System.Windows.Forms.Label lblOperations;
+        private System.Windows.Forms.FlowLayoutPanel flpOutputButtons;
+        private System.Windows.Forms.Button btnAddInput;
+        private System.Windows.Forms.Button btnAddOutput;
+        private System.Windows.Forms.Button btnOK;
+        private System.Windows.Forms.Button btnReset;
+        private System.Windows.Forms.DataGridView dgvInputs;
+        private System.Windows.Forms.DataGridView dgvOperations;
+        private System.Windows.Forms.FlowLayoutPanel flpExpressionOperators;
+        private System.Windows.Forms.Button btnOperatorEqual;
+        private System.Windows.Forms.Button btnOperatorNotEqual;
+        private System.Windows.Forms.Button btnOperatorLessThan;
+        private System.Windows.Forms.Button btnOperatorGreaterThan;
+        private System.Windows.Forms.Button btnOperatorLessThanEqual;
+        private System.Windows.Forms.Button btnOperatorGreaterThanEqual;
+        private System.Windows.Forms.Button btnOperatorAddition;
+        private System.Windows.Forms.Button btnOperatorSubtraction;
+        private System.Windows.Forms.Button btnOperatorMultiplication;
+        private System.Windows.Forms.Button btnOperatorDivision;
+        private System.Windows.Forms.Button btnOperatorModulus;
+        private System.Windows.Forms.Button btnOperatorLeftParenthesis;
+        private System.Windows.Forms.Button btnOperatorRightParenthesis;
+        private System.Windows.Forms.Button btnOperatorIIFFunction;
+        private System.Windows.Forms.ContextMenuStrip mnuInputRowRightClick;
+        private System.Windows.Forms.ContextMenuStrip mnuOutputRowRightClick;
+        private System.Windows.Forms.ToolStripMenuItem tsmiRemoveInput;
+        private System.Windows.Forms.ToolStripMenuItem tsmiRemoveOutput;
+        private System.Windows.Forms.Button btnOperatorTrue;
+        private System.Windows.Forms.Button btnOperatorFalse;
+        private System.Windows.Forms.TableLayoutPanel tlpOutputPane;
+        private System.Windows.Forms.Label lblOutputs;
+        private System.Windows.Forms.DataGridView dgvOutputs;
+        private System.Windows.Forms.Button btnOperatorAnd;
+        private System.Windows.Forms.Button btnOperatorOr;
+        private System.Windows.Forms.Button btnOperatorNot;
+        private System.Windows.Forms.Button btnSelectedInputID;
+        private System.Windows.Forms.Button btnOperatorOffline;
+        private System.Windows.Forms.Button btnOperatorLowerLimit;
+        private System.Windows.Forms.Button btnOperatorUpperLimit;
+        private System.Windows.Forms.Button btnToggleOfflineOutput;
+        private System.Windows.Forms.ToolStripMenuItem tsmiInputMoveUp;
+        private System.Windows.Forms.ToolStripMenuItem tsmiInputMoveDown;
+        private System.Windows.Forms.ToolStripMenuItem tsmiOutputMoveUp;
+        private System.Windows.Forms.ToolStripMenuItem tsmiOutputMoveDown;
+        private System.Windows.Forms.Button btnCancel;
+    }
+}

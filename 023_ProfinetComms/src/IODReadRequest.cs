@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BelneNo;
+
+namespace ProfinetComms
+{
+    public class IODReadRequest : ProfinetIoCmBlock
+    {
+        public Guid ARUUID = Guid.NewGuid();
+        public ushort SequenceNumber;
+        public uint ApiRef;
+        public ushort Slot;
+        public ushort Subslot;
+        public ushort Index;
+
+        public override byte[] ToByteArray()
+        {
+            var ret = new List<byte>();
+
+            ret.AddRange(Interop.ToByteArray(SequenceNumber));
+            ret.AddRange(ARUUID.ToByteArray());
+            ret.AddRange(Interop.ToByteArray(ApiRef));
+            ret.AddRange(Interop.ToByteArray(Slot));
+            ret.AddRange(Interop.ToByteArray(Subslot));
+            ret.AddRange(new byte[2]);
+            ret.AddRange(Interop.ToByteArray(Index));
+            ret.AddRange(Interop.ToByteArray(0x8000u));
+            ret.AddRange(new byte[24]);
+
+            BlockHeader.BlockType = BlockTypes.IODReadReqHeader;
+            BlockHeader.BlockLength = (ushort) (ret.Count + 2);
+            BlockHeader.BlockMajorVer = 1;
+            BlockHeader.BlockMinorVer = 0;
+
+            ret.InsertRange(0, BlockHeader.ToByteArray());
+
+            return ret.ToArray();
+        }
+
+        public override int FromByteArray(byte[] payload, int offset = 0, int len = 0)
+        {
+            var start = offset;
+            BlockHeader = new ProfinetIoCmBlockHeader();
+            offset += BlockHeader.FromByteArray(payload, offset);
+            SequenceNumber = Interop.U16FromByteArray(payload.Skip(offset).Take(2).ToArray());
+            ARUUID = new Guid(payload.Skip(offset + 2).Take(16).ToArray());
+            ApiRef = Interop.U32FromByteArray(payload.Skip(offset + 18).Take(4).ToArray());
+            Slot = Interop.U16FromByteArray(payload.Skip(offset + 22).Take(2).ToArray());
+            Subslot = Interop.U16FromByteArray(payload.Skip(offset + 24).Take(2).ToArray());
+            Index = Interop.U16FromByteArray(payload.Skip(offset + 30).Take(2).ToArray());
+            var RecordDataLength = Interop.U32FromByteArray(payload.Skip(offset + 32).Take(4).ToArray());
+            offset += 60;
+            return offset - start;
+        }
+    }
+}
