@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BelneNo.Interop;
+using static BelneNo.Interop;
 using Bit = System.Boolean;
 using U8 = System.Byte;
 using S8 = System.SByte;

@@ -167,9 +167,10 @@ namespace Knight.Win32 {
           throw new Exception("Failed to create new UDP socket.", e);
         }
       }
-      // Turns off IPv6-only mode unconditionally, including on IPv4 sockets, so an IPv6 socket can
-      // also carry IPv4-mapped traffic; the option is applied before any option flags are checked.
-      target.SetSocketOption(SocketOptionLevel.IPv6, SocketOptionName.IPv6Only, false);
+      // Turns off IPv6-only mode on IPv6 sockets, so an IPv6 socket can also carry IPv4-mapped
+      // traffic; the option is applied before any option flags are checked.
+      if(af == AddressFamily.InterNetworkV6)
+        target.SetSocketOption(SocketOptionLevel.IPv6, SocketOptionName.IPv6Only, false);
       if((opt & BelneNo.Interop.PCLSocket.SocketOptions.KeepAlive) == BelneNo.Interop.PCLSocket.SocketOptions.KeepAlive) {
         target.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, true);
         // Keep-alive tuple is on/off, idle time before the first probe, and interval between

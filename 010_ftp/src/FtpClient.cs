@@ -50,6 +50,15 @@ namespace ftp
 			}
 		}
 
+		public string uri { get { return BaseAddress; } set { BaseAddress = value; } }
+		public void user( string username, string password ) { SetUser( username, password ); }
+		public bool cwd( string dir ) { return ChangeDirectory( RemotePath( dir ) ); }
+		public bool[] put( string filename, string[] dirlist ) { return UploadFiles( filename, dirlist ); }
+		public bool[] get( string filename, string localdir ) { return DownloadFiles( filename, localdir ); }
+
+		// The console tools name remote folders in quotes or with "\ " for a space.
+		static string RemotePath( string dir ) { return dir.Trim( '"' ).Replace( "\\ ", " " ); }
+
 		public void SetUser( string username, string password )
 		{
 			userinfo = new NetworkCredential( username, password );
@@ -247,6 +256,12 @@ namespace ftp
 		public void MakeDirectory( string dirname )
 		{
 			var response = GetFtpResponse( NewFtpMakeDirectoryRequest( addr, dirname ) );
+		}
+
+		public void mkdir( string dirname )
+		{
+			try { MakeDirectory( RemotePath( dirname ) ); }
+			catch( WebException ) { }
 		}
 
 		public bool[] rmdir( string dirname )

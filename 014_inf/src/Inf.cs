@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using BelneNo.Interop;
+using static BelneNo.Interop;
 using FileMode = BelneNo.Interop.FileMode;
 using FileAccess = BelneNo.Interop.FileAccess;
 

@@ -38,7 +38,7 @@ namespace S7Comms
                     break;
                 case TransportSize.Real:                    
                     break;
-                case TransportSize.OctetString:                                            
+                case TransportSize.Octet:                                            
                     break;
                 default:
                     break;
@@ -61,7 +61,7 @@ namespace S7Comms
                     break;
                 case TransportSize.Real:
                     break;
-                case TransportSize.OctetString:
+                case TransportSize.Octet:
                     break;
                 default:
                     break;
