@@ -22,7 +22,7 @@ namespace Tests
         {
             for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
                 if (File.Exists(Path.Combine(d.FullName, "Project.slnx"))) return d.FullName;
-            return Directory.GetCurrentDirectory();
+            return Environment.GetEnvironmentVariable("REPO_ROOT") ?? Directory.GetCurrentDirectory();
         }
 
         public static string NewFolder()

@@ -22,7 +22,7 @@ namespace renlaNix
         [DllImport("user32.dll")]
         private static extern bool ShowWindow(IntPtr hWnd, int cmdShow);
 
-        public static void Write(string value, ConsoleColor TextColor, ConsoleColor BackgroundColor)
+        public static void Write(string value, ConsoleColor TextColor, ConsoleColor BackgroundColor = ConsoleColor.Black)
         {
             Console.BackgroundColor = BackgroundColor;
             Console.ForegroundColor = TextColor;
@@ -30,7 +30,7 @@ namespace renlaNix
             // Without the reset, the chosen colours would carry over into the next Console.Write.
             Console.ResetColor();
         }
-        public static void WriteLine(string value, ConsoleColor TextColor, ConsoleColor BackgroundColor)
+        public static void WriteLine(string value, ConsoleColor TextColor, ConsoleColor BackgroundColor = ConsoleColor.Black)
         {
             Console.BackgroundColor = BackgroundColor;
             Console.ForegroundColor = TextColor;

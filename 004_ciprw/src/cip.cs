@@ -486,7 +486,7 @@ namespace cip_rw
 						return cip_class_no_errors;
 
 					case cip_RegisterSession:
-						if (client.Read(packet_buffer, 0, 4) != 4) return cip_class_bad_packet;
+						if (packet_buffer.Length < cip_min_packet_length + 4) return cip_class_bad_packet;
 						if (header.status != cip_err_Success) return cip_class_unable_to_register;
 						session_handle = header.handle;
 						return cip_class_no_errors;
@@ -498,12 +498,12 @@ namespace cip_rw
 						return cip_class_no_errors;
 
 					case cip_SendRRData:
-						if (client.Read(packet_buffer, 0, 4) != 4) return cip_class_bad_packet;
+						if (packet_buffer.Length < cip_min_packet_length + 4) return cip_class_bad_packet;
 						if (header.length > 4)
 						{
-							if (client.Read(packet_buffer, 0, header.length - 4) != header.length - 4) return cip_class_bad_packet;
+							if (packet_buffer.Length < cip_min_packet_length + header.length) return cip_class_bad_packet;
 							recv_packet = new List<byte>();
-							for (Int32 j = 0; j < header.length - 4; j++) recv_packet.Add(packet_buffer[j]);
+							for (Int32 j = 0; j < header.length - 4; j++) recv_packet.Add(packet_buffer[j + cip_min_packet_length + 4]);
 						}
 						return cip_class_no_errors;
 
@@ -581,7 +581,7 @@ namespace cip_rw
 			data.Add(0x00);
 			data.Add(0x00);
 			data.AddRange(packet.ToArray());
-			return SendPacket(encapsulate_packet(encode_header(generate_header(cip_SendRRData, (UInt16)data.Count, session_handle, 0, transID, 0)), data));
+			return SendPacket(encapsulate_packet(encode_header(generate_header(cip_SendUnitData, (UInt16)data.Count, session_handle, 0, transID, 0)), data));
 		}
 
 		public void UGetCipIdentityItemList() {
@@ -636,7 +636,8 @@ namespace cip_rw
 				dp += 2;
 				ret.serial = (UInt32)(packet_buffer[dp] + (packet_buffer[dp + 1] << 8) + (packet_buffer[dp + 2] << 16) + (packet_buffer[dp + 3] << cip_min_packet_length));
 				dp += 4;
-				for (int i = dp + 1; i < ret.length + 29; i++) {
+				dp++;
+				for (int i = dp; i < ret.length + 29; i++) {
 					ret.name += Convert.ToChar(packet_buffer[i]);
 					dp++;
 				}
@@ -958,7 +959,7 @@ namespace cip_rw
 			if (recv_packet == null) {
 				return null;
 			}
-			byte[] buffer = recv_packet.ToArray();
+			byte[] buffer = packet_buffer.Take(cip_min_packet_length + 6 + recv_packet.Count).ToArray();
 			Int32 rem = buffer.Length;
 			if (rem < cip_min_packet_length) {
 				return null;

@@ -52,12 +52,17 @@ namespace BelneNo
         /// </summary>
         public class ComPort
         {
-            public static event EventHandler OpenPort;
-            public static event EventHandler ClosePort;
-            public static event EventHandler RdByte;
-            public static event EventHandler WrByte;
+            private static EventHandler _OpenPort;
+            public static event EventHandler OpenPort { add { Hook(ref _OpenPort, value); } remove { _OpenPort -= value; } }
+            private static EventHandler _ClosePort;
+            public static event EventHandler ClosePort { add { Hook(ref _ClosePort, value); } remove { _ClosePort -= value; } }
+            private static EventHandler _RdByte;
+            public static event EventHandler RdByte { add { Hook(ref _RdByte, value); } remove { _RdByte -= value; } }
+            private static EventHandler _WrByte;
+            public static event EventHandler WrByte { add { Hook(ref _WrByte, value); } remove { _WrByte -= value; } }
+            private static EventHandler _GetPorts;
             /// <summary>Sender is the caller's List&lt;string&gt;, which the handler fills.</summary>
-            public static event EventHandler GetPorts;
+            public static event EventHandler GetPorts { add { Hook(ref _GetPorts, value); } remove { _GetPorts -= value; } }
 
             public string Name;
             public object PortReference;
@@ -71,30 +76,30 @@ namespace BelneNo
             public static List<string> GetPortNames()
             {
                 var ports = new List<string>();
-                GetPorts?.Invoke(ports, EventArgs.Empty);
+                _GetPorts?.Invoke(ports, EventArgs.Empty);
                 return ports;
             }
 
             public void Open()
             {
-                OpenPort?.Invoke(this, EventArgs.Empty);
+                _OpenPort?.Invoke(this, EventArgs.Empty);
             }
 
             public void Close()
             {
-                ClosePort?.Invoke(this, EventArgs.Empty);
+                _ClosePort?.Invoke(this, EventArgs.Empty);
             }
 
             public byte ReadByte()
             {
-                RdByte?.Invoke(this, EventArgs.Empty);
+                _RdByte?.Invoke(this, EventArgs.Empty);
                 return buf;
             }
 
             public void WriteByte(byte b)
             {
                 buf = b;
-                WrByte?.Invoke(this, EventArgs.Empty);
+                _WrByte?.Invoke(this, EventArgs.Empty);
             }
         }
 
@@ -103,7 +108,8 @@ namespace BelneNo
         /// </summary>
         public class PseudoFileStream : Stream
         {
-            public static event EventHandler<FileOpenArgs> GetFileStream;
+            private static EventHandler<FileOpenArgs> _GetFileStream;
+            public static event EventHandler<FileOpenArgs> GetFileStream { add { Hook(ref _GetFileStream, value); } remove { _GetFileStream -= value; } }
 
             public Stream fs;
 
@@ -115,7 +121,7 @@ namespace BelneNo
                     Mode = (mode == FileMode.create_always) ? System.IO.FileMode.Create : System.IO.FileMode.Open,
                     Access = (access == FileAccess.write) ? System.IO.FileAccess.Write : System.IO.FileAccess.Read,
                 };
-                GetFileStream?.Invoke(this, args);
+                _GetFileStream?.Invoke(this, args);
                 if (fs == null) throw new IOException("No file stream for " + path);
             }
 
@@ -139,39 +145,45 @@ namespace BelneNo
 
         public static class Directory
         {
-            public static event EventHandler<DirArgs> GetCurDir;
-            public static event EventHandler<DirExistsArgs> DirExists;
-            public static event EventHandler<DirArgs> Create;
+            private static EventHandler<DirArgs> _GetCurDir;
+            public static event EventHandler<DirArgs> GetCurDir { add { Hook(ref _GetCurDir, value); } remove { _GetCurDir -= value; } }
+            private static EventHandler<DirExistsArgs> _DirExists;
+            public static event EventHandler<DirExistsArgs> DirExists { add { Hook(ref _DirExists, value); } remove { _DirExists -= value; } }
+            private static EventHandler<DirArgs> _Create;
+            public static event EventHandler<DirArgs> Create { add { Hook(ref _Create, value); } remove { _Create -= value; } }
 
             public static bool Exists(string path)
             {
                 var args = new DirExistsArgs { Directory = path };
-                DirExists?.Invoke(null, args);
+                _DirExists?.Invoke(null, args);
                 return args.Exists;
             }
 
             public static void CreateDirectory(string path)
             {
-                Create?.Invoke(null, new DirArgs { Directory = path });
+                _Create?.Invoke(null, new DirArgs { Directory = path });
             }
         }
 
         public static class File
         {
-            public static event EventHandler<FileExistsArgs> FileExists;
-            public static event EventHandler<FileArgs> FileDelete;
-            public static event EventHandler<FileCopyArgs> FileCopy;
+            private static EventHandler<FileExistsArgs> _FileExists;
+            public static event EventHandler<FileExistsArgs> FileExists { add { Hook(ref _FileExists, value); } remove { _FileExists -= value; } }
+            private static EventHandler<FileArgs> _FileDelete;
+            public static event EventHandler<FileArgs> FileDelete { add { Hook(ref _FileDelete, value); } remove { _FileDelete -= value; } }
+            private static EventHandler<FileCopyArgs> _FileCopy;
+            public static event EventHandler<FileCopyArgs> FileCopy { add { Hook(ref _FileCopy, value); } remove { _FileCopy -= value; } }
 
             public static bool Exists(string path)
             {
                 var args = new FileExistsArgs { Path = path };
-                FileExists?.Invoke(null, args);
+                _FileExists?.Invoke(null, args);
                 return args.Exists;
             }
 
             public static void Copy(string source, string destination, bool overwrite)
             {
-                FileCopy?.Invoke(null, new FileCopyArgs { SourceFile = source, DestinationFile = destination, Overwrite = overwrite });
+                _FileCopy?.Invoke(null, new FileCopyArgs { SourceFile = source, DestinationFile = destination, Overwrite = overwrite });
             }
         }
     }

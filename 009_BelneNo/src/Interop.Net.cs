@@ -99,15 +99,23 @@ namespace BelneNo
                 public IPAddress[] UnicastAddresses;
             }
 
-            public static event EventHandler OpenSocket;
-            public static event EventHandler CloseSocket;
+            private static EventHandler _OpenSocket;
+            public static event EventHandler OpenSocket { add { Hook(ref _OpenSocket, value); } remove { _OpenSocket -= value; } }
+            private static EventHandler _CloseSocket;
+            public static event EventHandler CloseSocket { add { Hook(ref _CloseSocket, value); } remove { _CloseSocket -= value; } }
+            private static EventHandler _GetInterfaceList;
             /// <summary>Sender is the caller's List&lt;InterfaceListItem&gt;, which the handler fills.</summary>
-            public static event EventHandler GetInterfaceList;
-            public static event EventHandler<DGramArgs> DGramSend;
-            public static event EventHandler<DGramArgs> DGramRecv;
-            public static event EventHandler<DGramArgs> BindSocket;
-            public static event EventHandler<ListenArgs> ListenOnSocket;
-            public static event EventHandler<AcceptArgs> AcceptConnection;
+            public static event EventHandler GetInterfaceList { add { Hook(ref _GetInterfaceList, value); } remove { _GetInterfaceList -= value; } }
+            private static EventHandler<DGramArgs> _DGramSend;
+            public static event EventHandler<DGramArgs> DGramSend { add { Hook(ref _DGramSend, value); } remove { _DGramSend -= value; } }
+            private static EventHandler<DGramArgs> _DGramRecv;
+            public static event EventHandler<DGramArgs> DGramRecv { add { Hook(ref _DGramRecv, value); } remove { _DGramRecv -= value; } }
+            private static EventHandler<DGramArgs> _BindSocket;
+            public static event EventHandler<DGramArgs> BindSocket { add { Hook(ref _BindSocket, value); } remove { _BindSocket -= value; } }
+            private static EventHandler<ListenArgs> _ListenOnSocket;
+            public static event EventHandler<ListenArgs> ListenOnSocket { add { Hook(ref _ListenOnSocket, value); } remove { _ListenOnSocket -= value; } }
+            private static EventHandler<AcceptArgs> _AcceptConnection;
+            public static event EventHandler<AcceptArgs> AcceptConnection { add { Hook(ref _AcceptConnection, value); } remove { _AcceptConnection -= value; } }
 
             public SocketOptions Options;
             public string Address;
@@ -124,12 +132,12 @@ namespace BelneNo
                 Address = address;
                 Port = port;
                 Options |= SocketOptions.TCP;
-                OpenSocket?.Invoke(this, EventArgs.Empty);
+                _OpenSocket?.Invoke(this, EventArgs.Empty);
             }
 
             public void Close()
             {
-                CloseSocket?.Invoke(this, EventArgs.Empty);
+                _CloseSocket?.Invoke(this, EventArgs.Empty);
             }
 
             public bool CanRead()
@@ -184,7 +192,7 @@ namespace BelneNo
             {
                 var data = new byte[count];
                 Array.Copy(buffer, offset, data, 0, count);
-                DGramSend?.Invoke(this, new DGramArgs { remote = remote, buffer = data });
+                _DGramSend?.Invoke(this, new DGramArgs { remote = remote, buffer = data });
             }
 
             /// <summary>
@@ -193,13 +201,13 @@ namespace BelneNo
             public byte[] Receive(IPEndPoint remote)
             {
                 var args = new DGramArgs { remote = remote };
-                DGramRecv?.Invoke(this, args);
+                _DGramRecv?.Invoke(this, args);
                 return args.buffer;
             }
 
             public void Bind(IPEndPoint local)
             {
-                BindSocket?.Invoke(this, new DGramArgs { remote = local });
+                _BindSocket?.Invoke(this, new DGramArgs { remote = local });
             }
         }
     }

@@ -11,6 +11,15 @@ namespace BelneNo
     /// </summary>
     public static partial class Interop
     {
+        /// <summary>
+        /// Adds a handler to a platform event once: a platform layer that hooks its handlers again
+        /// (each time a form loads) still has each one run once per call.
+        /// </summary>
+        private static void Hook<T>(ref T handlers, T value) where T : Delegate
+        {
+            handlers = (T)Delegate.Combine(Delegate.Remove(handlers, value), value);
+        }
+
         #region Byte order (network order, high byte first)
         public static byte[] ToByteArray(ushort value)
         {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
-using KnightLib;
-using StructLib;
 using klibXMLAgent;
 
 namespace BelteRel

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Xml.Linq;
-using KnightLib;
 using OxyPlot;
-using StructLib;
 using System.Linq;
 using klibXMLAgent;
 
@@ -100,6 +98,7 @@ namespace BelteRel
 					DataLink = new DataElementLink(DeviceManager, LinkDevice, LinkContainer, LinkStructure, LinkIndex);
 					break;
 				}
+				default:
 				case KSPVersion.V1_1:
 				case KSPVersion.V1_2:
 				case KSPVersion.V1_3:

@@ -97,7 +97,7 @@ namespace BelteRel
             this.DiscoveryResults.Clear();
 
             // Step 1 - discover Modbus
-            if (this.ProtocolToSearch == Protocols.NONE || this.ProtocolToSearch == Protocols.MODBUS_RTU)
+            if (this.ProtocolToSearch == Protocols.None || this.ProtocolToSearch == Protocols.ModbusTCP)
             {
                 // The numbers passed to ReportProgress are step codes, not percentages.
                 // ProgressChanged maps 1 to 4 to a status message, so a new step needs a new case
@@ -110,7 +110,7 @@ namespace BelteRel
                     string TrimmedName = Utilities.RemoveExcessSpacesAtEndOfString(ModbusDevice.Name);
 
                     // Create the result
-                    DeviceDiscoveryResult NewResult = new DeviceDiscoveryResult(Protocol: Protocols.MODBUS_RTU, Name: TrimmedName);
+                    DeviceDiscoveryResult NewResult = new DeviceDiscoveryResult(Protocol: Protocols.ModbusTCP, Name: TrimmedName);
                     NewResult.Type = ModbusDevice.Type;
                     // Modbus reports are renamed here so their Type and Desc match what the rest
                     // of the tool expects. Only Modbus results go through this.
@@ -131,14 +131,14 @@ namespace BelteRel
             if (this.DeviceDiscoveryWorker.CancellationPending) return;
 
             // Step 2 - discover Siemens
-            if (this.ProtocolToSearch == Protocols.NONE || this.ProtocolToSearch == Protocols.SIEMENS_HSP0 || this.ProtocolToSearch == Protocols.SIEMENS_S120)
+            if (this.ProtocolToSearch == Protocols.None || this.ProtocolToSearch == Protocols.S7 || this.ProtocolToSearch == Protocols.SINAMICS)
             {
                 this.DeviceDiscoveryWorker.ReportProgress(percentProgress: 2);
                 List<Drive> SiemensDevices = DriveDiscover.GetSiemensDevices();
                 foreach (Drive SiemensDevice in SiemensDevices)
                 {
                     // Create the result
-                    DeviceDiscoveryResult NewResult = new DeviceDiscoveryResult(Protocol: Protocols.SIEMENS_HSP0, Name: SiemensDevice.Name);
+                    DeviceDiscoveryResult NewResult = new DeviceDiscoveryResult(Protocol: Protocols.S7, Name: SiemensDevice.Name);
                     NewResult.Type = SiemensDevice.Type;
                     NewResult.Desc = SiemensDevice.Desc;
                     NewResult.Address = SiemensDevice.Address;
@@ -153,14 +153,14 @@ namespace BelteRel
             if (this.DeviceDiscoveryWorker.CancellationPending) return;
 
             // Step 3 - discover EtherNet/IP
-            if (this.ProtocolToSearch == Protocols.NONE || this.ProtocolToSearch == Protocols.ETHERNETIP)
+            if (this.ProtocolToSearch == Protocols.None || this.ProtocolToSearch == Protocols.EtherNetIP_AB)
             {
                 this.DeviceDiscoveryWorker.ReportProgress(percentProgress: 3);
                 List<Drive> EthIPDevices = DriveDiscover.GetEthIPDevices();
                 foreach (Drive EthIPDevice in EthIPDevices)
                 {
                     // Create the result
-                    DeviceDiscoveryResult NewResult = new DeviceDiscoveryResult(Protocol: Protocols.ETHERNETIP, Name: EthIPDevice.Name);
+                    DeviceDiscoveryResult NewResult = new DeviceDiscoveryResult(Protocol: Protocols.EtherNetIP_AB, Name: EthIPDevice.Name);
                     NewResult.Type = EthIPDevice.Type;
                     NewResult.Desc = EthIPDevice.Desc;
                     NewResult.Address = EthIPDevice.Address;
@@ -175,7 +175,7 @@ namespace BelteRel
             if (this.DeviceDiscoveryWorker.CancellationPending) return;
 
             // Step 4 - discover U5K
-            if (this.ProtocolToSearch == Protocols.NONE || this.ProtocolToSearch == Protocols.U5K)
+            if (this.ProtocolToSearch == Protocols.None || this.ProtocolToSearch == Protocols.U5K)
             {
                 this.DeviceDiscoveryWorker.ReportProgress(percentProgress: 4);
                 List<Drive> U5KDevices = DriveDiscover.GetU5KDevices();
@@ -232,7 +232,7 @@ namespace BelteRel
 
             // Load Modbus results into the tree
             TreeNode ModbusNode = new TreeNode("Modbus");
-            foreach (DeviceDiscoveryResult DiscoveryResult in this.DiscoveryResults.FindAll(x => x.Protocol == Protocols.MODBUS_RTU))
+            foreach (DeviceDiscoveryResult DiscoveryResult in this.DiscoveryResults.FindAll(x => x.Protocol == Protocols.ModbusTCP))
             {
                 // The same DisplayTreeNode objects are reused on every rebuild, so the warning
                 // state is cleared before the filter runs again. Otherwise a flag from an earlier
@@ -257,7 +257,7 @@ namespace BelteRel
 
             // Load Siemens results into the tree
             TreeNode SiemensNode = new TreeNode("Siemens");
-            foreach (DeviceDiscoveryResult DiscoveryResult in this.DiscoveryResults.FindAll(x => x.Protocol == Protocols.SIEMENS_HSP0 || x.Protocol == Protocols.SIEMENS_S120))
+            foreach (DeviceDiscoveryResult DiscoveryResult in this.DiscoveryResults.FindAll(x => x.Protocol == Protocols.S7 || x.Protocol == Protocols.SINAMICS))
             {
                 DiscoveryResult.DisplayTreeNode.StateImageIndex = -1;
                 if (!this.ResultMatchesFilter(DiscoveryResult))
@@ -275,7 +275,7 @@ namespace BelteRel
 
             // Load EtherNet/IP results into the tree
             TreeNode EtherNetIPNode = new TreeNode("EtherNet/IP");
-            foreach (DeviceDiscoveryResult DiscoveryResult in this.DiscoveryResults.FindAll(x => x.Protocol == Protocols.ETHERNETIP))
+            foreach (DeviceDiscoveryResult DiscoveryResult in this.DiscoveryResults.FindAll(x => x.Protocol == Protocols.EtherNetIP_AB))
             {
                 DiscoveryResult.DisplayTreeNode.StateImageIndex = -1;
                 if (!this.ResultMatchesFilter(DiscoveryResult))

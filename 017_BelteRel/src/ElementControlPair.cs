@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using BelneNo.CustomConfig;
 
 namespace BelteRel
 {

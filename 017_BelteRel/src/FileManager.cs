@@ -8,7 +8,6 @@ using System.IO.Compression;
 
 using Cyotek.Windows.Forms;
 
-using klib;
 using klibXMLAgent;
 
 namespace BelteRel

@@ -1259,7 +1259,7 @@ namespace BelteRel
                     {
                         // Only read-write elements whose online value differs from the offline
                         // value are written. Equal values and read-only elements are skipped.
-                        List<DataElement> DownloadElements = AllDataElements.FindAll(DE => DE.Access == DataAccessType.ReadWrite && DE.OnlineValue != DE.OfflineValue);
+                        List<DataElement> DownloadElements = AllDataElements.FindAll(DE => DE.Access == DataAccessLevel.RW && DE.OnlineValue != DE.OfflineValue);
                         foreach (DataElement DownloadElement in DownloadElements)
                         {
                             DownloadElement.CopyOfflineValueToNewValue();
@@ -1902,7 +1902,7 @@ namespace BelteRel
                 bool Success = false;
                 // Only read-write elements with a pending new value are written. Any other element
                 // returns false and is not counted as a network operation.
-                if (ElementToSet.Access == DataAccessType.ReadWrite)
+                if (ElementToSet.Access == DataAccessLevel.RW)
                 {
                     if (ElementToSet.PendingNewValue)
                     {

@@ -1,7 +1,5 @@
-using StructLib;
 using System.Collections.Generic;
 using System.Xml.Linq;
-using KnightLib;
 using klibXMLAgent;
 
 namespace BelteRel
@@ -70,6 +68,7 @@ namespace BelteRel
 					DataLink = new DataElementLink(DeviceManager, LinkDevice, LinkContainer, LinkStructure, LinkIndex);
 					break;
 				}
+				default:
 				case KSPVersion.V1_1:
 				case KSPVersion.V1_2:
 				case KSPVersion.V1_3:

@@ -94,7 +94,7 @@ namespace BelteRel
             {
                 if (ParentStructure.Type == DataStructureType.Array)
                 {
-                    return ParentStructure.Access;
+                    return ParentStructure.Access.ToString();
                 }
                 else
                 {
@@ -120,7 +120,7 @@ namespace BelteRel
             {
                 if (ParentStructure.Type == DataStructureType.Array)
                 {
-                    return ParentStructure.InputStyle;
+                    return ParentStructure.InputStyle.ToString();
                 }
                 else
                 {
@@ -172,7 +172,7 @@ namespace BelteRel
             {
                 if (ParentStructure.Type == DataStructureType.Array)
                 {
-                    return ParentStructure.DataType;
+                    return ParentStructure.DataType.ToString();
                 }
                 else
                 {
@@ -463,7 +463,7 @@ namespace BelteRel
                 // buffer stay unset, and the later Buffer[0] reads have nothing to read.
                 if (Index < ParentStructure.Size)
                 {
-                    ClientData.VarType = Interop.ParseValueType(ParentStructure.DataType);
+                    ClientData.VarType = Interop.ParseValueType(ParentStructure.DataType.ToString());
                     ClientData.StartAddress = ParentStructure.Address + "[" + Index.ToString() + "]";
                     // The element's single buffer entry is taken from the parent's buffer at
                     // Index.

@@ -737,33 +737,13 @@ namespace BelteRel
         }
 
         /// <summary>
-        /// CoE gets its own type names, for example Int32 becomes "DINT". CoE has no Bool entry, so
-        /// Bool there falls to the default and yields "LREAL". Every other protocol uses the plain
-        /// .NET-style names.
+        /// Every protocol of KnightProto uses the plain .NET-style names (no part implements CoE,
+        /// whose own names, such as "DINT", DataTypeFromString still reads).
         /// </summary>
         public static string StringFromDataType(DataType input, Protocols protocol)
         {
             switch (protocol)
             {
-                case Protocols.CoE: // CoE
-                    switch (input)
-                    {
-                        case DataType.Double:
-                            return "LREAL";
-                        case DataType.Float:
-                            return "REAL";
-                        case DataType.Int64:
-                            return "LINT";
-                        case DataType.Int32:
-                            return "DINT";
-                        case DataType.Int16:
-                            return "INT";
-                        case DataType.Int8:
-                            return "SINT";
-                        default:
-                            Debug.WriteLine("StringFromDataType: Invalid input. Default value assigned.");
-                            return "LREAL";
-                    }
                 default:
                     switch (input)
                     {
@@ -850,16 +830,13 @@ namespace BelteRel
         }
 
         /// <summary>
-        /// The CoE list leaves out Bool, which matches the names StringFromDataType can give for
-        /// that protocol. Keep this list and that switch in step.
+        /// Every protocol of KnightProto supports all known data types. Keep this list and
+        /// StringFromDataType's switch in step.
         /// </summary>
         public static List<DataType> GetSupportedDataTypes(Protocols protocol)
         {
             switch (protocol)
             {
-                case Protocols.CoE:
-                    // Returns data types supported by CoE.
-                    return new List<DataType>() { DataType.Double, DataType.Float, DataType.Int64, DataType.Int32, DataType.Int16, DataType.Int8 };
                 default:
                     // Returns all known data types.
                     return new List<DataType>() { DataType.Double, DataType.Float, DataType.Int64, DataType.Int32, DataType.Int16, DataType.Int8, DataType.Bool };

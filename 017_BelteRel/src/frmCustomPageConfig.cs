@@ -2969,10 +2969,10 @@ namespace BelteRel
             // Shift leaves the selection unchanged but still allows the right-click menu. Ctrl
             // with the left button toggles the element in a multi-selection. Any other click,
             // including Ctrl with the right button, selects only this element.
-            if (System.Windows.Input.Keyboard.Modifiers == System.Windows.Input.ModifierKeys.Shift)
+            if (Control.ModifierKeys == Keys.Shift)
             {
             }
-            else if ((System.Windows.Input.Keyboard.Modifiers == System.Windows.Input.ModifierKeys.Control) && (!(ClickButton == MouseButtons.Right)))
+            else if ((Control.ModifierKeys == Keys.Control) && (!(ClickButton == MouseButtons.Right)))
             {
                 AddOrRemoveElementSelection(ElementNameToSelect);
             }

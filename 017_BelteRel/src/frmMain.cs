@@ -40,6 +40,7 @@ namespace BelteRel
 
             this.ProjectManager = new ProjectManager(this);
             this.ProjectManager.WorkspaceManager.OpenStartPageForm();
+            this.CreateHandle(); // UpdateFormsForUserLevel goes through Invoke, which needs the handle
             this.ProjectManager.WorkspaceManager.UpdateFormsForUserLevel();
             this.ProjectManager.WorkspaceManager.RedrawTree();
 
@@ -429,7 +430,7 @@ namespace BelteRel
         {
             // The About dialog receives the version string built from
             // WorkspaceManager.BelteRelVersion.
-            frmAbout frmAbout = new frmAbout(this, Knight.Utilities.StringFromSoftwareVersion(ProjectManager.WorkspaceManager.BelteRelVersion));
+            frmAbout frmAbout = new frmAbout(this, Utilities.StringFromSoftwareVersion(ProjectManager.WorkspaceManager.BelteRelVersion));
             frmAbout.ShowDialog();
         }
 

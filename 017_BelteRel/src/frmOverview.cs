@@ -115,12 +115,12 @@ namespace BelteRel
             {
                 FlatStyle = FlatStyle.Flat,
             };
-            protocolComboBox.Items.Add(ProtocolSelector.GetProtocolName(Protocols.KnightControlProtocolMVP));
-            protocolComboBox.Items.Add(ProtocolSelector.GetProtocolName(Protocols.SimpleXMLSocket));
-            protocolComboBox.Items.Add(ProtocolSelector.GetProtocolName(Protocols.VixenPRS));
-            protocolComboBox.Items.Add(ProtocolSelector.GetProtocolName(Protocols.MetronAEROS));
-            protocolComboBox.Items.Add(ProtocolSelector.GetProtocolName(Protocols.MetronADSAP21));
-            protocolComboBox.Items.Add(ProtocolSelector.GetProtocolName(Protocols.CANopen));
+            protocolComboBox.Items.Add(ProtocolSelector.GetProtocolName(Protocols.ModbusTCP));
+            protocolComboBox.Items.Add(ProtocolSelector.GetProtocolName(Protocols.EtherNetIP_AB));
+            protocolComboBox.Items.Add(ProtocolSelector.GetProtocolName(Protocols.S7));
+            protocolComboBox.Items.Add(ProtocolSelector.GetProtocolName(Protocols.SINAMICS));
+            protocolComboBox.Items.Add(ProtocolSelector.GetProtocolName(Protocols.Profinet));
+            protocolComboBox.Items.Add(ProtocolSelector.GetProtocolName(Protocols.U5K));
             // A value missing from Items makes a DataGridViewComboBoxCell raise DataError when
             // painted, so an unknown protocol leaves the cell empty instead.
             protocolComboBox.Value = (protocolComboBox.Items.Contains(ProtocolSelector.GetProtocolName(this.Device.Protocol))) ? ProtocolSelector.GetProtocolName(this.Device.Protocol) : null;
@@ -136,27 +136,10 @@ namespace BelteRel
 
 
             string IpAddressRowName = "IP Address";
-            switch(this.Device.Protocol)
-            {
-                case Protocols.CANopen:
-                    IpAddressRowName = "COM Port";
-                    break;
-            }
-            // For CANopen this row holds the COM port, but the value is still stored in IPAddress.
             this.dgvNetCon.Rows.Add(new string[] { IpAddressRowName, this.Device.IPAddress });
             this.dgvNetCon.Rows[1].Cells[1].ReadOnly = (this.Device.ConnectionStatus == DeviceConnectionState.Connected) || (this.Device.ConnectionStatus == DeviceConnectionState.Connecting);  //ip address change disallowed if connected to device
             this.dgvNetCon.Rows[1].Cells[1].Style.BackColor = this.dgvNetCon.Rows[1].Cells[1].ReadOnly ? Color.LightGray : Color.White;
             string portRowName = "Port";
-            switch(this.Device.Protocol)
-            {
-                case Protocols.CANopen:
-                    portRowName = "Node Number";
-                    break;
-                case Protocols.SimpleXMLSocket:
-                    portRowName = "Path";
-                    break;
-            }
-            // Port also holds the CANopen node number or the SimpleXMLSocket path.
             this.dgvNetCon.Rows.Add(new string[] { portRowName, this.Device.Port });
             this.dgvNetCon.Rows[2].Cells[1].ReadOnly = (this.Device.ConnectionStatus == DeviceConnectionState.Connected) || (this.Device.ConnectionStatus == DeviceConnectionState.Connecting);  //port change disallowed if connected to device
             this.dgvNetCon.Rows[2].Cells[1].Style.BackColor = this.dgvNetCon.Rows[2].Cells[1].ReadOnly ? Color.LightGray : Color.White;
@@ -250,7 +233,7 @@ namespace BelteRel
                     this.txtConStatus.BackColor = Color.Yellow;
                     this.txtConStatus.Text = "Connecting...";
                     break;
-                case DeviceConnectionState.ConnectionLost:
+                case DeviceConnectionState.Disconnected_Lost:
                     this.btnConnect.Text = "Connect";
                     this.btnConnect.Enabled = true;
                     this.btnSearch.Enabled = true;
@@ -300,14 +283,14 @@ namespace BelteRel
         private void btnConnect_Click(object sender, EventArgs e)
         {
             //check that settings are valid
-            if (this.Device.IPAddress != "" && this.Device.Port != "" && this.Device.Protocol != Protocols.NoProtocol)
+            if (this.Device.IPAddress != "" && this.Device.Port != "" && this.Device.Protocol != Protocols.None)
             {
                 switch (this.Device.ConnectionStatus)
                 {
                     case DeviceConnectionState.Disconnected:
                     // A lost connection is handled like a plain disconnect, so the user can
                     // reconnect straight away.
-                    case DeviceConnectionState.ConnectionLost:
+                    case DeviceConnectionState.Disconnected_Lost:
                         this.Device.TriggerConnect();
                         break;
                     case DeviceConnectionState.Connected:
@@ -327,7 +310,7 @@ namespace BelteRel
 
                         if (cancel)
                         {
-                            this.Device.TriggerDisconnect();
+                            this.Device.TriggerDisconnect(false);
                         }
 
                         break;
@@ -344,7 +327,7 @@ namespace BelteRel
             {
                 case AccessLevel.Basic:
                     //if basic user, can let them know there's a version mismatch, but can't allow them to just continue anyway
-                    this.Device.TriggerDisconnect();
+                    this.Device.TriggerDisconnect(false);
                     FlexibleMessageBox.Show(this.WorkspaceManager.MainForm, "The connected device is not compatible with this KSP.", "Version Validation", MessageBoxButtons.OK, MessageBoxIcon.Error, Color.White);
                     break;
                 case AccessLevel.Knight:
@@ -355,7 +338,7 @@ namespace BelteRel
                         case DialogResult.Yes:
                             break;
                         case DialogResult.No:
-                            this.Device.TriggerDisconnect();
+                            this.Device.TriggerDisconnect(false);
                             break;
                         default:
                             break;
@@ -371,9 +354,9 @@ namespace BelteRel
             string deviceName = this.Device.Name;
             List<string> allowedTypes = new List<string>();
             allowedTypes.Add(this.Device.Type);
-            // Knights pass NoProtocol to the discovery form; all other users search with the
+            // Knights pass None to the discovery form; all other users search with the
             // device's current protocol.
-            Protocols searchProtocol = (this.WorkspaceManager.UserLevel == AccessLevel.Knight) ? Protocols.NoProtocol : this.Device.Protocol;
+            Protocols searchProtocol = (this.WorkspaceManager.UserLevel == AccessLevel.Knight) ? Protocols.None : this.Device.Protocol;
             frmDeviceDiscovery discoveryForm = new frmDeviceDiscovery(this.WorkspaceManager.MainForm, searchProtocol, deviceName, allowedTypes, false);
             DialogResult result = discoveryForm.ShowDialog();
             if (result == DialogResult.OK)

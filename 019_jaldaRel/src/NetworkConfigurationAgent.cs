@@ -254,7 +254,7 @@ namespace jaldaRel
                 {
                     string newLine = tempReader.ReadLine();
                     outputText += newLine + "\n";
-                    Console.WriteLine(newLine, ConsoleColor.Gray, ConsoleColor.Black);
+                    ConsoleAgent.WriteLine(newLine, ConsoleColor.Gray, ConsoleColor.Black);
                 }
 
                 process.WaitForExit();

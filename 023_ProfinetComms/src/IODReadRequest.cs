@@ -48,9 +48,9 @@ namespace ProfinetComms
             ApiRef = Interop.U32FromByteArray(payload.Skip(offset + 18).Take(4).ToArray());
             Slot = Interop.U16FromByteArray(payload.Skip(offset + 22).Take(2).ToArray());
             Subslot = Interop.U16FromByteArray(payload.Skip(offset + 24).Take(2).ToArray());
-            Index = Interop.U16FromByteArray(payload.Skip(offset + 30).Take(2).ToArray());
-            var RecordDataLength = Interop.U32FromByteArray(payload.Skip(offset + 32).Take(4).ToArray());
-            offset += 60;
+            Index = Interop.U16FromByteArray(payload.Skip(offset + 28).Take(2).ToArray());
+            var RecordDataLength = Interop.U32FromByteArray(payload.Skip(offset + 30).Take(4).ToArray());
+            offset += 58;
             return offset - start;
         }
     }

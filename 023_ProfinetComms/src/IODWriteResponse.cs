@@ -58,11 +58,11 @@ namespace ProfinetComms
             ApiRef = Interop.U32FromByteArray(payload.Skip(offset + 18).Take(4).ToArray());
             Slot = Interop.U16FromByteArray(payload.Skip(offset + 22).Take(2).ToArray());
             Subslot = Interop.U16FromByteArray(payload.Skip(offset + 24).Take(2).ToArray());
-            Index = Interop.U16FromByteArray(payload.Skip(offset + 30).Take(2).ToArray());
-            var recordDataLength = Interop.U32FromByteArray(payload.Skip(offset + 32).Take(4).ToArray());
-            AdditionalValue1 = Interop.U16FromByteArray(payload.Skip(offset + 36).Take(2).ToArray());
-            AdditionalValue2 = Interop.U16FromByteArray(payload.Skip(offset + 38).Take(2).ToArray());
-            offset += 40;
+            Index = Interop.U16FromByteArray(payload.Skip(offset + 28).Take(2).ToArray());
+            var recordDataLength = Interop.U32FromByteArray(payload.Skip(offset + 30).Take(4).ToArray());
+            AdditionalValue1 = Interop.U16FromByteArray(payload.Skip(offset + 34).Take(2).ToArray());
+            AdditionalValue2 = Interop.U16FromByteArray(payload.Skip(offset + 36).Take(2).ToArray());
+            offset += 38;
             Status = new StatusResponse();
             offset += Status.FromByteArray(payload, offset);
             offset += 16;

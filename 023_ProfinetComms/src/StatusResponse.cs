@@ -32,10 +32,5 @@ namespace ProfinetComms
 
             return 4;
         }
-
-        public override string ToString()
-        {
-            return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", ErrorCode, ErrorDecode, ErrorCode1, ErrorCode2);
-        }
     }
 }

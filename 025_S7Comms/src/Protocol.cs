@@ -292,7 +292,12 @@ namespace S7Comms
                         rval[v].y1 = pkt[index + 6];
                         rval[v].y0 = pkt[index + 7];
                     }
-                    // Lengths other than 1, 2 or 4 still move the cursor but leave the value at
+                    else if (itemLength == 8)
+                    {
+                        for (int b = 0; b < 8; b++)
+                            rval[v].u64 = (rval[v].u64 << 8) | pkt[index + 4 + b];
+                    }
+                    // Lengths other than 1, 2, 4 or 8 still move the cursor but leave the value at
                     // zero.
                     index += 4 + (int)itemLength;
                     if (bit && v < info.ItemCount - 1) // There may be a fill byte after bit errors in the packet.
@@ -726,9 +731,8 @@ namespace S7Comms
                 }
                 else if (input[i].VarType == typeof(Int64) || input[i].VarType == typeof(double))
                 {
-                    // Eight-byte values are sent with length 0x20, which is 32 bits, even though
-                    // eight value bytes follow.
-                    rval.Add(0x20);
+                    // Eight-byte values are sent with length 0x40, 64 bits.
+                    rval.Add(0x40);
                     rval.Add(input[i].Buffer.y7);
                     rval.Add(input[i].Buffer.y6);
                     rval.Add(input[i].Buffer.y5);

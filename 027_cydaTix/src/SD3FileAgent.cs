@@ -35,7 +35,7 @@ namespace cydaTix
                 string localFilePath = Path.Combine(MirrorPath, (filepath.Replace('/', '\\').TrimStart('\\')));
                 // FtpLocalExists.Append adds to an existing local file instead of replacing it.
                 // FtpVerify.OnlyChecksum reports a failed verification through the return value.
-                if (!FTPClient.DownloadFile(localFilePath, filepath, FtpLocalExists.Append, FtpVerify.OnlyChecksum, null))
+                if (FTPClient.DownloadFile(localFilePath, filepath, FtpLocalExists.Append, FtpVerify.OnlyChecksum, null) != FtpStatus.Success)
                 {
                     tmpSuccess = false;
                 }
@@ -84,7 +84,7 @@ namespace cydaTix
                     {
                         //Download the file to its place in the mirror.
                         string localFilePath = Path.Combine(MirrorPath, (node.FullName.Replace('/', '\\').TrimStart('\\')));
-                        if (!FTPClient.DownloadFile(localFilePath, node.FullName, FtpLocalExists.Append, FtpVerify.OnlyChecksum, null))
+                        if (FTPClient.DownloadFile(localFilePath, node.FullName, FtpLocalExists.Append, FtpVerify.OnlyChecksum, null) != FtpStatus.Success)
                         {
                             throw new Exception("File download failed");
                         }
@@ -194,8 +194,8 @@ namespace cydaTix
                         // Upload would read from the end and send an empty file.
                         WorkingFileStream.Position = 0;
                         // Passing true creates any missing remote directories in TargetPath, and
-                        // FtpExists.Overwrite replaces an existing remote file.
-                        FTPClient.Upload(WorkingFileStream, TargetPath, FtpExists.Overwrite, true, null);
+                        // FtpRemoteExists.Overwrite replaces an existing remote file.
+                        FTPClient.Upload(WorkingFileStream, TargetPath, FtpRemoteExists.Overwrite, true, null);
                     }
                     catch (Exception Ex)
                     {
@@ -297,7 +297,7 @@ namespace cydaTix
             {
                 // The file is sent unchanged. A missing remote folder is created, and an existing
                 // remote file is overwritten.
-                FTPClient.UploadFile(SourcePath, TargetPath, FtpExists.Overwrite, true, FtpVerify.OnlyChecksum, null);
+                FTPClient.UploadFile(SourcePath, TargetPath, FtpRemoteExists.Overwrite, true, FtpVerify.OnlyChecksum, null);
             }
             catch (Exception Ex)
             {
@@ -418,7 +418,7 @@ namespace cydaTix
                     {
                         // With FtpError.None, one failing file does not stop the rest of the batch
                         // from being uploaded.
-                        FTPClient.UploadFiles(SourceFiles, TargetPath, FtpExists.Overwrite, true, FtpVerify.OnlyChecksum, FtpError.None);
+                        FTPClient.UploadFiles(SourceFiles, TargetPath, FtpRemoteExists.Overwrite, true, FtpVerify.OnlyChecksum, FtpError.None);
                     }
                     catch (Exception Ex)
                     {

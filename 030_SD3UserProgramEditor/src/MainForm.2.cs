@@ -243,7 +243,7 @@ namespace SD3UserProgramEditor
 
             // A missing Motions section is created and added to setupinf, so calling this changes
             // the project even though it only reads.
-            if (!setupinf.TryGetSection("Motions", ref section))
+            if (!setupinf.TryGetSection("Motions", out section))
             {
                 section = new Inf.Section("Motions");
                 setupinf.Sections.Add(section);
@@ -277,7 +277,7 @@ namespace SD3UserProgramEditor
             List<string> rv = new List<string>();
             Inf.Section section = null;
 
-            if (!setupinf.TryGetSection("Motions", ref section))
+            if (!setupinf.TryGetSection("Motions", out section))
             {
                 section = new Inf.Section("Motions");
                 setupinf.Sections.Add(section);
@@ -309,7 +309,7 @@ namespace SD3UserProgramEditor
             List<string> rv = new List<string>();
             Inf.Section section = null;
 
-            if (!setupinf.TryGetSection("Vars", ref section))
+            if (!setupinf.TryGetSection("Vars", out section))
             {
                 section = new Inf.Section("Vars");
                 setupinf.Sections.Add(section);
@@ -331,7 +331,7 @@ namespace SD3UserProgramEditor
                 }
             }
 
-            if (!setupinf.TryGetSection("OtherBits", ref section))
+            if (!setupinf.TryGetSection("OtherBits", out section))
             {
                 section = new Inf.Section("OtherBits");
                 setupinf.Sections.Add(section);
@@ -404,7 +404,7 @@ namespace SD3UserProgramEditor
             Inf.Section origsection = null;
             List<VarInfo> rv = new List<VarInfo>();
 
-            if (setupinf.TryGetSection("Vars", ref origsection))
+            if (setupinf.TryGetSection("Vars", out origsection))
             {
                 foreach (Inf.Value v in origsection.Items)
                 {
@@ -433,7 +433,7 @@ namespace SD3UserProgramEditor
             Inf.Section origsection = null;
             List<VarInfo> rv = new List<VarInfo>();
 
-            if (setupinf.TryGetSection("RetainVars", ref origsection))
+            if (setupinf.TryGetSection("RetainVars", out origsection))
             {
                 foreach (Inf.Value v in origsection.Items)
                 {
@@ -526,7 +526,7 @@ namespace SD3UserProgramEditor
         private List<ToolStripMenuItem> GetPredefinedVarMenu()
         {
             List<ToolStripMenuItem> rv = new List<ToolStripMenuItem>();
-            string[] vars = AlphabeticallySortedList(GetDefaultBools(typeof(bool)));
+            string[] vars = AlphabeticallySortedList(GetDefaultBools());
 
             foreach (string s in vars)
                 rv.Add(NewVarMenuItem(s));

@@ -11,13 +11,7 @@ using System.Web;
 using System.Windows.Forms;
 using System.Xml;
 using inf;
-using HtmlDisplay;
-using ProcessCommunication;
-using ProjectDotNetReader;
-using PreferencesDialog;
 using UiElements;
-using ZipLib;
-using SyntaxHighlighter;
 using Parsing;
 using System.Security.Cryptography;
 	
@@ -186,7 +180,7 @@ namespace SD3UserProgramEditor
 		/// InputMapped and OutputMapped split on. For example, {"int","5"} gives "int" DEL "5". A
 		/// null or empty array gives an empty string.
 		/// </summary>
-		string ConcatString(string[] s)
+		string ConcatString(params string[] s)
 		{
 			string s2 = string.Empty;
 			if ((s != null) && (s.Length > 0))

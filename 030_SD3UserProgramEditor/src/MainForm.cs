@@ -12,19 +12,11 @@ using System.Windows.Forms;
 using System.Xml;
 using inf;
 using static inf.Inf;
-using KnightHtmlDisplay;
 using KnightIpDialog;
-using KnightPreferencesDialog;
-using Knight.OS;
-using Knight.Hardware.Rockwell;
 using Synchronization;
-using EditorTabs.CodeFormatters;
 using Parsing;
 using RunCommand;
-using Serialization;
-using SyntaxHighlighter;
 using UiElements;
-using ZipLib;
 
 namespace SD3UserProgramEditor
 {
@@ -339,7 +331,7 @@ namespace SD3UserProgramEditor
         {
             Section code = null;
             Value codevalue = null;
-            if ((setupinf != null) && setupinf.TryGetSection("OtherCode", ref code) && code.TryGetValue("Custom", ref codevalue))
+            if ((setupinf != null) && setupinf.TryGetSection("OtherCode", out code) && code.TryGetValue("Custom", out codevalue))
             {
                 string base64 = codevalue.Content;
                 // Base64 text must be a multiple of 4 characters long, so missing '=' padding is
@@ -819,7 +811,7 @@ namespace SD3UserProgramEditor
         {
             // The "Remote" section is created if it is missing, then refilled from the grid.
             Section remote = null;
-            if (!setupinf.TryGetSection("Remote", ref remote))
+            if (!setupinf.TryGetSection("Remote", out remote))
             {
                 remote = new Section("Remote");
                 setupinf.Sections.Add(remote);
@@ -838,7 +830,7 @@ namespace SD3UserProgramEditor
 
                 string id = RemoteConnectionConfig.Rows[i].Cells[0].Value?.ToString() ?? string.Empty;
                 // A name that appears twice overwrites the same entry, and the later row wins.
-                if (remote.TryGetValue(id, ref value))
+                if (remote.TryGetValue(id, out value))
                 {
                     value.Content = RemoteString(i);
                 }
@@ -859,7 +851,7 @@ namespace SD3UserProgramEditor
             Changed = true;
             int index = 0;
             Section section = null;
-            if (!setupinf.TryGetSection("RemoteMap", ref section))
+            if (!setupinf.TryGetSection("RemoteMap", out section))
             {
                 section = new Section("RemoteMap");
                 setupinf.Sections.Add(section);
@@ -888,7 +880,7 @@ namespace SD3UserProgramEditor
                     // that is blank or not a number gives none.
                     inputs *= 8;
                     outputs *= 8;
-                    if (!section.TryGetValue(name + ".I", ref value))
+                    if (!section.TryGetValue(name + ".I", out value))
                     {
                         value = new Value(RemoteConnectionConfig.Rows[remote].Cells[0].Value.ToString() + ".I", string.Empty);
                     }
@@ -929,7 +921,7 @@ namespace SD3UserProgramEditor
                         index++;
                     }
 
-                    if (!section.TryGetValue(RemoteConnectionConfig.Rows[remote].Cells[0].Value.ToString() + ".O", ref value))
+                    if (!section.TryGetValue(RemoteConnectionConfig.Rows[remote].Cells[0].Value.ToString() + ".O", out value))
                     {
                         value = new Value(RemoteConnectionConfig.Rows[remote].Cells[0].Value.ToString() + ".O", string.Empty);
                     }

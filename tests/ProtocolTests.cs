@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BelneNo;
+using cip_rw;
+using ModbusComms;
+using S7Comms;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The drive protocols (018 Modbus, 025 S7 and SINAMICS, 004 EtherNet/IP) against the stand-in
+    /// drive on 127.0.0.1, over Knight.Win32's sockets.
+    /// </summary>
+    [Collection("drive")]
+    public class ProtocolTests
+    {
+        public ProtocolTests(DriveFixture drive) { Knight.Win32.PlatformSupportFunctions.Initialize(); }
+
+        static DriveVar Var(string address, Type type, params double[] values)
+        {
+            var v = new DriveVar { StartAddress = address, VarType = type };
+            foreach (var x in values)
+            {
+                var u = new Union_Generic();
+                if (type == typeof(float)) u.f = (float)x;
+                else if (type == typeof(double)) u.d = x;
+                else u.i64 = (long)x;
+                v.Buffer.Add(u);
+            }
+            return v;
+        }
+
+        /// <summary>Sets the values, reads them back into fresh buffers, and returns them as text.</summary>
+        static string[] SetThenGet(Protocol p, List<DriveVar> vars)
+        {
+            p.Set(vars);
+            Assert.Equal(Protocol.ErrorCode.SUCCESS, p.LastError);
+            var fresh = vars.Select(v => Var(v.StartAddress, v.VarType, new double[v.Buffer.Count])).ToList();
+            p.Get(fresh);
+            Assert.Equal(Protocol.ErrorCode.SUCCESS, p.LastError);
+            return fresh.SelectMany(v => v.ToStringArray()).ToArray();
+        }
+
+        static List<DriveVar> FourTypes(string s, string i, string f, string d) => new List<DriveVar>
+        {
+            Var(s, typeof(short), -1234),
+            Var(i, typeof(int), 123456, -7),
+            Var(f, typeof(float), 1.5),
+            Var(d, typeof(double), -2.25, 1e10),
+        };
+
+        static readonly string[] FourValues = { "-1234", "123456", "-7", "1.5", "-2.25", "10000000000" };
+
+        [Fact]
+        public void ModbusSetsAndGetsEachType()
+        {
+            var m = new ModbusProtocol();
+            m.Get(new List<DriveVar> { Var("100", typeof(short), 0) });
+            Assert.Equal(Protocol.ErrorCode.BADSOCK, m.LastError);
+
+            m.Connect("127.0.0.1", "502,1");
+            Assert.Equal(Protocol.ErrorCode.NONE, m.LastError);
+            Assert.Equal(FourValues, SetThenGet(m, FourTypes("100", "200", "300", "400")));
+            m.Disconnect();
+        }
+
+        [Fact]
+        public void S7AndSinamicsSetAndGetThroughDataBlocks()
+        {
+            var s7 = new S7Protocol();
+            s7.Connect("127.0.0.1", "102,258,256");
+            Assert.Equal(Protocol.ErrorCode.NoError, s7.LastError);
+            Assert.Equal(FourValues, SetThenGet(s7, FourTypes("DB5[10]", "DB5[20]", "DB5[40]", "DB5[60]")));
+
+            // DO3.10[0].2 is DB10 at byte 3 * 1024 + 2; each further element goes to the next block.
+            var sinamics = new SINAMICSProtocol();
+            sinamics.Connect("127.0.0.1", "102");
+            Assert.Equal(Protocol.ErrorCode.NoError, sinamics.LastError);
+            Assert.Equal(new[] { "0.25", "-8" }, SetThenGet(sinamics, new List<DriveVar> { Var("DO3.10[0].2", typeof(float), 0.25, -8) }));
+            var direct = new List<DriveVar> { Var("DB10[3074]", typeof(float), 0), Var("DB11[3074]", typeof(float), 0) };
+            s7.Get(direct);
+            Assert.Equal(new[] { "0.25", "-8" }, direct.SelectMany(v => v.ToStringArray()));
+            sinamics.Disconnect();
+            s7.Disconnect();
+        }
+
+        [Fact]
+        public void CipRegistersListsIdentityAndReadsAndWritesTags()
+        {
+            var c = new cip();
+            c.connect("127.0.0.1", "");
+            Assert.Null(c.ex);
+            Assert.Equal(cip.cip_class_no_errors, c.TxRegisterSession());
+            Assert.Equal(cip.cip_class_no_errors, c.ReceivePacket());
+            Assert.NotEqual(0u, c.session_handle);
+
+            Assert.Equal(cip.cip_class_no_errors, c.TxListIdentity());
+            Assert.Equal(cip.cip_class_no_errors, c.UReceivePacket());
+            Assert.Equal("Knight drive stand-in", c.id_list.items[0].name);
+            Assert.Equal(3, c.id_list.items[0].state);
+            Assert.Equal("Knight drive stand-in", c.ReadName());
+
+            var path = c.pathbuilder("Axis.Speed[2]");
+            c.WriteTag(path, cip.CipElementaryDataType.DInt, new Union_Generic { i32 = -5000 });
+            Assert.Equal(-5000, (int)(uint)c.ReadTag(path));
+            c.WriteTag(path, cip.CipElementaryDataType.LReal, new Union_Generic { d = 0.125 });
+            Assert.Equal(0.125, BitConverter.Int64BitsToDouble((long)c.ReadTag(path)));
+            Assert.Equal(0ul, c.ReadTag(c.pathbuilder("Unknown")));
+            c.disconnect();
+        }
+    }
+}
