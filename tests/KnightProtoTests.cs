@@ -21,20 +21,6 @@ namespace Tests
     {
         public KnightProtoTests(DriveFixture drive) { Knight.Win32.PlatformSupportFunctions.Initialize(); }
 
-        static DriveVar Var(string address, Type type, params double[] values)
-        {
-            var v = new DriveVar { StartAddress = address, VarType = type };
-            foreach (var x in values)
-            {
-                var u = new Union_Generic();
-                if (type == typeof(float)) u.f = (float)x;
-                else if (type == typeof(double)) u.d = x;
-                else u.i64 = (long)x;
-                v.Buffer.Add(u);
-            }
-            return v;
-        }
-
         /// <summary>
         /// Gets the protocol from the selector, connects, sets the values, reads them back into
         /// fresh buffers, disconnects; returns what was read as text.
@@ -46,7 +32,7 @@ namespace Tests
             Assert.Equal(Protocol.ErrorCode.SUCCESS, p.LastError);
             p.Set(vars.ToList());
             Assert.Equal(Protocol.ErrorCode.SUCCESS, p.LastError);
-            var fresh = vars.Select(v => Var(v.StartAddress, v.VarType, new double[v.Buffer.Count])).ToList();
+            var fresh = vars.Select(v => ProtocolTests.Var(v.StartAddress, v.VarType, new double[v.Buffer.Count])).ToList();
             p.Get(fresh);
             Assert.Equal(Protocol.ErrorCode.SUCCESS, p.LastError);
             p.Disconnect();
@@ -58,21 +44,21 @@ namespace Tests
         public void ProfinetSetsAndGetsRecords()
         {
             Assert.Equal(new[] { "-123456", "1.5", "-0.25" },
-                ConnectSetGet(Protocols.Profinet, "127.0.0.1", "34964", Var("100", typeof(int), -123456), Var("1,2,0x2F", typeof(float), 1.5, -0.25)));
+                ConnectSetGet(Protocols.Profinet, "127.0.0.1", "34964", ProtocolTests.Var("100", typeof(int), -123456), ProtocolTests.Var("1,2,0x2F", typeof(float), 1.5, -0.25)));
         }
 
         [Fact]
         public void U5KSetsAndGetsParameters()
         {
             Assert.Equal(new[] { "-1234", "2.75", "1E+20" },
-                ConnectSetGet(Protocols.U5K, "127.0.0.1", "4001,1", Var("200", typeof(short), -1234), Var("210", typeof(double), 2.75, 1e20)));
+                ConnectSetGet(Protocols.U5K, "127.0.0.1", "4001,1", ProtocolTests.Var("200", typeof(short), -1234), ProtocolTests.Var("210", typeof(double), 2.75, 1e20)));
         }
 
         [Fact]
         public void EtherNetIPSetsAndGetsTags()
         {
             Assert.Equal(new[] { "-7", "0.5", "-3", "1024" },
-                ConnectSetGet(Protocols.EtherNetIP_AB, "127.0.0.1", "1,0", Var("Speed", typeof(sbyte), -7), Var("Gains", typeof(float), 0.5, -3, 1024)));
+                ConnectSetGet(Protocols.EtherNetIP_AB, "127.0.0.1", "1,0", ProtocolTests.Var("Speed", typeof(sbyte), -7), ProtocolTests.Var("Gains", typeof(float), 0.5, -3, 1024)));
         }
 
         [Theory]

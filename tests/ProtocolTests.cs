@@ -18,7 +18,7 @@ namespace Tests
     {
         public ProtocolTests(DriveFixture drive) { Knight.Win32.PlatformSupportFunctions.Initialize(); }
 
-        static DriveVar Var(string address, Type type, params double[] values)
+        internal static DriveVar Var(string address, Type type, params double[] values)
         {
             var v = new DriveVar { StartAddress = address, VarType = type };
             foreach (var x in values)

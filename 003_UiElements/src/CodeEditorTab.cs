@@ -279,6 +279,19 @@ namespace UiElements
         }
 
         /// <summary>
+        /// The timer is not owned by a container, so it is stopped here; a tick after the tab is
+        /// gone would colour a box that no longer exists.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                ColorizeTimer.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
         /// Forces a recolour with the current Theme after the usual 100 ms delay.
         /// </summary>
         public void RefreshTheme()

@@ -1112,11 +1112,10 @@ namespace BelteRel
             WorkspaceNode NewDuplicateDeviceNode = ProjectManager.FileManager.CreateDeviceWorkspaceNodeFromXML(ProjectManager.FileManager.GenerateDeviceXMLFromWorkspaceNode(DeviceToDuplicateNode),
                 ProjectManager.FileManager.CurrentKSPVersion, "Copy");
             WorkspaceNodes.Add(NewDuplicateDeviceNode);
-            // The tree has to be redrawn before the form opens, because
-            // NewDuplicateDeviceNode.TreeNodeRef is only set while the tree is drawn. RedrawTree
-            // queues that draw with BeginInvoke.
+            // RedrawTree only queues the draw (BeginInvoke), so the new node has no tree node yet:
+            // the form is opened from the node itself.
             RedrawTree();
-            OpenKnightForm(GetWorkspaceNodeFromTreeNode(NewDuplicateDeviceNode.TreeNodeRef), false);
+            OpenKnightForm(NewDuplicateDeviceNode, false);
         }
 
         /// <summary>

@@ -238,6 +238,7 @@ namespace BelteRel
             this.Name = "frmCustomPageDisplay";
             this.Activated += new EventHandler(this.frmCustomPageDisplay_Activated);
             this.FormClosing += new FormClosingEventHandler(this.frmCustomPageDisplay_FormClosing);
+            this.Disposed += (s, e) => PageTimer.Dispose();
             ((System.ComponentModel.ISupportInitialize)(this.picbxPage)).EndInit();
             this.ResumeLayout(false);
         }

@@ -177,6 +177,7 @@ namespace BelteRel
             this.Controls.Add(pnlTop);
             this.Name = "frmDataTrace";
             this.FormClosing += new FormClosingEventHandler(this.frmDataTrace_FormClosing);
+            this.Disposed += (s, e) => SampleTimer.Dispose();
             this.ResumeLayout(false);
         }
     }

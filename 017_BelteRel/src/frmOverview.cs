@@ -50,6 +50,8 @@ namespace BelteRel
         }
         public void PopulateInfoTable()
         {
+            // Mono's Rows.Add raises CellValueChanged, whose handler rebuilds the table: not while building
+            this.dgvInfo.CellValueChanged -= this.dgvInfo_CellValueChanged;
             this.dgvInfo.ColumnCount = 2;
             this.dgvInfo.Columns[0].ReadOnly = true;
             this.dgvInfo.Columns[0].DefaultCellStyle.BackColor = Color.LightGray;
@@ -68,6 +70,7 @@ namespace BelteRel
             // Clears the current cell so a rebuilt table does not open an editor on entry
             // (EditMode is EditOnEnter).
             this.dgvInfo.CurrentCell = null;
+            this.dgvInfo.CellValueChanged += this.dgvInfo_CellValueChanged;
         }
 
         private void dgvInfo_CellValueChanged(object sender, DataGridViewCellEventArgs e)
@@ -105,6 +108,7 @@ namespace BelteRel
         List<string> NetworkConnectionComboBoxRowNames = new List<string>();
         private void PopulateNetworkTable()
         {
+            this.dgvNetCon.CellValueChanged -= this.dgvNetCon_CellValueChanged;
             this.dgvNetCon.ColumnCount = 2;
             this.dgvNetCon.Columns[0].ReadOnly = true;
             this.dgvNetCon.Columns[0].DefaultCellStyle.BackColor = Color.LightGray;
@@ -145,6 +149,7 @@ namespace BelteRel
             this.dgvNetCon.Rows[2].Cells[1].Style.BackColor = this.dgvNetCon.Rows[2].Cells[1].ReadOnly ? Color.LightGray : Color.White;
 
             this.dgvNetCon.CurrentCell = null;
+            this.dgvNetCon.CellValueChanged += this.dgvNetCon_CellValueChanged;
         }
 
         private void dgvNetCon_CurrentCellDirtyStateChanged(object sender, EventArgs e)

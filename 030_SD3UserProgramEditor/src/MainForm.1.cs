@@ -313,8 +313,8 @@ namespace SD3UserProgramEditor
             new VarInfo("Enabled", "bool", "Servo is enabled"),
             new VarInfo("Faulted", "bool", "Servo has a fault"),
             new VarInfo("Warning", "bool", "Servo has a warning"),
-            new VarInfo("InFloat", "bool", "Servo is floating the load"),
-            new VarInfo("InLift", "bool", "Servo is lifting"),
+            new VarInfo("InFloatMode", "bool", "Servo is floating the load"),
+            new VarInfo("InLiftMode", "bool", "Servo is lifting"),
             new VarInfo("AtUpperLimit", "bool", "At the upper travel limit"),
             new VarInfo("AtLowerLimit", "bool", "At the lower travel limit"),
             new VarInfo("InSlowZone", "bool", "Inside the slow zone"),
@@ -547,7 +547,6 @@ namespace SD3UserProgramEditor
                 LoadMessageFile("UserFaults", UserFaultTable, MessageCount, 0);
                 LoadMessageFile("UserWarnings", UserWarningTable, MessageCount, MessageCount);
                 LoadMessageFile("UserMessages", UserMessageTable, MessageCount, 2 * MessageCount);
-                UpdateVarMenu();
                 ShowInvalidDataMessage = true;
             }
             finally
@@ -722,6 +721,7 @@ namespace SD3UserProgramEditor
             {
                 options[i].Value.Checked = states[i];
             }
+            UpdateVarMenu();
         }
 
         /// <summary>

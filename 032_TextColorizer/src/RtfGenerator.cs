@@ -89,7 +89,8 @@ namespace TextColorizer
                     }
                 }
             }
-            output.AppendLine("\\par");
+            // No closing \par: the box keeps it as one more line break, so each colouring would
+            // add an empty line at the end of the code.
             output.Append("}");
 
             return output.ToString();

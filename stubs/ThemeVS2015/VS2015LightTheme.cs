@@ -192,6 +192,20 @@ namespace WeifenLuo.WinFormsUI.Docking
                 return StripHeight;
             }
 
+            // The strip covers the whole panel and DockPanel clips it to the edges with a Region,
+            // which Mono does not apply to child windows: kept behind the dock windows instead.
+            protected override void OnParentChanged(EventArgs e)
+            {
+                base.OnParentChanged(e);
+                if (Parent != null) Parent.Layout += (s, a) => SendBehindDockWindows();
+            }
+
+            private void SendBehindDockWindows()
+            {
+                if (Parent != null && Parent.Controls.GetChildIndex(this) != Parent.Controls.Count - 1)
+                    Parent.Controls.SetChildIndex(this, Parent.Controls.Count - 1);
+            }
+
             private static bool Vertical(DockState State)
             {
                 return State == DockState.DockLeftAutoHide || State == DockState.DockRightAutoHide;

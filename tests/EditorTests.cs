@@ -1,0 +1,433 @@
+// Parsing is referenced under an alias: its namespace would hide ftp.Parsing in FtpTests.
+extern alias parsing;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using inf;
+using parsing::Parsing;
+using SD3UserProgramEditor;
+using TextColorizer;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The user program editor (030, SD3Setup_V4) in this process, and its launcher (029) as a
+    /// program, with APPDATA and PROGRAMFILES in fresh folders.
+    /// </summary>
+    public class EditorTests
+    {
+        const char D = '\x7F';
+
+        /// <summary>Fresh APPDATA and PROGRAMFILES; with a compiler the editor is in developer mode.</summary>
+        static string NewMachine(bool compiler)
+        {
+            string root = Repo.NewFolder();
+            Directory.CreateDirectory(Path.Combine(root, "appdata"));
+            Directory.CreateDirectory(Path.Combine(root, "pf", "Knight", "Compiler"));
+            if (compiler) File.WriteAllText(Path.Combine(root, "pf", "Knight", "Compiler", "make.exe"), "");
+            Environment.SetEnvironmentVariable("APPDATA", Path.Combine(root, "appdata"));
+            Environment.SetEnvironmentVariable("PROGRAMFILES", Path.Combine(root, "pf"));
+            return root;
+        }
+
+        /// <summary>The editor's own default project, with one motion "Clamp" added.</summary>
+        static string NewProjectFile(string folder)
+        {
+            string text;
+            using (var r = new StreamReader(typeof(MainForm).Assembly.GetManifestResourceStream("SD3UserProgramEditor.UserProgram_V4.prj")))
+                text = r.ReadToEnd();
+            string motion = string.Join(D.ToString(), new[] { "Work/Home/AtWorkPos/AtHomePos", "1", "0", "0", "0", "ClampAtWorkPosPxs", "0", "5000", "0", "0", "0", "0", "0", "ClampAtHomePosPxs", "0", "5000", "0", "0", "0", "0", "0", "0", "0", "0" });
+            string path = Path.Combine(folder, "line.prj");
+            File.WriteAllText(path, text.Replace("[Motions]\r\n", "[Motions]\r\nClamp=" + motion + "\r\n"));
+            return path;
+        }
+
+        static MainForm Start(params string[] args)
+        {
+            var f = new MainForm(args);
+            f.Show();
+            Application.DoEvents();
+            return f;
+        }
+
+        static T Get<T>(object o, string name) =>
+            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+
+        static void Set(object o, string name, object value) =>
+            o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
+
+        static object Call(object o, string name, params object[] args) =>
+            o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+
+        static void Click(MainForm f, string handler) => Call(f, handler, f, EventArgs.Empty);
+
+        static void Close(MainForm f)
+        {
+            Set(f, "Changed", false);
+            f.Dispose();
+        }
+
+        static IEnumerable<Control> Flatten(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Flatten));
+
+        /// <summary>Runs act on the next modal form that matches.</summary>
+        static void OnModal(Func<Form, bool> match, Action<Form> act)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && match(x));
+                if (f != null) { timer.Stop(); timer.Dispose(); act(f); }
+            };
+            timer.Start();
+        }
+
+        /// <summary>Types a path into the next open/save file dialog and confirms it.</summary>
+        static void AnswerFile(string path) =>
+            OnModal(f => Flatten(f).OfType<Button>().Any(b => b.Text == "Save" || b.Text == "Open"), f =>
+            {
+                Flatten(f).OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox)).Text = path;
+                Flatten(f).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+            });
+
+        static void Focus(MainForm f, string tab, Control c)
+        {
+            f.Activate();
+            Get<TabControl>(f, "MainTabContainer").SelectedTab = Get<TabPage>(f, tab);
+            Application.DoEvents();
+            c.Focus();
+            Application.DoEvents();
+        }
+
+        /// <summary>A new row typed into a grid with the focus: the other cells, then the name.</summary>
+        static void TypeRow(MainForm f, string tab, string grid, string name, params string[] cells)
+        {
+            var g = Get<DataGridView>(f, grid);
+            Focus(f, tab, g);
+            int row = g.Rows.Add();
+            for (int i = 0; i < cells.Length; i++) g.Rows[row].Cells[i + 1].Value = cells[i];
+            g.Rows[row].Cells[0].Value = name;
+        }
+
+        static Inf LoadInf(string path)
+        {
+            var inf = new Inf();
+            using (var r = new StreamReader(path)) inf.LoadInf(r);
+            return inf;
+        }
+
+        static string Value(Inf inf, string section, string key) => inf.Sections[section]?.Items[key]?.Content;
+
+        [Fact]
+        public void LauncherStartsTheEditorOfTheProjectVersion()
+        {
+            string root = NewMachine(true);
+            string brightmoor = Path.Combine(root, "pf", "Brightmoor");
+            Directory.CreateDirectory(brightmoor);
+            foreach (string file in Directory.GetFiles(Repo.Bin, "*.dll").Concat(new[] { Path.Combine(Repo.Bin, "SD3Setup_V4.exe") }))
+                File.Copy(file, Path.Combine(brightmoor, Path.GetFileName(file)));
+            string prj = Path.Combine(root, "my project.prj");
+            File.WriteAllText(prj, File.ReadAllText(NewProjectFile(root)).Replace("ver=4.0.0.0", "ver=4.2.0.1"));
+
+            Assert.Equal("SD3Setup_V4.exe " + prj, RunLauncher(root, "\"" + prj + "\"").Trim());
+            // No project file: default.prj in the current folder is missing, version 4 is used.
+            Assert.Equal("SD3Setup_V4.exe", RunLauncher(root, "").Trim());
+        }
+
+        /// <summary>Runs the launcher; returns the command line of the editor it starts, then ends it.</summary>
+        static string RunLauncher(string root, string args)
+        {
+            var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(Repo.Bin, "sd3setup_launcher.exe") + "\" " + args)
+            { WorkingDirectory = root, UseShellExecute = false };
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            // The launcher names the editor "...pf\Brightmoor\SD3Setup_V4.exe": Mono finds the file
+            // but looks for its libraries beside the part before the last '/', so they are named here.
+            psi.EnvironmentVariables["MONO_PATH"] = Path.Combine(root, "pf", "Brightmoor");
+            using (var launcher = Process.Start(psi))
+            {
+                for (int i = 0; i < 300; i++)
+                {
+                    foreach (string dir in Directory.GetDirectories("/proc"))
+                    {
+                        string cmdline;
+                        try { cmdline = File.ReadAllText(Path.Combine(dir, "cmdline")).Replace('\0', ' '); } catch (Exception) { continue; }
+                        if (cmdline.Contains(root) && cmdline.Contains("SD3Setup_V4.exe"))
+                        {
+                            using (var editor = Process.GetProcessById(int.Parse(Path.GetFileName(dir)))) editor.Kill();
+                            Assert.True(launcher.WaitForExit(30000));
+                            return cmdline.Substring(cmdline.IndexOf("SD3Setup_V4.exe"));
+                        }
+                    }
+                    Thread.Sleep(100);
+                }
+                launcher.Kill();
+                throw new Exception("the launcher started no editor");
+            }
+        }
+
+        [Fact]
+        public void EditorStartsWithAndWithoutProjectAndInUserMode()
+        {
+            string root = NewMachine(true);
+            string prj = NewProjectFile(root);
+            File.WriteAllText(prj, File.ReadAllText(prj).Replace("name=SD3 Drive", "name=Press 4"));
+
+            var f = Start(prj);
+            Assert.Equal("Press 4", Get<TextBox>(f, "DriveNameBox").Text);
+            Assert.Equal("Clamp", Get<ComboBox>(f, "MotionSelector").Text);
+            Assert.False(Get<bool>(f, "UserMode"));
+            Close(f);
+
+            f = Start();
+            Assert.True(Get<bool>(f, "NewProject"));
+            Assert.Equal("SD3 Drive", Get<TextBox>(f, "DriveNameBox").Text);
+            Assert.True(File.Exists(Path.Combine(root, "appdata", "Knight", "SD3Setup_V4.xml")));
+            Assert.Equal(14, Get<TabControl>(f, "MainTabContainer").TabPages.Count);
+            Close(f);
+
+            NewMachine(false);
+            f = Start(prj);
+            Assert.True(Get<bool>(f, "UserMode"));
+            Assert.Equal("Press 4", Get<TextBox>(f, "DriveNameBox").Text);
+            Assert.False(Get<ToolStripMenuItem>(f, "NewProjectMenuItem").Enabled);
+            Assert.True(Get<DataGridView>(f, "ProjectVariables").ReadOnly);
+            Close(f);
+        }
+
+        [Fact]
+        public void EditsOfEveryTabAreSavedAndReopened()
+        {
+            string root = NewMachine(true);
+            string prj = NewProjectFile(root);
+            var f = Start(prj);
+
+            TypeRow(f, "ProjectVarListEditorTab", "ProjectVariables", "Lamp1", "bool", "stack lamp");
+            TypeRow(f, "RetainVarListEditorTab", "RetainVarEditor", "Speed1", "line speed");
+            TypeRow(f, "LogicalAssignmentEditorTab", "LogicalAssignmentEditor", "Ready", "AutoMode && Lamp1");
+
+            var remote = Get<DataGridView>(f, "RemoteConnectionConfig");
+            remote.Rows.Add("", true, "127.0.0.9", "502", "Modbus/TCP", "0", "1", "100", "1");
+            remote.Rows[0].Cells[0].Value = "Rack1";
+            Get<DataGridView>(f, "RemoteIoMap").Rows[1].Cells[2].Value = "Lamp1";
+            var local = Get<DataGridView>(f, "LocalIoMap");
+            local.Rows[5].Cells[1].Value = "Out";
+            local.Rows[5].Cells[2].Value = "Lamp1";
+
+            Get<DataGridView>(f, "MotionEditor").Rows[3].Cells[1].Value = "AutoMode";
+            var seq = Get<DataGridView>(f, "SequenceEditor");
+            // As typed into the grid: the name first (which refills the grid), then the other cells.
+            Focus(f, "SequenceEditorTab", seq);
+            seq.Rows.Add("Step1");
+            seq.CurrentCell = seq.Rows[0].Cells[1];
+            object[] step = { true, "12", "4000", "AutoMode", "Lamp1" };
+            for (int i = 0; i < step.Length; i++) seq.Rows[0].Cells[i + 1].Value = step[i];
+            Get<TextBox>(f, "SequenceCycleTimeBox").Text = "50";
+
+            Get<UiElements.CodeEditorTab>(f, "OtherCodeEditor").Code = "Lamp1 = AutoMode;\n";
+            Get<DataGridView>(f, "UserFaultTable").Rows[2].Cells[1].Value = "Door open";
+            Get<DataGridView>(f, "UserWarningTable").Rows[0].Cells[1].Value = "Low air";
+            Get<DataGridView>(f, "UserMessageTable").Rows[1].Cells[1].Value = "Cycle done";
+
+            // The boxes last: a grid rename refills every tab from the project, and the boxes
+            // write themselves back only while they have the focus (or at save).
+            Get<TextBox>(f, "DriveNameBox").Text = "Line 7";
+            Get<TextBox>(f, "IpAddressBox").Text = "127.0.0.7";
+            Get<TextBox>(f, "UserRevMajorBox").Text = "3";
+            Get<CheckBox>(f, "EnableNotchFilter").Checked = true;
+
+            Click(f, "SaveProjectMenuItem_Click");
+            Assert.False(Get<bool>(f, "Changed"));
+            Close(f);
+
+            var inf = LoadInf(prj);
+            Assert.Equal("4.3.0.0", Value(inf, "DriveInfo", "ver"));
+            Assert.Equal("True", Value(inf, "Options", "NotchFilter"));
+            Assert.Equal("bool" + D + "stack lamp", Value(inf, "Vars", "Lamp1"));
+            Assert.Equal("Out" + D + "Lamp1", Value(inf, "Local", "5"));
+            Assert.Equal("True" + D + "12" + D + "4000" + D + "Lamp1" + D + "AutoMode", Value(inf, "Sequence", "Step1"));
+
+            f = Start(prj);
+            Assert.Equal("Line 7", Get<TextBox>(f, "DriveNameBox").Text);
+            Assert.Equal("127.0.0.7", Get<TextBox>(f, "IpAddressBox").Text);
+            Assert.Equal("3", Get<TextBox>(f, "UserRevMajorBox").Text);
+            Assert.True(Get<CheckBox>(f, "EnableNotchFilter").Checked);
+            Assert.Equal(new object[] { "Lamp1", "bool", "stack lamp" }, Get<DataGridView>(f, "ProjectVariables").Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+            Assert.Equal("line speed", Get<DataGridView>(f, "RetainVarEditor").Rows[0].Cells[1].Value);
+            Assert.Equal("AutoMode && Lamp1", Get<DataGridView>(f, "LogicalAssignmentEditor").Rows[0].Cells[1].Value);
+            Assert.Equal("127.0.0.9", Get<DataGridView>(f, "RemoteConnectionConfig").Rows[0].Cells[2].Value);
+            var map = Get<DataGridView>(f, "RemoteIoMap");
+            Assert.Equal(16, map.Rows.Count);
+            Assert.Equal("Lamp1", map.Rows[1].Cells[2].Value);
+            Assert.Equal("Lamp1", Get<DataGridView>(f, "LocalIoMap").Rows[5].Cells[2].Value);
+            Assert.Equal("AutoMode", Get<DataGridView>(f, "MotionEditor").Rows[3].Cells[1].Value);
+            Assert.Equal("Lamp1", Get<DataGridView>(f, "SequenceEditor").Rows[0].Cells[5].Value);
+            Assert.Equal("50", Get<TextBox>(f, "SequenceCycleTimeBox").Text);
+            Assert.Equal("Lamp1 = AutoMode;\n", Get<UiElements.CodeEditorTab>(f, "OtherCodeEditor").Code);
+            Assert.Equal("Door open", Get<DataGridView>(f, "UserFaultTable").Rows[2].Cells[1].Value);
+            Assert.Equal("1280", Get<DataGridView>(f, "UserWarningTable").Rows[0].Cells[0].Value);
+            Assert.Equal("Low air", Get<DataGridView>(f, "UserWarningTable").Rows[0].Cells[1].Value);
+            Assert.Equal("Cycle done", Get<DataGridView>(f, "UserMessageTable").Rows[1].Cells[1].Value);
+            Close(f);
+        }
+
+        [Fact]
+        public void NewOpenSaveAsAndExitWithSavePrompt()
+        {
+            string root = NewMachine(true);
+            string prj = NewProjectFile(root);
+            var f = Start(prj);
+            var name = Get<TextBox>(f, "DriveNameBox");
+
+            name.Text = "Changed";
+            Repo.Answer("No");
+            Click(f, "NewProjectMenuItem_Click");
+            Assert.True(Get<bool>(f, "NewProject"));
+            Assert.Equal("SD3 Drive", name.Text);
+            Assert.Empty(Get<ComboBox>(f, "MotionSelector").Items);
+
+            string copy = Path.Combine(root, "copy.prj");
+            AnswerFile(copy);
+            Click(f, "SaveProjectAsMenuItem_Click");
+            Assert.Equal(copy, Get<string>(f, "ProjectLocation"));
+            Assert.Equal("SD3 Drive", Value(LoadInf(copy), "DriveInfo", "name"));
+
+            AnswerFile(prj);
+            Click(f, "OpenProjectMenuItem_Click");
+            Assert.Equal("Clamp", Get<ComboBox>(f, "MotionSelector").Text);
+            Assert.Equal("SD3 Drive", name.Text);
+
+            name.Text = "Saved on exit";
+            Repo.Answer("Yes");
+            Click(f, "ProgramExitMenuItem_Click");
+            Assert.True(f.IsDisposed);
+            Assert.Equal("Saved on exit", Value(LoadInf(prj), "DriveInfo", "name"));
+            Assert.Equal("SD3 Drive", Value(LoadInf(copy), "DriveInfo", "name"));
+        }
+
+        [Fact]
+        public void MotionsRenameFindPreferencesHelpAndInsertMenus()
+        {
+            string root = NewMachine(true);
+            string prj = NewProjectFile(root);
+            var f = Start(prj);
+            var selector = Get<ComboBox>(f, "MotionSelector");
+            var code = Get<UiElements.CodeEditorTab>(f, "OtherCodeEditor");
+
+            OnModal(m => m is NewMotionDialog, m =>
+            {
+                Get<TextBox>(m, "MotionNameBox").Text = "Gate";
+                Flatten(m).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            });
+            Click(f, "AddNewMotionButton_Click");
+            var inf = Get<Inf>(f, "setupinf");
+            Assert.StartsWith("Work/Home/AtWorkPos/AtHomePos" + D, Value(inf, "Motions", "Gate"));
+            Assert.NotNull(inf.Sections["Vars"].Items["GateHomePB"]);
+            Assert.NotNull(inf.Sections["RetainVars"].Items["Gate_WorkMotionTime"]);
+
+            selector.SelectedItem = "Gate";
+            Click(f, "CopyMotionButton_Click");
+            Assert.NotNull(inf.Sections["Motions"].Items["Gate_Copy"]);
+            selector.SelectedItem = "Gate_Copy";
+            Click(f, "DeleteMotionButton_Click");
+            Assert.Null(inf.Sections["Motions"].Items["Gate_Copy"]);
+            Assert.Equal(new object[] { "Clamp", "Gate" }, selector.Items.Cast<object>());
+
+            code.Code = "GateHomePB = 1;\n";
+            OnModal(m => m is UiElements.FindReplace, m =>
+            {
+                ((UiElements.FindReplace)m).OldName = "GateHomePB";
+                ((UiElements.FindReplace)m).NewName = "GateOpenPB";
+                Flatten(m).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            });
+            Click(f, "ReplaceVariableNameMenuItem_Click");
+            Assert.Equal("GateOpenPB = 1;\n", code.Code);
+            Assert.NotNull(inf.Sections["Vars"].Items["GateOpenPB"]);
+            Assert.Contains("GateOpenPB", Value(inf, "Motions", "Gate"));
+
+            var tabs = Get<TabControl>(f, "MainTabContainer");
+            OnModal(m => m is UiElements.SearchBox, m =>
+            {
+                ((UiElements.SearchBox)m).SearchTerm = "gateopenpb";
+                Flatten(m).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            });
+            Click(f, "FindMenuItem_Click");
+            Assert.Equal("ProjectVarListEditorTab", tabs.SelectedTab.Name);
+            Click(f, "FindNextMenuItem_Click");
+            Assert.Equal("OtherCodeEditor", tabs.SelectedTab.Name);
+
+            OnModal(m => m is UiElements.PreferenceChangeDialog, m =>
+            {
+                ((UiElements.PreferenceChangeDialog)m).Preferences.Theme.EditorBackColor = Color.Black;
+                m.Close();
+            });
+            Click(f, "PreferencesMenuItem_Click");
+            Assert.Equal(Color.Black.ToArgb(), code.Theme.EditorBackColor.ToArgb());
+            Assert.Contains("name=\"BackColor\" value=\"0, 0, 0\"", File.ReadAllText(Path.Combine(root, "appdata", "EditorPreferences.xml")));
+
+            string manuals = Path.Combine(root, "pf", "Knight", "Manuals", "SD3Setup_V4");
+            Directory.CreateDirectory(manuals);
+            File.WriteAllText(Path.Combine(manuals, "index.htm"), "<html><head><title>SD3 Help</title></head><body><h1>Motions</h1><p>Add a motion.</p></body></html>");
+            Click(f, "ViewHelp_Click");
+            var help = Get<UiElements.HtmlDisplay>(f, "hs");
+            Assert.Equal("SD3 Help", help.Text);
+            Assert.Contains("Add a motion.", Flatten(help).OfType<RichTextBox>().First().Text);
+            help.Dispose();
+
+            code.Code = string.Empty;
+            Click(f, "TonMacroMenuItem_Click");
+            Get<ToolStripMenuItem>(f, "ProjectVarInsertMenuItem").DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "GateOpenPB").PerformClick();
+            Get<ToolStripMenuItem>(f, "ServoVarInsertMenuItem").DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Servo.Load").PerformClick();
+            Assert.Equal("TON(in, pre, dn);GateOpenPBServo.Load", code.Code);
+            Close(f);
+        }
+
+        [Fact]
+        public void InfReadsSectionsAndWritesThemBack()
+        {
+            var inf = new Inf();
+            inf.LoadInf(new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes("ignored=1\n[A]\nx=1=2\n\nno equals\n[B]\n y = z \n"))));
+            Assert.Equal(new[] { "A", "B" }, inf.Sections.Select(s => s.Name));
+            Assert.Equal("1=2", inf.Sections["A"].Items["x"].Content);
+            Assert.Equal(" z ", inf.Sections["B"].Items[" y "].Content);
+            Inf.Section missing;
+            Assert.False(inf.TryGetSection("C", out missing));
+
+            var text = new MemoryStream();
+            using (var w = new StreamWriter(text)) inf.SaveInf(w);
+            Assert.Equal("[A]\r\nx=1=2\r\n\r\n[B]\r\n y = z \r\n\r\n", Encoding.UTF8.GetString(text.ToArray()));
+        }
+
+        [Fact]
+        public void TextParsingReplacesWholeNamesAndRoundTripsBools()
+        {
+            Assert.Equal("b+ab+Clamp.Work+(b)", TextParsing.ReplaceItemInString("a+ab+Clamp.Work+(a)", "a", "b"));
+            Assert.Equal("Gate.Work.Clr && Clamp", TextParsing.ReplaceItemInString("Clamp.Work.Clr && Clamp", "Clamp.Work.Clr", "Gate.Work.Clr"));
+            Assert.Equal("x", TextParsing.ReplaceItemInString("x", "", "y"));
+            Assert.True(TextParsing.IsDelim(" ") && TextParsing.IsDelim("(") && !TextParsing.IsDelim(".") && !TextParsing.IsDelim("_"));
+            Assert.True(TextParsing.IsWhiteSpace("") && TextParsing.IsWhiteSpace("\tx") && !TextParsing.IsWhiteSpace("x "));
+            Assert.True(CParsing.VarNameIsValid("Clamp_Work.Pxs", true));
+            Assert.False(CParsing.VarNameIsValid("int", true));
+            Assert.Equal("False", TextParsing.B2S(TextParsing.S2B(TextParsing.B2S(false))));
+            Assert.Equal("True", TextParsing.B2S(TextParsing.S2B("true")));
+            Assert.False(TextParsing.S2B("yes"));
+        }
+
+        [Fact]
+        public void ColouringFindsKeywordsCommentsLiteralsAndMacros()
+        {
+            CParsing.SpecialSymbols.Add("TON");
+            var loc = new CCodeColorizer().GetTokenPositions("int x = TON(a, \"s\"); // end\n");
+            Assert.Equal(new[] { Tuple.Create(0, 3) }, loc.Keywords.Select(t => Tuple.Create(t.Start, t.Length)));
+            Assert.Equal(new[] { Tuple.Create(8, 3) }, loc.Macros.Select(t => Tuple.Create(t.Start, t.Length)));
+            Assert.Equal(new[] { Tuple.Create(15, 3) }, loc.Literals.Select(t => Tuple.Create(t.Start, t.Length)));
+            Assert.Equal(new[] { Tuple.Create(21, 7) }, loc.Comments.Select(t => Tuple.Create(t.Start, t.Length)));
+        }
+    }
+}
