@@ -140,10 +140,24 @@ namespace BelteRel
 
 
             string IpAddressRowName = "IP Address";
+            switch(this.Device.Protocol)
+            {
+                case Protocols.U5K:
+                    IpAddressRowName = "COM Port";
+                    break;
+            }
+            // For a serial U5K drive this row holds the COM port, but the value is still stored in IPAddress.
             this.dgvNetCon.Rows.Add(new string[] { IpAddressRowName, this.Device.IPAddress });
             this.dgvNetCon.Rows[1].Cells[1].ReadOnly = (this.Device.ConnectionStatus == DeviceConnectionState.Connected) || (this.Device.ConnectionStatus == DeviceConnectionState.Connecting);  //ip address change disallowed if connected to device
             this.dgvNetCon.Rows[1].Cells[1].Style.BackColor = this.dgvNetCon.Rows[1].Cells[1].ReadOnly ? Color.LightGray : Color.White;
             string portRowName = "Port";
+            switch(this.Device.Protocol)
+            {
+                case Protocols.U5K:
+                    portRowName = "Node Number";
+                    break;
+            }
+            // Port also holds the U5K node number.
             this.dgvNetCon.Rows.Add(new string[] { portRowName, this.Device.Port });
             this.dgvNetCon.Rows[2].Cells[1].ReadOnly = (this.Device.ConnectionStatus == DeviceConnectionState.Connected) || (this.Device.ConnectionStatus == DeviceConnectionState.Connecting);  //port change disallowed if connected to device
             this.dgvNetCon.Rows[2].Cells[1].Style.BackColor = this.dgvNetCon.Rows[2].Cells[1].ReadOnly ? Color.LightGray : Color.White;
