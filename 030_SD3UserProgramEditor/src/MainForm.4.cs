@@ -694,7 +694,7 @@ namespace SD3UserProgramEditor
                     {
                         FileInfo fi = new FileInfo(ProjectLocation);
                         // Each command gets 30 seconds to complete
-                        Command[] Commands = new Command[] { new Command("ping", new string[] { ip.IPAddress }, fi.DirectoryName, 30000), new Command(Environment.ExpandEnvironmentVariables(@"""%PROGRAMFILES%\Knight\libknight_update.exe"""), new string[] { ip.IPAddress }, fi.DirectoryName, 30000), new Command(Environment.ExpandEnvironmentVariables(@"""%PROGRAMFILES%\Knight\obvotor.exe"""), new string[] { ip.IPAddress, "23", "user" }, fi.DirectoryName, 30000), new Command(Environment.ExpandEnvironmentVariables(@"""%PROGRAMFILES%\Knight\obvotor.exe"""), new string[] { ip.IPAddress, "23", "drive" }, fi.DirectoryName, 30000) };
+                        Command[] Commands = new Command[] { new Command("ping", new string[] { ip.IPAddress }, fi.DirectoryName, 30000), new Command(Environment.ExpandEnvironmentVariables(@"%PROGRAMFILES%\Knight\libknight_update.exe"), new string[] { ip.IPAddress }, fi.DirectoryName, 30000), new Command(Environment.ExpandEnvironmentVariables(@"%PROGRAMFILES%\Knight\obvotor.exe"), new string[] { ip.IPAddress, "23", "user" }, fi.DirectoryName, 30000), new Command(Environment.ExpandEnvironmentVariables(@"%PROGRAMFILES%\Knight\obvotor.exe"), new string[] { ip.IPAddress, "23", "drive" }, fi.DirectoryName, 30000) };
                         CommandRunOutput cro = new CommandRunOutput(Commands);
                         cro.ShowDialog();
                     }

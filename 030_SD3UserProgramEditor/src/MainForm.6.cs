@@ -90,13 +90,13 @@ namespace SD3UserProgramEditor
 												}
 												if (n2.Count > 0)
 												{
-													// Resetting i to 0 restarts the scan of o's children
-													// after removals and appends, so later children are
-													// still visited. Clones appended here carry the
+													// Resetting i to -1 restarts the scan of o's children
+													// at 0 after removals and appends, so later children
+													// are still visited. Clones appended here carry the
 													// names OnBoardIo and AddOnIo, so on the rescan they
 													// are not in the removal list and are renamed, not
 													// removed again.
-													i = 0;
+													i = -1;
 													foreach (XmlNode n5 in n2)
 														o.RemoveChild(n5);
 													n2.Clear();

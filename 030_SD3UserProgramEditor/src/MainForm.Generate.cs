@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
 using inf;
@@ -18,23 +18,24 @@ namespace SD3UserProgramEditor
     {
         #region Import/Export
 
-        private static readonly string[] AllConfigSections = new string[] { "Local", "Remote", "RemoteMap", "Motions" };
+        /// <summary>
+        /// The sections Import/Export All carries: the I/O, the motions and the retain vars (the
+        /// Retain Vars export is read back through Import All).
+        /// </summary>
+        private static readonly string[] AllConfigSections = new string[] { "Local", "Remote", "RemoteMap", "Motions", "RetainVars" };
 
         /// <summary>
         /// Writes copies of the named sections of the project to an inf file.
         /// </summary>
         private void ExportSections(string filename, params string[] names)
         {
+            CommitAllDgvChanges();
+            SyncRetainVars();
             Inf export = new Inf();
             foreach (string name in names)
             {
                 Inf.Section s;
-                if (setupinf.TryGetSection(name, out s))
-                {
-                    Inf.Section copy = new Inf.Section(name);
-                    foreach (Inf.Value v in s.Items) copy.Items.Add(new Inf.Value(v.Name, v.Content));
-                    export.Sections.Add(copy);
-                }
+                if (setupinf.TryGetSection(name, out s)) export.Sections.Add(s);
             }
             using (StreamWriter writer = new StreamWriter(new FileStream(filename, FileMode.Create, FileAccess.Write)))
             {
@@ -43,8 +44,8 @@ namespace SD3UserProgramEditor
         }
 
         /// <summary>
-        /// Replaces each named section of the project by the one in the file; sections the file
-        /// doesn't hold stay as they are.
+        /// Puts the items of the named sections of an inf file (an export or a whole project)
+        /// into the project: an item replaces the one of the same name, others are added.
         /// </summary>
         private void ImportSections(string filename, params string[] names)
         {
@@ -55,14 +56,20 @@ namespace SD3UserProgramEditor
             }
             foreach (string name in names)
             {
-                Inf.Section s;
-                if (import.TryGetSection(name, out s))
+                Inf.Section from, to;
+                if (!import.TryGetSection(name, out from)) continue;
+                if (!setupinf.TryGetSection(name, out to))
                 {
-                    Inf.Section old;
-                    while (setupinf.TryGetSection(name, out old)) setupinf.Sections.Remove(old);
-                    setupinf.Sections.Add(s);
-                    Changed = true;
+                    to = new Inf.Section(name);
+                    setupinf.Sections.Add(to);
                 }
+                foreach (Inf.Value v in from.Items)
+                {
+                    Inf.Value old;
+                    if (to.TryGetValue(v.Name, out old)) old.Content = v.Content;
+                    else to.Items.Add(v);
+                }
+                Changed = true;
             }
         }
 
@@ -95,7 +102,7 @@ namespace SD3UserProgramEditor
                     foreach (int i in new int[] { 5, 13 })
                     {
                         string prox = Field(f, i).Trim();
-                        if (!InputUnassigned(prox) && CParsing_IsName(prox) && !InputMapped(prox) && !unmapped.Contains(prox))
+                        if (!InputUnassigned(prox) && Parsing.CParsing.VarNameIsValid(prox, true) && !InputMapped(prox) && !unmapped.Contains(prox))
                         {
                             unmapped.Add(prox);
                         }
@@ -109,11 +116,6 @@ namespace SD3UserProgramEditor
             return MessageBox.Show("These proximity switches are not mapped to an input:\n\n" + string.Join("\n", unmapped.ToArray()) + "\n\nBuild anyway?", "Unmapped proximity switches", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
         }
 
-        private static bool CParsing_IsName(string s)
-        {
-            return Parsing.CParsing.VarNameIsValid(s, true);
-        }
-
         /// <summary>
         /// Makes the output folder of the project folder.
         /// </summary>
@@ -122,11 +124,11 @@ namespace SD3UserProgramEditor
             Directory.CreateDirectory(dir + @"\output");
         }
 
-        private string DriveInfoValue(string key, string fallback = "")
+        private string DriveInfoValue(string key)
         {
             Inf.Section s;
             Inf.Value v;
-            return setupinf.TryGetSection("DriveInfo", out s) && s.TryGetValue(key, out v) ? v.Content : fallback;
+            return setupinf.TryGetSection("DriveInfo", out s) && s.TryGetValue(key, out v) ? v.Content : string.Empty;
         }
 
         private bool OptionValue(string key)
@@ -155,15 +157,12 @@ namespace SD3UserProgramEditor
         }
 
         /// <summary>
-        /// output\settings.3conf: the drive's name and the project version.
+        /// output\settings.3conf: the drive's name.
         /// </summary>
         private void GenerateDriveNameFile(string dir)
         {
             SyncDriveInfo();
-            WriteOutputFile(dir + @"\output\settings.3conf",
-                "[Drive]\n" +
-                "Name=" + DriveInfoValue("name") + "\n" +
-                "Version=" + DriveInfoValue("ver") + "\n");
+            WriteOutputFile(dir + @"\output\settings.3conf", "[Drive]\nName=" + DriveInfoValue("name") + "\n");
         }
 
         /// <summary>
@@ -179,16 +178,17 @@ namespace SD3UserProgramEditor
             foreach (string old in Directory.GetFiles(output, "*.prj")) File.Delete(old);
             File.Copy(ProjectLocation, output + new FileInfo(ProjectLocation).Name, true);
 
-            WriteOutputFile(output + "DriveInfo.dat",
-                "name=" + DriveInfoValue("name") + "\n" +
-                "ip=" + DriveInfoValue("ip") + "\n" +
-                "subnet=" + DriveInfoValue("subnet") + "\n" +
-                "gateway=" + DriveInfoValue("gateway") + "\n" +
-                "ver=" + DriveInfoValue("ver") + "\n");
+            // The Drive Info tab as the project holds it (SaveAllProjectData synced it): key=value.
+            StringBuilder info = new StringBuilder();
+            Inf.Section s;
+            if (setupinf.TryGetSection("DriveInfo", out s))
+            {
+                foreach (Inf.Value v in s.Items) info.Append(v.Name + "=" + v.Content + "\n");
+            }
+            WriteOutputFile(output + "DriveInfo.dat", info.ToString());
 
             // Heartbeat: on or off, then each remote device that is watched: name ip port.
             StringBuilder heartbeat = new StringBuilder("enabled=" + (OptionValue("EnableHeartbeat") ? "1" : "0") + "\n");
-            Inf.Section s;
             if (setupinf.TryGetSection("Remote", out s))
             {
                 foreach (Inf.Value v in s.Items)
@@ -335,9 +335,9 @@ namespace SD3UserProgramEditor
             code.Append("#include \"knight.h\"\n\n");
             code.Append("const char *DriveName = \"" + DriveInfoValue("name").Replace("\\", "\\\\").Replace("\"", "\\\"") + "\";\n");
             code.Append("const char *ProjectVersion = \"" + DriveInfoValue("ver") + "\";\n\n");
-            foreach (string option in new string[] { "LiftBelowFloat", "EnableActiveDampening", "EnableAnalogTrigger", "Poly", "NotchFilter", "Autotune", "EnableHeartbeat", "EnableFwdWarning", "EnableRvsWarning", "EnableMessageLog", "Accelerometer", "FloatLcAlwaysConnected", "LiftLcAlwaysConnected", "ManualModeOnly", "RealtimeModbus", "SecondFloatLc", "EnableFloat", "EnableAnalogLift", "EnableImpulseLimiting", "EnablePayoutMode", "EnableSlowZone", "EnableRunStopLog", "EnableWarningLog" })
+            if (setupinf.TryGetSection("Options", out s))
             {
-                code.Append("const bool Option_" + option + " = " + (OptionValue(option) ? "true" : "false") + ";\n");
+                foreach (Inf.Value v in s.Items) code.Append("const bool Option_" + v.Name + " = " + (Parsing.TextParsing.S2B(v.Content) ? "true" : "false") + ";\n");
             }
             code.Append("\n");
             names.Declare(code, string.Empty, false);
@@ -436,8 +436,9 @@ namespace SD3UserProgramEditor
         #region KSP file
 
         /// <summary>
-        /// Rewrites the devices of a BelteRel project (.ksp) for this drive: name and address,
-        /// the I/O pages' labels and the I/O and retain variable descriptions.
+        /// Rewrites a device of a BelteRel project (.ksp: a zip holding
+        /// Knight_Servo_Project_Main.xml) for this drive: the device named as the drive, else the
+        /// first device (a template's).
         /// </summary>
         private void ModifyKSPFileMenuItem_Click(object sender, EventArgs e)
         {
@@ -447,21 +448,27 @@ namespace SD3UserProgramEditor
             try
             {
                 CommitAllDgvChanges();
-                SyncDriveInfo();
                 SyncRetainVars();
-                XmlDocument ksp = new XmlDocument();
-                ksp.Load(dlg.FileName);
-                foreach (XmlNode device in ksp.SelectNodes("//Device"))
+                using (ZipArchive ksp = ZipFile.Open(dlg.FileName, ZipArchiveMode.Update))
                 {
-                    ModifyDevice(device, device.Attributes?["Name"]?.Value ?? string.Empty);
+                    XmlDocument project = new XmlDocument();
+                    using (Stream s = ksp.GetEntry("Knight_Servo_Project_Main.xml").Open()) project.Load(s);
+                    XmlNode device = project.SelectSingleNode("/BelteRel/Device[@Name=" + XPathString(DriveNameBox.Text) + "]") ?? project.SelectSingleNode("/BelteRel/Device");
+                    ModifyDevice(device, device.Attributes["Name"].Value);
+                    ksp.GetEntry("Knight_Servo_Project_Main.xml").Delete();
+                    using (Stream s = ksp.CreateEntry("Knight_Servo_Project_Main.xml").Open()) project.Save(s);
                 }
-                ksp.Save(dlg.FileName);
                 MessageBox.Show("KSP file updated.", "Update KSP File", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             catch (Exception ex)
             {
                 MessageBox.Show("Error updating KSP file:\n\n" + ex.Message, "Update KSP File", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
+        }
+
+        private static string XPathString(string s)
+        {
+            return s.Contains("'") ? "\"" + s + "\"" : "'" + s + "'";
         }
 
         private static void SetXmlAttribute(XmlNode node, string name, string value)
@@ -482,67 +489,87 @@ namespace SD3UserProgramEditor
         }
 
         /// <summary>
-        /// The local I/O point an element of an I/O page stands for, by the number its name ends
-        /// with ("DI3", "InLabel35"); -1 for other elements.
+        /// Direction and variable of a local I/O point (0-15, 32-47, the numbers of the Local I/O
+        /// tab) from the Local section: { "In"|"Out"|"Spare", variable }.
         /// </summary>
-        private static int IoPointOf(XmlNode node)
-        {
-            Match m = Regex.Match(node.Attributes?["Name"]?.Value ?? string.Empty, @"^(DI|DO|In|Out)\D*(\d+)$");
-            int point;
-            return m.Success && int.TryParse(m.Groups[2].Value, out point) && (point < 16 || (point >= 32 && point < 48)) ? point : -1;
-        }
-
-        /// <summary>
-        /// "dir DEL variable" of a local I/O point, from the Local section.
-        /// </summary>
-        private string[] LocalPoint(int point)
+        private string[] LocalPoint(string point)
         {
             Inf.Section s;
             Inf.Value v;
-            return setupinf.TryGetSection("Local", out s) && s.TryGetValue(point.ToString(), out v) ? v.Content.Split('\x7F') : new string[] { "Spare", string.Empty };
+            string[] p = setupinf.TryGetSection("Local", out s) && s.TryGetValue(point, out v) ? v.Content.Split('\x7F') : new string[0];
+            return new string[] { Field(p, 0, "Spare"), Field(p, 1) };
         }
 
         /// <summary>
-        /// Shows an I/O page element only when its point is used (not Spare).
+        /// "DI" for an input point, "DO" for an output, else the table the link names now.
         /// </summary>
-        private void SetIoVisibility(XmlNode node)
+        private string IoTable(string point, string table)
         {
-            int point = IoPointOf(node);
-            if (point >= 0)
+            switch (LocalPoint(point)[0])
             {
-                SetXmlAttribute(node, "Visible", LocalPoint(point)[0] == "Spare" ? "0" : "1");
+                case "In": return "DI";
+                case "Out": return "DO";
+                default: return table;
             }
         }
 
-        private void SetIoLabelAttributes(XmlNode node) { SetIoVisibility(node); }
-        private void SetIoButtonAttributes(XmlNode node) { SetIoVisibility(node); }
-        private void SetIoIndicatorAttributes(XmlNode node) { SetIoVisibility(node); }
+        /// <summary>
+        /// The headers of the two I/O groups stand over the first and second On/Off columns.
+        /// </summary>
+        private void SetIoLabelAttributes(XmlNode node)
+        {
+            string column = node.Attributes["Name"].Value == "OnBoardIo" ? "OnCol1" : node.Attributes["Name"].Value == "AddOnIo" ? "OnCol2" : null;
+            XmlNode under = column == null ? null : node.ParentNode.SelectSingleNode("Label[@Name='" + column + "']");
+            if (under?.Attributes["LocationX"] != null) SetXmlAttribute(node, "LocationX", under.Attributes["LocationX"].Value);
+        }
 
         /// <summary>
-        /// A point's label shows the variable mapped to it.
+        /// The label of a point, named "IoLabel" and the point's number, shows the point's
+        /// variable, or "Spare".
         /// </summary>
         private void SetIoLabelText(XmlNode node)
         {
-            int point = IoPointOf(node);
-            if (point >= 0 && node.Attributes["Text"] != null)
+            string name = node.Attributes["Name"].Value;
+            if (!name.StartsWith("IoLabel")) return;
+            string[] p = LocalPoint(name.Substring("IoLabel".Length));
+            SetXmlAttribute(node, "Text", p[0] == "Spare" ? "Spare" : p[1]);
+        }
+
+        /// <summary>
+        /// A force button linked to a point (DI_ForceOn, DO_ForceOff... at the point's index) is
+        /// linked to the force table of the point's direction.
+        /// </summary>
+        private void SetIoButtonAttributes(XmlNode node)
+        {
+            string table = node.Attributes["DataLinkStructure"]?.Value ?? string.Empty;
+            if (table.StartsWith("DI_") || table.StartsWith("DO_"))
             {
-                string[] p = LocalPoint(point);
-                node.Attributes["Text"].Value = p[0] == "Spare" ? "Spare" : Field(p, 1);
+                SetXmlAttribute(node, "DataLinkStructure", IoTable(node.Attributes["DataLinkIndex"]?.Value, table.Substring(0, 2)) + table.Substring(2));
             }
         }
 
         /// <summary>
-        /// A DI/DO table element describes the variable of its point.
+        /// A status indicator linked to a point (DI or DO at the point's index) shows the table of
+        /// the point's direction.
+        /// </summary>
+        private void SetIoIndicatorAttributes(XmlNode node)
+        {
+            string table = node.Attributes["IndicatorDataLinkStructure"]?.Value ?? string.Empty;
+            if (table == "DI" || table == "DO")
+            {
+                SetXmlAttribute(node, "IndicatorDataLinkStructure", IoTable(node.Attributes["IndicatorDataLinkIndex"]?.Value, table));
+            }
+        }
+
+        /// <summary>
+        /// Element "_n" of a DI/DO table describes point n: its variable when the point's direction
+        /// is the table's, else "Spare".
         /// </summary>
         private void SetIoTableDescription(XmlNode node)
         {
-            int point = IoPointOf(node);
-            if (point < 0)
-            {
-                Match m = Regex.Match(node.Attributes?["Name"]?.Value ?? string.Empty, @"(\d+)\D*$");
-                if (!m.Success || !int.TryParse(m.Groups[1].Value, out point)) return;
-            }
-            SetXmlAttribute(node, "Description", Field(LocalPoint(point), 1));
+            string[] p = LocalPoint(node.Name.TrimStart('_'));
+            bool input = node.ParentNode.Attributes["Name"].Value.StartsWith("DI");
+            SetXmlAttribute(node, "Description", p[0] == (input ? "In" : "Out") ? p[1] : "Spare");
         }
 
         /// <summary>
