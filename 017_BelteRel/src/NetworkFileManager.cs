@@ -382,6 +382,7 @@ namespace BelteRel
             webRequest.Timeout = 300000; // (300seconds)
 
             Stream rs = webRequest.GetRequestStream();
+            rs.Write(boundarybytes, 0, boundarybytes.Length);
 
             string formitemTemplate = "Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"\r\nContent-Type: {2}\r\n\r\n";
 
@@ -408,6 +409,7 @@ namespace BelteRel
                 webResponse = (HttpWebResponse)webRequest.GetResponse();
                 Stream stream2 = webResponse.GetResponseStream();
                 StreamReader reader2 = new StreamReader(stream2);
+                webResponse.Close();
             }
             catch (Exception ex)
             {

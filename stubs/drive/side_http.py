@@ -1,7 +1,10 @@
 # The drive's web server (127.0.0.1:80): GET serves the files under the drive's web root
 # <root>/opt/SIEBMEYER/www/htdocs; a multipart POST to /upload/<dir>/ stores its file part under
-# <web root>/fs/flash/user/<dir>/, where GET /fs/flash/user/<dir>/<name> finds it again.
+# <web root>/fs/flash/user/<dir>/, where GET /fs/flash/user/<dir>/<name> finds it again. The body is
+# parsed as standard multipart/form-data: one without its opening boundary gets 400.
 import os, re, threading
+from email.parser import BytesParser
+from email.policy import HTTP
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 class Web(BaseHTTPRequestHandler):
@@ -22,19 +25,17 @@ class Web(BaseHTTPRequestHandler):
 
     def do_POST(self):
         body = self.rfile.read(int(self.headers.get("Content-Length", 0)))
-        boundary = re.search(r"boundary=(\S+)", self.headers.get("Content-Type", ""))
         match = re.match(r"/upload/(.*)", self.path)
-        if not boundary or not match:
+        form = BytesParser(policy=HTTP).parsebytes(b"Content-Type: " + self.headers.get("Content-Type", "").encode() + b"\r\n\r\n" + body)
+        files = [part for part in form.iter_parts() if part.get_filename()] if form.get_content_type() == "multipart/form-data" else []
+        if not match or not files:
             self.send_error(400)
             return
-        for part in body.split(b"--" + boundary.group(1).encode()):
-            head, _, content = part.partition(b"\r\n\r\n")
-            name = re.search(rb'filename="([^"]+)"', head)
-            if name:
-                folder = os.path.join(self.web_root(), "fs", "flash", "user", match.group(1))
-                os.makedirs(folder, exist_ok=True)
-                with open(os.path.join(folder, os.path.basename(name.group(1).decode())), "wb") as f:
-                    f.write(content[:-2] if content.endswith(b"\r\n") else content)
+        for part in files:
+            folder = os.path.join(self.web_root(), "fs", "flash", "user", match.group(1))
+            os.makedirs(folder, exist_ok=True)
+            with open(os.path.join(folder, os.path.basename(part.get_filename())), "wb") as f:
+                f.write(part.get_payload(decode=True))
         self.send_response(200)
         self.send_header("Content-Length", "0")
         self.end_headers()

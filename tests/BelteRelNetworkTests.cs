@@ -1,0 +1,272 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using BelteRel;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// BelteRel's project, manuals and drawings on the stand-in drive's web and FTP servers: frmMain's
+    /// menu handlers -> FileManager -> NetworkFileManager, with profiles chosen in frmFileNetworkConfig.
+    /// </summary>
+    [Collection("drive")]
+    public class BelteRelNetworkTests : IDisposable
+    {
+        readonly string web, yaskawa, dir = Repo.NewFolder();
+        readonly List<frmMain> started = new List<frmMain>();
+
+        public BelteRelNetworkTests(DriveFixture drive)
+        {
+            web = drive.Dir("/opt/SIEBMEYER/www/htdocs");
+            yaskawa = drive.Dir("/opt/SIEBMEYER/www/htdocs/fs/flash/user/data");
+            foreach (var file in Directory.GetFiles(web, "*", SearchOption.AllDirectories)) File.Delete(file);
+        }
+
+        public void Dispose()
+        {
+            foreach (var f in started) { f.AppCloseRequested = true; if (!f.IsDisposed) f.Dispose(); }
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(x => x.GetType().Assembly == typeof(frmMain).Assembly).ToList()) form.Dispose();
+            Pump(100);
+        }
+
+        static IEnumerable<Control> Flatten(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Flatten));
+
+        static void Pump(int ms)
+        {
+            var sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < ms) { Application.DoEvents(); Thread.Sleep(10); }
+        }
+
+        static void WaitFor(Func<bool> done, string what)
+        {
+            var sw = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(sw.ElapsedMilliseconds < 30000, "timed out waiting for " + what);
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Pump(50);
+        }
+
+        frmMain Start(params string[] args)
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            var f = new frmMain(args);
+            started.Add(f);
+            f.Show();
+            Pump(200);
+            return f;
+        }
+
+        static void Click(frmMain f, string handler) =>
+            typeof(frmMain).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(f, new object[] { f, EventArgs.Empty });
+
+        /// <summary>Runs act on the next visible modal form that matches, from a timer of the UI thread.</summary>
+        static void OnModal(Func<Form, bool> match, Action<Form> act)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var m = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.Visible && match(x));
+                if (m != null) { timer.Stop(); timer.Dispose(); act(m); }
+            };
+            timer.Start();
+        }
+
+        static T Named<T>(Form f, string name) where T : Control => Flatten(f).OfType<T>().First(c => c.Name == name);
+
+        /// <summary>Fills the next device dialog (address, profile; the Manual profile's fields) and clicks Load/Save.</summary>
+        static void AnswerDevice(string address, string profile, string protocol = null, string user = null, string password = null, string path = null) =>
+            OnModal(m => m is frmFileNetworkConfig, m =>
+            {
+                Named<TextBox>(m, "txtIPAddress").Text = address;
+                var profiles = Named<ComboBox>(m, "cmbxProfile");
+                profiles.SelectedIndex = profiles.Items.IndexOf(profile);
+                if (protocol != null)
+                {
+                    Named<ComboBox>(m, "cmbxProtocol").SelectedItem = protocol;
+                    Named<TextBox>(m, "txtUsername").Text = user;
+                    Named<TextBox>(m, "txtPassword").Text = password;
+                    Named<TextBox>(m, "txtResourcePath").Text = path;
+                }
+                Flatten(m).OfType<Button>().First(b => b.Text == "Load" || b.Text == "Save").PerformClick();
+            });
+
+        /// <summary>Keeps the caption and text of the next message box and clicks its button.</summary>
+        static Func<string> AnswerBox(string button = "OK")
+        {
+            string seen = null;
+            OnModal(m => m.GetType() == typeof(Form), m =>
+            {
+                seen = m.Text + ": " + string.Join(" ", Flatten(m).OfType<Label>().Select(l => l.Text));
+                Flatten(m).OfType<Button>().First(b => b.Text == button).PerformClick();
+            });
+            return () => seen;
+        }
+
+        /// <summary>Picks files in the next open file dialog; AnswerFolder picks a folder in the next folder dialog.</summary>
+        static void AnswerFiles(params string[] paths) =>
+            OnModal(m => Flatten(m).OfType<Button>().Any(b => b.Text.Replace("&", "") == "Open"), m =>
+            {
+                Flatten(m).OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox)).Text = string.Join(" ", paths.Select(p => "\"" + p + "\""));
+                Flatten(m).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
+            });
+
+        static void AnswerFolder(string path) =>
+            OnModal(m => m.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(m) is FolderBrowserDialog, m =>
+            {
+                ((FolderBrowserDialog)m.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m)).SelectedPath = path;
+                Flatten(m).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            });
+
+        static void WriteProject(string ksp, string container)
+        {
+            using (var zip = ZipFile.Open(ksp, ZipArchiveMode.Create))
+            using (var s = zip.CreateEntry("Knight_Servo_Project_Main.xml").Open())
+                new XElement("BelteRel", new XAttribute("ProjectVersion", "2.4"), new XElement("StandardPageContainer", new XAttribute("Name", container))).Save(s);
+        }
+
+        static List<string> Nodes(frmMain f) => f.ProjectManager.WorkspaceManager.WorkspaceNodes.Select(n => n.Name).ToList();
+
+        static void OpenFromDevice(frmMain f, string profile, string protocol = null, string user = null, string password = null, string path = null)
+        {
+            AnswerDevice("127.0.0.1", profile, protocol, user, password, path);
+            f.tsmiOpenFromDevice_Click(f, EventArgs.Empty);
+            WaitFor(() => f.ProjectManager.WorkspaceManager.TreeForm != null && f.MainMenuStrip.Items[0].Enabled, "the project to open from " + profile);
+            Assert.Equal(ProjectLocationType.Network, f.ProjectManager.FileManager.CurrentProjectLocation);
+            Assert.Equal("127.0.0.1", f.ProjectManager.FileManager.CurrentProjectPath);
+        }
+
+        static void Close(frmMain f)
+        {
+            // A file written by hand reads back as changed, so the close asks first
+            if (f.ProjectManager.FileManager.UnsavedChanges) AnswerBox("Yes");
+            Click(f, "tsmiCloseProject_Click");
+            WaitFor(() => !f.ProjectManager.FileManager.ProjectIsOpened, "the close");
+        }
+
+        [Fact]
+        public void EachDownloadProfileOpensTheProjectTheDriveHolds()
+        {
+            WriteProject(Path.Combine(yaskawa, "KnightServoProject.ksp"), "Yaskawa line");
+            var f = Start();
+            // Auto finds the profile whose file the drive holds
+            OpenFromDevice(f, "Auto");
+            Assert.Equal("Yaskawa line", Nodes(f)[0]);
+            Assert.Equal("Yaskawa", f.ProjectManager.FileManager.NetworkFileManager.SelectedDownloadProfile.Name);
+            Close(f);
+
+            WriteProject(Path.Combine(web, "KnightServoProject.ksp"), "S&M line");
+            OpenFromDevice(f, "S&M");
+            Assert.Equal("S&M line", Nodes(f)[0]);
+            Close(f);
+            OpenFromDevice(f, "Yaskawa");
+            Assert.Equal("Yaskawa line", Nodes(f)[0]);
+            Close(f);
+            OpenFromDevice(f, "Manual", "FTP", "test", "test", "%2F/opt/SIEBMEYER/www/htdocs/KnightServoProject.ksp");
+            Assert.Equal("S&M line", Nodes(f)[0]);
+        }
+
+        [Fact]
+        public void EachUploadProfileSavesWhereItsDownloadProfileFindsIt()
+        {
+            string ksp = Path.Combine(dir, "press.ksp");
+            WriteProject(ksp, "Press line");
+            var f = Start(ksp);
+            WaitFor(() => f.ProjectManager.FileManager.ProjectIsOpened && f.MainMenuStrip.Items[0].Enabled, "the project");
+
+            // Saved again over HTTP: each upload gives its connection back, or the next open waits for one
+            foreach (var profile in new[] { "Yaskawa", "S&M", "Yaskawa" })
+            {
+                AnswerDevice("127.0.0.1", profile);
+                var box = AnswerBox();
+                Click(f, "tsmiSaveToDevice_Click");
+                WaitFor(() => box() != null, "the upload");
+                Assert.Equal("File Upload Successful: File copied to device successfully.", box());
+                Assert.Equal(ProjectLocationType.Network, f.ProjectManager.FileManager.CurrentProjectLocation);
+                Assert.False(f.ProjectManager.FileManager.UnsavedChanges);
+
+                Close(f);
+                OpenFromDevice(f, profile);
+                Assert.Equal("Press line", Nodes(f)[0]);
+            }
+            // HTTP to the Yaskawa folder, FTP to the web root
+            Assert.True(File.Exists(Path.Combine(yaskawa, "KnightServoProject.ksp")));
+            Assert.True(File.Exists(Path.Combine(web, "KnightServoProject.ksp")));
+        }
+
+        [Fact]
+        public void ManualsAndDrawingsGoToTheDeviceZippedAndComeBackUnzipped()
+        {
+            File.WriteAllText(Path.Combine(dir, "wiring.pdf"), "wiring");
+            File.WriteAllText(Path.Combine(dir, "safety.pdf"), "safety");
+            var f = Start();
+            foreach (var kind in new[] { "Manuals", "Drawings" })
+            {
+                AnswerFiles(Path.Combine(dir, "wiring.pdf"), Path.Combine(dir, "safety.pdf"));
+                AnswerDevice("127.0.0.1", "S&M");
+                var box = AnswerBox();
+                Click(f, "tsmiCopy" + kind + "ToDevice_Click");
+                WaitFor(() => box() != null, "the copy to the device");
+                Assert.Equal("File Upload Successful: File copied to device successfully.", box());
+                using (var zip = ZipFile.OpenRead(Path.Combine(web, kind + ".zip")))
+                    Assert.Equal(new[] { "safety.pdf", "wiring.pdf" }, zip.Entries.Select(e => e.Name).OrderBy(n => n));
+
+                string target = Repo.NewFolder();
+                AnswerFolder(target);
+                AnswerDevice("127.0.0.1", "S&M");
+                Click(f, "tsmiCopy" + kind + "FromDevice_Click");
+                Assert.Equal("wiring", File.ReadAllText(Path.Combine(target, "wiring.pdf")));
+                Assert.Equal("safety", File.ReadAllText(Path.Combine(target, "safety.pdf")));
+            }
+        }
+
+        [Fact]
+        public void AWrongAddressOrAMissingFileShowsItsErrorAndChangesNothing()
+        {
+            var f = Start();
+            // Nothing on the device: the open fails, the start page is usable again
+            var box = AnswerBox();
+            AnswerDevice("127.0.0.1", "S&M");
+            f.tsmiOpenFromDevice_Click(f, EventArgs.Empty);
+            WaitFor(() => box() != null, "the failure");
+            Assert.StartsWith("Project Failed to Load:  Failed to download file.", box());
+            Assert.Contains("404", box());
+            Assert.False(f.ProjectManager.FileManager.ProjectIsOpened);
+            Assert.True(f.MainMenuStrip.Items[0].Enabled);
+
+            // A wrong address: the save fails and the project stays where it was
+            string ksp = Path.Combine(dir, "press.ksp");
+            WriteProject(ksp, "Press line");
+            f.ProjectManager.FileManager.OpenProjectFromPath(ksp);
+            WaitFor(() => f.ProjectManager.FileManager.ProjectIsOpened && f.MainMenuStrip.Items[0].Enabled, "the project");
+            box = AnswerBox();
+            AnswerDevice("127.0.0.2", "Yaskawa");
+            Click(f, "tsmiSaveToDevice_Click");
+            WaitFor(() => box() != null, "the failure");
+            Assert.StartsWith("Upload Failed: ", box());
+            Assert.Equal(ProjectLocationType.Local, f.ProjectManager.FileManager.CurrentProjectLocation);
+            Assert.Equal(ksp, f.ProjectManager.FileManager.CurrentProjectPath);
+            Assert.Empty(Directory.GetFiles(web, "*", SearchOption.AllDirectories));
+
+            // Manuals the device does not hold: nothing is unzipped
+            string target = Repo.NewFolder();
+            box = AnswerBox();
+            AnswerFolder(target);
+            AnswerDevice("127.0.0.1", "S&M");
+            Click(f, "tsmiCopyManualsFromDevice_Click");
+            WaitFor(() => box() != null, "the failure");
+            Assert.StartsWith("File Download Failed: Failed to copy files from device.", box());
+            Assert.Empty(Directory.GetFiles(target));
+        }
+    }
+}
