@@ -48,6 +48,12 @@ namespace BelteRel
         /// </summary>
         private List<DataGridViewRow> DynamicAttributesComboBoxRows = new List<DataGridViewRow>();
         private List<DataGridViewRow> DynamicAttributesClickRows = new List<DataGridViewRow>();
+        /// <summary>
+        /// Set while the attribute tables are rebuilt: Mono's grid raises CellValueChanged for the
+        /// cells Rows.Add fills, which are not edits. It also raises it when CommitEdit commits a
+        /// cell that was not changed, so each value cell keeps its built value in its Tag.
+        /// </summary>
+        private bool PopulatingAttributeTables = false;
 
         public frmCustomPageConfig(WorkspaceManager WorkspaceManager, CustomPage Page) : base(WorkspaceManager)
         {
@@ -409,6 +415,7 @@ namespace BelteRel
 
         public void PopulateElementStaticAttributesTable()
         {
+            PopulatingAttributeTables = true;
             // Rebuilt from scratch on every selection or edit. Column 0 holds the attribute names
             // that the change handlers use as keys, so it is read-only.
             dgvElementStaticAttributes.ColumnCount = 2;
@@ -492,6 +499,8 @@ namespace BelteRel
             #endregion
 
             Utilities.DeselectAllCells(dgvElementStaticAttributes);
+            foreach (DataGridViewRow Row in dgvElementStaticAttributes.Rows) Row.Cells[1].Tag = Row.Cells[1].Value;
+            PopulatingAttributeTables = false;
         }
 
         /// <summary>
@@ -518,6 +527,7 @@ namespace BelteRel
         /// </summary>
         private void dgvElementStaticAttributes_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
+            if (PopulatingAttributeTables || Equals(dgvElementStaticAttributes.Rows[e.RowIndex].Cells[1].Value, dgvElementStaticAttributes.Rows[e.RowIndex].Cells[1].Tag)) return;
             string AttributeName = dgvElementStaticAttributes.Rows[e.RowIndex].Cells[0].Value.ToString();
             // A cleared cell has a null value and is passed on as an empty string.
             string NewAttributeValue = (dgvElementStaticAttributes.Rows[e.RowIndex].Cells[1].Value == null ? "" : dgvElementStaticAttributes.Rows[e.RowIndex].Cells[1].Value.ToString());
@@ -581,6 +591,7 @@ namespace BelteRel
 
         public void PopulateElementDynamicAttributesTable()
         {
+            PopulatingAttributeTables = true;
             // Rebuilt from the model after every edit. Rows that commit immediately or open a
             // dialog on click are tracked in the two lists, which are cleared here together with
             // the rows.
@@ -1442,6 +1453,8 @@ namespace BelteRel
             }
 
             Utilities.DeselectAllCells(dgvElementDynamicAttributes);
+            foreach (DataGridViewRow Row in dgvElementDynamicAttributes.Rows) Row.Cells[1].Tag = Row.Cells[1].Value;
+            PopulatingAttributeTables = false;
         }
 
         /// <summary>
@@ -1476,6 +1489,7 @@ namespace BelteRel
         /// </summary>
         private void dgvElementDynamicAttributes_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
+            if (PopulatingAttributeTables || Equals(dgvElementDynamicAttributes.Rows[e.RowIndex].Cells[1].Value, dgvElementDynamicAttributes.Rows[e.RowIndex].Cells[1].Tag)) return;
             // A cleared cell has a null value and is passed on as an empty string.
             string AttributeName = dgvElementDynamicAttributes.Rows[e.RowIndex].Cells[0].Value.ToString();
             string NewAttributeValue = (dgvElementDynamicAttributes.Rows[e.RowIndex].Cells[1].Value == null ? "" : dgvElementDynamicAttributes.Rows[e.RowIndex].Cells[1].Value.ToString());

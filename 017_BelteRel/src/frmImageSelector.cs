@@ -6,7 +6,8 @@ namespace BelteRel
 {
     /// <summary>
     /// Picks one of the project's images (or none), with a preview; images can be added from
-    /// files and removed. SelectedImage holds the choice after OK.
+    /// files and removed. SelectedImage holds the choice after OK; "(none)" gives the empty
+    /// placeholder image that pages and attribute sets hold when they have no image.
     /// </summary>
     public class frmImageSelector : Form
     {
@@ -87,7 +88,7 @@ namespace BelteRel
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            SelectedImage = ListedImage;
+            SelectedImage = ListedImage ?? new NamedImage("", "", null);
             DialogResult = DialogResult.OK;
             Close();
         }

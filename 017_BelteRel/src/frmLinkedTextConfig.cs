@@ -439,8 +439,6 @@ namespace BelteRel
 
 		private void btnOK_Click(object sender, EventArgs e)
 		{
-			ExitViaOK = true;
-
 			// Checks run in order: missing element, then duplicate XMLID, then single line. Only
 			// the first failure is reported.
 			bool ValidElementCheck = NewLinkedText.Inputs.FindAll(DL => DL.DataElement == null).Count == 0;
@@ -468,7 +466,10 @@ namespace BelteRel
 
 					if (SingleLineCheck)
 					{
-						ExitWithOKApproved = true;
+						// The dialog closes from here, once the checks pass: the button carries no
+						// DialogResult, because Mono runs FormClosing before the button's Click.
+						ExitViaOK = ExitWithOKApproved = true;
+						DialogResult = DialogResult.OK;
 					}
 					else
 					{
@@ -510,9 +511,9 @@ namespace BelteRel
 		}
 
 		/// <summary>
-		/// Runs for every close, including OK, because btnOK carries DialogResult.OK and closes the
-		/// dialog itself. Validation is enforced only here, and only when PendingChanges is set and
-		/// the user level is Knight.
+		/// Runs for every close, including OK, which btnOK_Click makes once its checks pass.
+		/// Validation is enforced only here, and only when PendingChanges is set and the user level
+		/// is Knight.
 		/// </summary>
 		private void frmLinkedTextConfig_FormClosing(object sender, FormClosingEventArgs e)
 		{

@@ -853,17 +853,12 @@ namespace BelteRel
 
 
         /// <summary>
-        /// Validates the edited group before the dialog may close. btnOK has DialogResult.OK, so
-        /// WinForms starts closing as soon as this handler returns. Each early return leaves
-        /// ExitWithOKApproved false, and FormClosing then cancels the close. Reaching the end sets
-        /// the flag, and the close goes through.
+        /// Validates the edited group before the dialog may close. Each early return leaves the
+        /// dialog open. Reaching the end sets the flags and closes it with OK (the button carries
+        /// no DialogResult, because Mono runs FormClosing before the button's Click).
         /// </summary>
         private void btnOK_Click(object sender, EventArgs e)
         {
-            // Indicate OK button was used to exit operations config. May work with pending changes.
-            ExitViaOK = true;
-
-
             // Input Confirmation
             // Check for nulls
             if (NewOperationGroup.Inputs.FindAll(DL => DL.DataElement == null).Count > 0)
@@ -973,7 +968,8 @@ namespace BelteRel
 
 
             // Validation Passed. Exit frmOperationsConfig
-            ExitWithOKApproved = true; // Signal form to allow closing
+            ExitViaOK = ExitWithOKApproved = true; // Signal form to allow closing
+            DialogResult = DialogResult.OK;
         }
 
 

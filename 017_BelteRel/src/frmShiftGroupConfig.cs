@@ -410,9 +410,6 @@ namespace BelteRel
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            // btnOK carries DialogResult.OK, so the form tries to close after this handler; the
-            // flag lets FormClosing cancel that close unless ExitWithOKApproved was set below.
-            ExitViaOK = true;
             // Checks run in this order and stop at the first failure: unlinked inputs, duplicates
             // by XMLID, empty expressions, then unknown input numbers.
             if(NewShiftGroup.Inputs.FindAll(DL=>DL.DataElement == null).Count>0)
@@ -462,7 +459,10 @@ namespace BelteRel
             }
             else
             {
-                ExitWithOKApproved = true;
+                // The dialog closes from here, once the checks pass: the button carries no
+                // DialogResult, because Mono runs FormClosing before the button's Click.
+                ExitViaOK = ExitWithOKApproved = true;
+                DialogResult = DialogResult.OK;
             }
         }
 

@@ -393,11 +393,6 @@ namespace BelteRel
         bool ExitWithOKApproved = false;
         private void btnOK_Click(object sender, EventArgs e)
         {
-            // btnOK has DialogResult.OK, so every click also starts a close. Setting this first
-            // means the early returns below still reach FormClosing, which keeps the dialog open
-            // unless ExitWithOKApproved was set.
-            ExitViaOK = true;
-
             if (Inputs.FindAll(DL => DL.DataElement == null).Count > 0)
             {
                 FlexibleMessageBox.Show(this, "Missing Data Link in table. Update cancelled.", "Invalid Input",
@@ -445,7 +440,13 @@ namespace BelteRel
                 FlexibleMessageBox.Show(this, ErrorMsg + "Update cancelled.", "Invalid Input",
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
-            else ExitWithOKApproved = true;
+            else
+            {
+                // The dialog closes from here, once the checks pass: the button carries no
+                // DialogResult, because Mono runs FormClosing before the button's Click.
+                ExitViaOK = ExitWithOKApproved = true;
+                DialogResult = DialogResult.OK;
+            }
         }
 
         private void btnReset_Click(object sender, EventArgs e)
