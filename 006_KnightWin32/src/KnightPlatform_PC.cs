@@ -139,6 +139,10 @@ namespace Knight.Win32 {
       // ReceiveFrom needs an endpoint seed to overwrite; its family is IPv4 Any with port 0 and
       // the call replaces it with the real sender.
       System.Net.EndPoint remote = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
+      // Waits at most the receive timeout (Mono restarts a blocked ReceiveFrom's timeout whenever
+      // the runtime signals the thread, so the timeout alone may never expire).
+      if(!sockRef.Poll(sockRef.ReceiveTimeout * 1000, SelectMode.SelectRead))
+        throw new SocketException((int)SocketError.TimedOut);
       int len = sockRef.ReceiveFrom(buf, ref remote);
       // Only the first len bytes are copied out, so e.buffer holds exactly the received datagram,
       // with a length of 0 for an empty one.
