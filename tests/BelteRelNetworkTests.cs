@@ -32,7 +32,12 @@ namespace Tests
 
         public void Dispose()
         {
-            foreach (var f in started) { f.AppCloseRequested = true; if (!f.IsDisposed) f.Dispose(); }
+            foreach (var f in started)
+            {
+                foreach (var d in f.ProjectManager.DeviceManager.DeviceList) d.TriggerDeactivation();
+                f.AppCloseRequested = true;
+                if (!f.IsDisposed) f.Dispose();
+            }
             foreach (var form in Application.OpenForms.Cast<Form>().Where(x => x.GetType().Assembly == typeof(frmMain).Assembly).ToList()) form.Dispose();
             Pump(100);
         }
