@@ -366,7 +366,7 @@ namespace Tests
                 belterel.Show();
                 belterel.ProjectManager.FileManager.OpenProjectFromPath(ksp);
                 var sw = Stopwatch.StartNew();
-                while (!belterel.ProjectManager.FileManager.ProjectIsOpened && sw.ElapsedMilliseconds < 30000) { Application.DoEvents(); Thread.Sleep(10); }
+                while (!(belterel.ProjectManager.FileManager.ProjectIsOpened && belterel.ProjectManager.CustomPageContainers.Any(c => c.Pages.Any())) && sw.ElapsedMilliseconds < 30000) { Application.DoEvents(); Thread.Sleep(10); }
                 var opened = belterel.ProjectManager.DeviceManager.GetDevice("Line 7");
                 Assert.NotNull(opened);
                 Assert.Equal("Lamp1", opened.GetDataStructure("IO", "DO").DataElements[5].Description);

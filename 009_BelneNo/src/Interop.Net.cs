@@ -157,15 +157,27 @@ namespace BelneNo
             public int Read(byte[] buffer, int offset, int count)
             {
                 if ((Options & SocketOptions.ReadCached) != 0)
-                    return InStream.Read(buffer, offset, count);
+                    return WaitReadable().InStream.Read(buffer, offset, count);
                 int total = 0;
                 while (total < count)
                 {
-                    int n = InStream.Read(buffer, offset + total, count - total);
+                    int n = WaitReadable().InStream.Read(buffer, offset + total, count - total);
                     if (n <= 0) break;
                     total += n;
                 }
                 return total;
+            }
+
+            /// <summary>
+            /// Waits at most the socket's receive timeout for data: under Mono a blocked read starts
+            /// its timeout again whenever the runtime signals the thread, so it may never expire.
+            /// </summary>
+            private PCLSocket WaitReadable()
+            {
+                var socket = SocketReference as System.Net.Sockets.Socket;
+                if (socket != null && socket.ReceiveTimeout > 0 && !socket.Poll(socket.ReceiveTimeout * 1000, System.Net.Sockets.SelectMode.SelectRead))
+                    throw new IOException("No data within the receive timeout.");
+                return this;
             }
 
             public void Write(byte[] buffer, int offset, int count)
