@@ -1283,7 +1283,7 @@ namespace BelteRel
                     // whether to show "Downloading...", so a queue holding only the heartbeat does
                     // not flash the status bar or report a download.
                     List<DataElement> DownloadQueueWhichIsModified = DownloadQueue.ToList();
-                    if (HeartbeatDataLink.DataElement != null)
+                    if (HeartbeatDataLink?.DataElement != null)
                     {
                         DownloadQueueWhichIsModified.Remove(HeartbeatDataLink.DataElement);
                     }

@@ -325,6 +325,11 @@ namespace BelteRel
 					Device.TriggerDeactivation();
 					DeviceCloseQueue.Add(Device);
 				}
+				else
+				{
+					// A device left out of the device list keeps its task loop running otherwise
+					Device.TriggerDeactivation();
+				}
 			}
 
 			if(DeviceCloseQueue.Count() == 0)
@@ -392,6 +397,7 @@ namespace BelteRel
 				}
 				else
 				{
+					Device.TriggerDeactivation();
 					DeviceManager.RemoveDevice(Device);
 				}
 			}
@@ -487,7 +493,7 @@ namespace BelteRel
 
 				if(UpdateOverviewForm)
 				{
-					WorkspaceNode OverviewNode = WorkspaceManager.WorkspaceNodesCollection.Find(delegate (WorkspaceNode WN) { return (WN.Type == WorkspaceNodeType.Device) && (WN.FormRefIsConfig == false); });
+					WorkspaceNode OverviewNode = WorkspaceManager.WorkspaceNodesCollection.Find(delegate (WorkspaceNode WN) { return (WN.Type == WorkspaceNodeType.Device) && (WN.ParentDevice == ReportingDevice) && (WN.FormRefIsConfig == false); });
 
 					if(OverviewNode != null)
 					{

@@ -55,7 +55,7 @@ namespace BelteRel
             txtPageID.Text = Structure.PageID;
             chkbxCommitRequired.Checked = Structure.CommitRequired;
             txtAddress.Text = Structure.Address;
-            cmbxDataType.SelectedItem = Structure.DataType.ToString();
+            cmbxDataType.SelectedItem = Utilities.StringFromDataType(Structure.DataType, Structure.ParentDevice.Protocol);
             cmbxAccess.SelectedItem = Utilities.StringFromDataAccessLevel(Structure.Access);
             cmbxInputStyle.SelectedItem = Utilities.StringFromDataInputStyle(Structure.InputStyle);
             txtDisplayFormat.Text = Structure.DisplayFormat;
@@ -72,7 +72,7 @@ namespace BelteRel
             dgvElements.Rows.Clear();
             foreach (DataElement Element in Structure.DataElements)
             {
-                dgvElements.Rows.Add(Element.Index.ToString(), Element.Description, Element.Address, Element.DataType.ToString(),
+                dgvElements.Rows.Add(Element.Index.ToString(), Element.Description, Element.Address, Utilities.StringFromDataType(Element.DataType, Structure.ParentDevice.Protocol),
                     Utilities.StringFromDataAccessLevel(Element.Access), Utilities.StringFromDataInputStyle(Element.InputStyle), Element.DisplayFormat,
                     Element.LowerLimit, Element.UpperLimit, Element.OfflineValue);
             }
@@ -134,7 +134,9 @@ namespace BelteRel
 
         private void InitializeComponent()
         {
-            string[] DataTypes = Enum.GetNames(typeof(DataType));
+            string[] DataTypes = Utilities.GetSupportedDataTypes(Structure.ParentDevice.Protocol).Select(T => Utilities.StringFromDataType(T, Structure.ParentDevice.Protocol)).ToArray();
+            string[] AccessLevels = Utilities.GetAllDataAccessLevels().Select(Utilities.StringFromDataAccessLevel).ToArray();
+            string[] InputStyles = Utilities.GetAllDataInputStyles().Select(Utilities.StringFromDataInputStyle).ToArray();
             Panel pnlStructure = new Panel { Dock = DockStyle.Top, Height = 92 };
             this.cmbxType = NewComboBox(90, 8, "Array", "Collection");
             this.nudSize = new NumericUpDown { Location = new Point(300, 8), Size = new Size(80, 20), Maximum = 100000, Name = "nudSize" };
@@ -142,8 +144,8 @@ namespace BelteRel
             this.chkbxCommitRequired = new CheckBox { Location = new Point(550, 8), AutoSize = true, Text = "Commit required" };
             this.txtAddress = new TextBox { Location = new Point(90, 36), Size = new Size(110, 20), Name = "txtAddress" };
             this.cmbxDataType = NewComboBox(300, 36, DataTypes);
-            this.cmbxAccess = NewComboBox(470, 36, "RW", "RO");
-            this.cmbxInputStyle = NewComboBox(90, 64, "Numeric", "Toggle");
+            this.cmbxAccess = NewComboBox(470, 36, AccessLevels);
+            this.cmbxInputStyle = NewComboBox(90, 64, InputStyles);
             this.txtDisplayFormat = new TextBox { Location = new Point(300, 64), Size = new Size(110, 20), Name = "txtDisplayFormat" };
             pnlStructure.Controls.AddRange(new Control[]
             {
@@ -166,10 +168,10 @@ namespace BelteRel
             DataTypeColumn.Items.AddRange(DataTypes);
             this.dgvElements.Columns.Add(DataTypeColumn);
             DataGridViewComboBoxColumn AccessColumn = new DataGridViewComboBoxColumn { HeaderText = "Access" };
-            AccessColumn.Items.AddRange("RW", "RO");
+            AccessColumn.Items.AddRange(AccessLevels);
             this.dgvElements.Columns.Add(AccessColumn);
             DataGridViewComboBoxColumn InputStyleColumn = new DataGridViewComboBoxColumn { HeaderText = "Input Style" };
-            InputStyleColumn.Items.AddRange("Numeric", "Toggle");
+            InputStyleColumn.Items.AddRange(InputStyles);
             this.dgvElements.Columns.Add(InputStyleColumn);
             this.dgvElements.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Format" });
             this.dgvElements.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Lower Limit" });

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using OxyPlot;
 using OxyPlot.Axes;
@@ -14,8 +15,9 @@ using WeifenLuo.WinFormsUI.Docking;
 namespace BelteRel
 {
     /// <summary>
-    /// Plots a trace collection: Start samples the online value of each active trace element
-    /// every 100 ms (time in seconds from Start), Stop ends it; the key table lists each trace's
+    /// Plots a trace collection: Start reads each active trace element from its connected device
+    /// every 100 ms on a thread of its own (time in seconds from Start; meanwhile the devices stop
+    /// refreshing open pages, DataTraceRunning), Stop ends it; the key table lists each trace's
     /// colour, description, minimum and maximum, and switches traces on and off.
     /// </summary>
     public class frmDataTrace : KnightForm
@@ -27,7 +29,8 @@ namespace BelteRel
         private Button btnClear;
         private PlotView pvTrace;
         private DataGridView dgvKey;
-        private Timer SampleTimer = new Timer { Interval = 100 };
+        private const int SamplePeriod = 100;
+        private volatile bool Sampling = false;
         private Stopwatch TraceClock = new Stopwatch();
 
         private DataTraceCollection Collection
@@ -40,7 +43,6 @@ namespace BelteRel
             InitializeComponent();
 
             Text = "Data Trace";
-            SampleTimer.Tick += SampleTimer_Tick;
             foreach (DataTraceCollection C in WorkspaceManager.ProjectManager.DataTraceCollections) cmbxCollection.Items.Add(C.Name);
             if (cmbxCollection.Items.Count > 0) cmbxCollection.SelectedIndex = 0;
             PopulateKeyTable();
@@ -88,33 +90,65 @@ namespace BelteRel
             pvTrace.Model = Model;
         }
 
-        private void SampleTimer_Tick(object sender, EventArgs e)
+        /// <summary>
+        /// The sampling thread: reads the active elements, device by device, then adds their
+        /// points on the UI thread.
+        /// </summary>
+        private void SampleLoop()
         {
-            double Time = TraceClock.Elapsed.TotalSeconds;
-            foreach (DataTraceElement Element in Collection?.TraceElements ?? new List<DataTraceElement>())
+            try
             {
-                double Value;
-                if (Element.Active && Element.DataLink.DataElement != null && double.TryParse(Element.DataLink.DataElement.OnlineValue, NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
+                while (Sampling)
                 {
-                    Element.DataPoints.Add(new DataPoint(Time, Value));
+                    List<DataTraceElement> Elements = null;
+                    Invoke((MethodInvoker)(() => Elements = (Collection?.TraceElements ?? new List<DataTraceElement>()).FindAll(E => E.Active && E.DataLink.DataElement != null)));
+                    foreach (IGrouping<KnightDevice, DataTraceElement> Group in Elements.GroupBy(E => E.DataLink.DataElement.ParentDevice).Where(G => G.Key.ConnectionStatus == DeviceConnectionState.Connected))
+                    {
+                        Group.Key.UploadElements(Group.Select(E => E.DataLink.DataElement).Distinct().ToList());
+                    }
+                    double Time = TraceClock.Elapsed.TotalSeconds;
+                    BeginInvoke((MethodInvoker)(() =>
+                    {
+                        foreach (DataTraceElement Element in Elements)
+                        {
+                            double Value;
+                            if (Element.DataLink.DataElement?.ClientDataInitialized == true && double.TryParse(Element.DataLink.DataElement.OnlineValue, NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
+                            {
+                                Element.DataPoints.Add(new DataPoint(Time, Value));
+                            }
+                        }
+                        PopulateKeyTable();
+                    }));
+                    Thread.Sleep(SamplePeriod);
                 }
             }
-            PopulateKeyTable();
+            catch (Exception Ex) when (Ex is ObjectDisposedException || Ex is InvalidOperationException)
+            {
+                // The form closed while sampling
+            }
+        }
+
+        private void StopTrace()
+        {
+            Sampling = false;
+            WorkspaceManager.DataTraceRunning = false;
+            TraceClock.Stop();
+            btnStartStop.Text = "Start";
         }
 
         private void btnStartStop_Click(object sender, EventArgs e)
         {
-            if (SampleTimer.Enabled)
+            if (Sampling)
             {
-                SampleTimer.Stop();
-                TraceClock.Stop();
-                btnStartStop.Text = "Start";
+                StopTrace();
             }
             else
             {
+                Sampling = true;
+                WorkspaceManager.DataTraceRunning = true;
                 TraceClock.Restart();
-                SampleTimer.Start();
                 btnStartStop.Text = "Stop";
+                new Thread(SampleLoop) { IsBackground = true, Name = "Data trace" }.Start();
             }
         }
 
@@ -144,7 +178,7 @@ namespace BelteRel
             }
             else
             {
-                SampleTimer.Stop();
+                if (Sampling) StopTrace();
                 WorkspaceManager.RemoveFormRef(this);
             }
         }
@@ -177,7 +211,6 @@ namespace BelteRel
             this.Controls.Add(pnlTop);
             this.Name = "frmDataTrace";
             this.FormClosing += new FormClosingEventHandler(this.frmDataTrace_FormClosing);
-            this.Disposed += (s, e) => SampleTimer.Dispose();
             this.ResumeLayout(false);
         }
     }

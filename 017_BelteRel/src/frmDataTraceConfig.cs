@@ -308,6 +308,9 @@ namespace BelteRel
                 CollectionLinkedRowGroups.Add(new CollectionLinkedRowGroup(HeaderRow, ElementRows, Collection));
             }
 
+            // Mono starts editing the first cell as its row is added (EditOnEnter), before its value
+            // is set: the edit is dropped so that leaving the cell does not write it back empty
+            dgvDataTraceConfig.CancelEdit();
             Utilities.DeselectAllCells(dgvDataTraceConfig);
         }
 

@@ -29,8 +29,8 @@ namespace BelteRel
             InitializeComponent();
 
             Text = "Focused Page Feedback - " + Device.Name;
-            SelectedDataLink = Device.FocusedPageFeedbackDataLink;
-            chkbxEnabled.Checked = Device.FocusedPageFeedbackDataLink != null;
+            if (Device.FocusedPageFeedbackDefined) SelectedDataLink = Device.FocusedPageFeedbackDataLink;
+            chkbxEnabled.Checked = Device.FocusedPageFeedbackDefined;
             txtbxInterval.Text = Device.FocusedPageFeedbackInterval > 0 ? Device.FocusedPageFeedbackInterval.ToString() : "";
             UpdateControls();
         }

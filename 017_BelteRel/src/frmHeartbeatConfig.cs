@@ -31,8 +31,8 @@ namespace BelteRel
             InitializeComponent();
 
             Text = "Heartbeat - " + Device.Name;
-            SelectedDataLink = Device.HeartbeatDataLink;
-            chkbxEnabled.Checked = Device.HeartbeatDataLink != null;
+            if (Device.HeartbeatDefined) SelectedDataLink = Device.HeartbeatDataLink;
+            chkbxEnabled.Checked = Device.HeartbeatDefined;
             txtbxInterval.Text = Device.HeartbeatInterval > 0 ? Device.HeartbeatInterval.ToString() : "";
             chkbxAlwaysActive.Checked = Device.HeartbeatAlwaysActive;
             UpdateControls();

@@ -1,9 +1,16 @@
 # The drive's Modbus TCP server (127.0.0.1:502): 65536 holding registers, kept in memory for as long
-# as the drive runs. Read Holding Registers (3) and Write Multiple Registers (16); any other function
-# gets exception 1 (illegal function), a range past the last register exception 2.
+# as the drive runs. Read Holding Registers (3), Write Multiple Registers (16) and Read Device
+# Identification (43 / MEI 14: objects 0-6, read codes 1, 2 and 4, as discovery asks); any other
+# function gets exception 1 (illegal function), a range past the last register exception 2.
+# Register 9000 takes the drive's commands and reads 0 again once one is carried out: 1 commits the
+# registers (keeps a copy), 2 reverts them to the last commit.
 import socketserver, struct, threading
 
 REGISTERS = [0] * 65536
+COMMAND, COMMIT, REVERT = 9000, 1, 2
+SAVED = [0] * 65536
+# VendorName, ProductCode, MajorMinorRevision, VendorUrl, ProductName, ModelName, UserApplicationName
+IDENTITY = [b"Knight", b"KSD", b"1.0", b"", b"Knight Servo Drive", b"Knight Servo Ethernet", b"Knight drive stand-in"]
 LOCK = threading.Lock()
 
 def read_exact(f, n):
@@ -40,7 +47,20 @@ class Session(socketserver.StreamRequestHandler):
                 return bytes([fc | 0x80, 2])
             with LOCK:
                 REGISTERS[start:start + count] = struct.unpack(">%dH" % count, data[5:5 + nbytes])
+                if start <= COMMAND < start + count:
+                    if REGISTERS[COMMAND] == COMMIT:
+                        SAVED[:] = REGISTERS
+                    elif REGISTERS[COMMAND] == REVERT:
+                        REGISTERS[:] = SAVED
+                    REGISTERS[COMMAND] = 0
             return bytes([fc]) + struct.pack(">HH", start, count)
+        if fc == 43 and len(data) >= 3 and data[0] == 0x0E and data[1] in (1, 2, 4):
+            code, first = data[1], data[2]
+            if first >= len(IDENTITY):
+                return bytes([fc | 0x80, 2])
+            ids = [first] if code == 4 else range(first, 3 if code == 1 else len(IDENTITY))
+            objects = b"".join(bytes([i, len(IDENTITY[i])]) + IDENTITY[i] for i in ids)
+            return bytes([fc, 0x0E, code, 0x82, 0, 0, len(ids)]) + objects
         return bytes([fc | 0x80, 1])
 
 class Server(socketserver.ThreadingTCPServer):

@@ -1,9 +1,12 @@
 # The drive's S7 server over ISO-on-TCP (127.0.0.1:102): TPKT + COTP connection, S7 setup
-# communication, and Read Var (4) / Write Var (5) of S7ANY items on any area and data block. Memory is
+# communication, Read Var (4) / Write Var (5) of S7ANY items on any area and data block, and the
+# userdata request Read SZL of the component identification (SZL 0x001C, as discovery asks). Memory is
 # kept in memory per (area, block, byte address) for as long as the drive runs; unwritten bytes read 0.
 import socketserver, struct, threading
 
 MEMORY = {}
+# SZL 0x001C records: name of the module (2), plant designation (3), module type name (7)
+IDENTITY = {2: b"Knight drive stand-in", 3: b"Knight Servo S7", 7: b"Knight Servo Drive"}
 LOCK = threading.Lock()
 
 def read_exact(f, n):
@@ -50,7 +53,24 @@ class Session(socketserver.StreamRequestHandler):
             else:
                 return
 
+    def szl(self, pdu):
+        ref, plen, dlen = struct.unpack(">HHH", pdu[4:10])
+        params, data = pdu[10:10 + plen], pdu[10 + plen:10 + plen + dlen]
+        if len(params) < 8 or params[5] != 0x44 or params[6] != 0x01 or len(data) < 8:
+            return None
+        szl_id, index = struct.unpack(">HH", data[4:8])
+        reply = bytes([0, 1, 0x12, 8, 0x12, 0x84, 1, params[7], 0, 0, 0, 0])
+        if szl_id != 0x1C:
+            out = bytes([0x0A, 0, 0, 0])        # object does not exist
+        else:
+            records = [struct.pack(">H", i) + text.ljust(32, b"\0") for i, text in sorted(IDENTITY.items()) if index in (0, i)]
+            body = struct.pack(">HHHH", szl_id, index, 34, len(records)) + b"".join(records)
+            out = bytes([0xFF, 0x09]) + struct.pack(">H", len(body)) + body
+        return bytes([0x32, 0x07, 0, 0]) + struct.pack(">HHH", ref, len(reply), len(out)) + reply + out
+
     def answer(self, pdu):
+        if len(pdu) >= 10 and pdu[0] == 0x32 and pdu[1] == 0x07:
+            return self.szl(pdu)
         if len(pdu) < 12 or pdu[0] != 0x32 or pdu[1] != 0x01:
             return None
         ref, plen, dlen = struct.unpack(">HHH", pdu[4:10])
