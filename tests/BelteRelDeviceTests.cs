@@ -18,52 +18,13 @@ namespace Tests
     /// it opens, driven through their handlers.
     /// </summary>
     [Collection("drive")]
-    public class BelteRelDeviceTests : IDisposable
+    public class BelteRelDeviceTests : BelteRelSession
     {
-        readonly List<frmMain> started = new List<frmMain>();
 
         public BelteRelDeviceTests(DriveFixture drive)
         {
             Environment.SetEnvironmentVariable(DriveDiscover.Setting, "127.0.0.1");
         }
-
-        public void Dispose()
-        {
-            foreach (var f in started)
-            {
-                foreach (var d in f.ProjectManager.DeviceManager.DeviceList) { if (d.ConnectionStatus == DeviceConnectionState.Connected) d.TriggerDisconnect(false); d.TriggerDeactivation(); }
-                f.AppCloseRequested = true;
-                if (!f.IsDisposed) f.Dispose();
-            }
-            foreach (var form in Application.OpenForms.Cast<Form>().Where(x => x.GetType().Assembly == typeof(frmMain).Assembly).ToList()) form.Dispose();
-            Pump(300);
-        }
-
-        static IEnumerable<Control> Flatten(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Flatten));
-
-        static void Pump(int ms)
-        {
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < ms) { Application.DoEvents(); Thread.Sleep(10); }
-        }
-
-        static void WaitFor(Func<bool> done, string what)
-        {
-            var sw = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(sw.ElapsedMilliseconds < 30000, "timed out waiting for " + what);
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            Pump(50);
-        }
-
-        static object Call(object o, string name, params object[] args) =>
-            o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(o, args);
-
-        static T Field<T>(object o, string name) =>
-            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
 
         static T Control<T>(Control form, string name) where T : Control => Field<T>(form, name);
 

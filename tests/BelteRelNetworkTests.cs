@@ -18,58 +18,15 @@ namespace Tests
     /// menu handlers -> FileManager -> NetworkFileManager, with profiles chosen in frmFileNetworkConfig.
     /// </summary>
     [Collection("drive")]
-    public class BelteRelNetworkTests : IDisposable
+    public class BelteRelNetworkTests : BelteRelSession
     {
         readonly string web, yaskawa, dir = Repo.NewFolder();
-        readonly List<frmMain> started = new List<frmMain>();
 
         public BelteRelNetworkTests(DriveFixture drive)
         {
             web = drive.Dir("/opt/SIEBMEYER/www/htdocs");
             yaskawa = drive.Dir("/opt/SIEBMEYER/www/htdocs/fs/flash/user/data");
             foreach (var file in Directory.GetFiles(web, "*", SearchOption.AllDirectories)) File.Delete(file);
-        }
-
-        public void Dispose()
-        {
-            foreach (var f in started)
-            {
-                foreach (var d in f.ProjectManager.DeviceManager.DeviceList) d.TriggerDeactivation();
-                f.AppCloseRequested = true;
-                if (!f.IsDisposed) f.Dispose();
-            }
-            foreach (var form in Application.OpenForms.Cast<Form>().Where(x => x.GetType().Assembly == typeof(frmMain).Assembly).ToList()) form.Dispose();
-            Pump(100);
-        }
-
-        static IEnumerable<Control> Flatten(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Flatten));
-
-        static void Pump(int ms)
-        {
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < ms) { Application.DoEvents(); Thread.Sleep(10); }
-        }
-
-        static void WaitFor(Func<bool> done, string what)
-        {
-            var sw = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(sw.ElapsedMilliseconds < 30000, "timed out waiting for " + what);
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            Pump(50);
-        }
-
-        frmMain Start(params string[] args)
-        {
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            var f = new frmMain(args);
-            started.Add(f);
-            f.Show();
-            Pump(200);
-            return f;
         }
 
         static void Click(frmMain f, string handler) =>

@@ -21,32 +21,11 @@ namespace Tests
     /// dialogs, through the handlers their controls run.
     /// </summary>
     [Collection("drive")]
-    public class BelteRelPageTests : IDisposable
+    public class BelteRelPageTests : BelteRelSession
     {
-        readonly List<frmMain> started = new List<frmMain>();
         readonly string dir = Repo.NewFolder();
 
         public BelteRelPageTests(DriveFixture drive) { }
-
-        static IEnumerable<Control> Flatten(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Flatten));
-
-        public void Dispose()
-        {
-            foreach (var f in started)
-            {
-                foreach (var d in f.ProjectManager.DeviceManager.DeviceList) { d.TriggerDisconnect(false); d.TriggerDeactivation(); }
-                f.AppCloseRequested = true;
-                if (!f.IsDisposed) f.Dispose();
-            }
-            foreach (var form in Application.OpenForms.Cast<Form>().Where(x => x.GetType().Assembly == typeof(frmMain).Assembly).ToList()) form.Dispose();
-            Pump(100);
-        }
-
-        static void Pump(int ms)
-        {
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < ms) { Application.DoEvents(); Thread.Sleep(10); }
-        }
 
         static void WaitFor(Func<bool> done, string what)
         {

@@ -17,61 +17,11 @@ namespace Tests
     /// BelteRel (017) in this process: frmMain with its WorkspaceManager, FileManager and tree,
     /// driven through the handlers its menus, buttons and dialogs run.
     /// </summary>
-    public class BelteRelTests : IDisposable
+    public class BelteRelTests : BelteRelSession
     {
-        readonly List<frmMain> started = new List<frmMain>();
         readonly string dir = Repo.NewFolder();
 
-        static IEnumerable<Control> Flatten(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Flatten));
-
-        frmMain Start(params string[] args)
-        {
-            // Project loads finish on the UI thread, as in the program
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            var f = new frmMain(args);
-            started.Add(f);
-            f.Show();
-            Pump(200);
-            return f;
-        }
-
-        public void Dispose()
-        {
-            foreach (var f in started)
-            {
-                foreach (var d in f.ProjectManager.DeviceManager.DeviceList) d.TriggerDeactivation();
-                f.AppCloseRequested = true;
-                if (!f.IsDisposed) f.Dispose();
-            }
-            foreach (var form in Application.OpenForms.Cast<Form>().Where(x => x.GetType().Assembly == typeof(frmMain).Assembly).ToList()) form.Dispose();
-            Pump(100);
-        }
-
-        static void Pump(int ms)
-        {
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < ms) { Application.DoEvents(); Thread.Sleep(10); }
-        }
-
-        static void WaitFor(Func<bool> done, string what)
-        {
-            var sw = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(sw.ElapsedMilliseconds < 30000, "timed out waiting for " + what);
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            Pump(50);
-        }
-
-        static object Call(object o, string name, params object[] args) =>
-            o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(o, args);
-
         static void Click(frmMain f, string handler) => Call(f, handler, f, EventArgs.Empty);
-
-        static T Field<T>(object o, string name) =>
-            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
 
         /// <summary>Runs act on the next modal form that matches, from a timer of the UI thread.</summary>
         static void OnModal(Func<Form, bool> match, Action<Form> act)
