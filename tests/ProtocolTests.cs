@@ -87,6 +87,23 @@ namespace Tests
         }
 
         [Fact]
+        public void S7BoolBetweenOtherItemsIsSetAndReadBack()
+        {
+            foreach (var p in new Protocol[] { new S7Protocol(), new SINAMICSProtocol() })
+            {
+                bool sinamics = p is SINAMICSProtocol;
+                p.Connect("127.0.0.1", sinamics ? "102" : "102,258,256");
+                string[] at = sinamics ? new[] { "DO1.20[0].4", "DO1.21[0].5", "DO1.22[0].8" } : new[] { "DB1[4]", "DB2[5]", "DB1[8]" };
+                foreach (int bit in new[] { 1, 0 })
+                {
+                    var vars = new List<DriveVar> { Var(at[0], typeof(int), -99), Var(at[1], typeof(bool), bit), Var(at[2], typeof(short), 77) };
+                    Assert.Equal(new[] { "-99", bit.ToString(), "77" }, SetThenGet(p, vars));
+                }
+                p.Disconnect();
+            }
+        }
+
+        [Fact]
         public void CipRegistersListsIdentityAndReadsAndWritesTags()
         {
             var c = new cip();

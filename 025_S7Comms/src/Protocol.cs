@@ -252,9 +252,7 @@ namespace S7Comms
                     switch (itemts)
                     {
                         case InTSize.Bit:
-                            // Lengths are cut down to byte counts. With the ByteWordDword default,
-                            // 16 bits becomes 2 bytes and 32 bits becomes 4.
-                            itemLength /= 8;
+                            // A bit item's length counts its one bit, which takes one data byte.
                             break;
                         case InTSize.IntDint:
                             itemLength /= 4;
@@ -263,12 +261,12 @@ namespace S7Comms
                             itemLength /= 2;
                             break;
                         default:
+                            // Lengths in bits are cut down to byte counts: 16 bits becomes 2 bytes.
                             itemLength /= 8;
                             break;
                     }
 
 
-                    bool bit = itemts == InTSize.Bit;
                     rval[v].u64 = 0;
 
                     // Values are big-endian in the packet, so the first byte goes into the highest
@@ -300,8 +298,6 @@ namespace S7Comms
                     // Lengths other than 1, 2, 4 or 8 still move the cursor but leave the value at
                     // zero.
                     index += 4 + (int)itemLength;
-                    if (bit && v < info.ItemCount - 1) // There may be a fill byte after bit errors in the packet.
-                        index += 1;
                 }
             }
 
@@ -711,11 +707,13 @@ namespace S7Comms
 
                 rval.Add(0x00);
                 // The length after the transport byte is in bits, and the value is sent
-                // big-endian. A sbyte is padded to an even byte count.
+                // big-endian. A sbyte is padded to an even byte count, a bool unless it is last.
                 if (input[i].VarType == typeof(bool))
                 {
                     rval.Add(0x1);
                     rval.Add(input[i].Buffer.y0);
+                    if (i < input.Count - 1)
+                        rval.Add(0x00); // Fill byte before the next item.
                 }
                 else if (input[i].VarType == typeof(sbyte))
                 {
