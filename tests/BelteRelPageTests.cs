@@ -501,6 +501,34 @@ namespace Tests
             drive.Disconnect();
         }
         [Fact]
+        public void NavigationButtonOnAnHmiPageGetsAPageOfItsContainer()
+        {
+            var f = NewProject();
+            Insert(f, null, WorkspaceNodeType.HMIPageContainer);
+            Insert(f, "HMI 1", WorkspaceNodeType.CustomPage);
+            Insert(f, "HMI 1", WorkspaceNodeType.CustomPage);
+            WM(f).OpenKnightForm(Node(f, "HMI 1\\Page 1"), true);
+            var c = (frmCustomPageConfig)Node(f, "HMI 1\\Page 1").FormRef;
+            Click(c, "btnInsertElement_Click");
+            SetCell(Find<DataGridView>(c, "dgvElementStaticAttributes"), "Type", "NavigationButton");
+            // The one container is chosen already; the user picks the page.
+            AttributeDialog(c, "Destination Page", m => m is frmPageSelector, m =>
+            {
+                var pages = Find<ComboBox>(m, "cmbxPageSelector");
+                pages.SelectedIndex = pages.Items.IndexOf("Page 2");
+                ButtonOf(m, "OK").PerformClick();
+            });
+
+            SaveCloseOpen(f, "nav.ksp");
+            using (var zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(dir, "nav.ksp")))
+                Assert.Contains("DestinationPage=\"HMI 1|~|Page 2\"", new StreamReader(zip.GetEntry("Knight_Servo_Project_Main.xml").Open()).ReadToEnd());
+            WM(f).OpenKnightForm(Node(f, "HMI 1\\Page 1"), false);
+            var display = DisplayOf(f, "HMI 1\\Page 1");
+            Raise(Flatten(display).First(x => x.Name == "NavigationButton:Element 1"), "OnClick", EventArgs.Empty);
+            Pump(100);
+            Assert.Same(PageOf(f, "HMI 1\\Page 2"), display.Page);
+        }
+        [Fact]
         public void StatesLinkedTextAndShiftsFollowTheirExpressions()
         {
             var pm = new ProjectManager(null);

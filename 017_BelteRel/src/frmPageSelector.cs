@@ -66,9 +66,10 @@ namespace BelteRel
             }
             else
             {
-                // An empty device name matches only groups without a parent device; otherwise the
-                // parent device name must match. The group name must match in both cases.
-                CustomPageContainer FoundContainer = DestinationPageContainers.Find(CPC => (String.IsNullOrEmpty(InitialPageSelectionLink.PageContainerDeviceName) ? CPC.ParentDevice == null : CPC.ParentDevice?.Name == InitialPageSelectionLink.PageContainerDeviceName) && CPC.Name == InitialPageSelectionLink.PageContainerName);
+                // With one group the choice is made, so it is selected. Otherwise an empty device
+                // name matches only groups without a parent device, else the parent device name must
+                // match; the group name must match in both cases.
+                CustomPageContainer FoundContainer = DestinationPageContainers.Count == 1 ? DestinationPageContainers[0] : DestinationPageContainers.Find(CPC => (String.IsNullOrEmpty(InitialPageSelectionLink.PageContainerDeviceName) ? CPC.ParentDevice == null : CPC.ParentDevice?.Name == InitialPageSelectionLink.PageContainerDeviceName) && CPC.Name == InitialPageSelectionLink.PageContainerName);
                 if (FoundContainer != null)
                 {
                     this.SelectedPageContainer = FoundContainer;
