@@ -323,7 +323,7 @@ namespace Tests
                     new XElement("StandardPageContainer", new XAttribute("Name", "Pages"),
                         new XElement("CustomPage", new XAttribute("Name", "I/O Status"),
                             Label("AddOnInputs", 300), Label("AddOnOutputs", 400), Label("OnCol1", 100), Label("OnCol2", 250), Label("OnCol3", 350),
-                            Label("IoLabel0", 10), Label("IoLabel4", 10), Label("IoLabel5", 10),
+                            Label("IoLabel0", 10), Label("IoLabel2", 10), Label("IoLabel4", 10), Label("IoLabel5", 10),
                             new XElement("BinaryIndicator", new XAttribute("Name", "Status5"), new XAttribute("IndicatorDataLinkDevice", "TEMPLATE"), new XAttribute("IndicatorDataLinkContainer", "IO"),
                                 new XAttribute("IndicatorDataLinkStructure", "DI"), new XAttribute("IndicatorDataLinkIndex", "5")),
                             new XElement("Button", new XAttribute("Name", "Force5"), new XAttribute("DataLinkDevice", "TEMPLATE"), new XAttribute("DataLinkContainer", "IO"),
@@ -351,10 +351,11 @@ namespace Tests
                 device = XElement.Load(s).Element("Device");
             Assert.Equal(new[] { "Line 7", "127.0.0.1" }, new[] { (string)device.Attribute("Name"), (string)device.Attribute("IPAddress") });
             string Desc(string table, int i) => (string)device.Descendants("DataStructure").First(t => (string)t.Attribute("Name") == table).Element("_" + i).Attribute("Description");
-            Assert.Equal(new[] { "ClampAtWorkPosPxs", "Spare", "Lamp1", "Speed1 - line speed", "Spare" }, new[] { Desc("DI", 0), Desc("DI", 5), Desc("DO", 5), Desc("UserRetainVars", 0), Desc("UserRetainVars", 1) });
+            // Input 2 is left on the placeholder "bitbucket": unassigned, so "Spare".
+            Assert.Equal(new[] { "ClampAtWorkPosPxs", "Spare", "Spare", "Lamp1", "Speed1 - line speed", "Spare" }, new[] { Desc("DI", 0), Desc("DI", 2), Desc("DI", 5), Desc("DO", 5), Desc("UserRetainVars", 0), Desc("UserRetainVars", 1) });
             var page = device.Descendants("CustomPage").Single();
             string Attr(string name, string attr) => (string)page.Elements().Single(e => (string)e.Attribute("Name") == name).Attribute(attr);
-            Assert.Equal(new[] { "ClampAtWorkPosPxs", "Spare", "Lamp1" }, new[] { Attr("IoLabel0", "Text"), Attr("IoLabel4", "Text"), Attr("IoLabel5", "Text") });
+            Assert.Equal(new[] { "ClampAtWorkPosPxs", "Spare", "Spare", "Lamp1" }, new[] { Attr("IoLabel0", "Text"), Attr("IoLabel2", "Text"), Attr("IoLabel4", "Text"), Attr("IoLabel5", "Text") });
             Assert.Equal(new[] { "DO", "DO_ForceOn", "Line 7" }, new[] { Attr("Status5", "IndicatorDataLinkStructure"), Attr("Force5", "DataLinkStructure"), Attr("Force5", "DataLinkDevice") });
             Assert.Equal(new[] { "On-Board I/O", "100", "Add-On I/O", "250", "ON" }, new[] { Attr("OnBoardIo", "Text"), Attr("OnBoardIo", "LocationX"), Attr("AddOnIo", "Text"), Attr("AddOnIo", "LocationX"), Attr("OnCol1", "Text") });
             Assert.DoesNotContain(page.Elements(), e => new[] { "AddOnInputs", "AddOnOutputs", "OnCol3" }.Contains((string)e.Attribute("Name")));
@@ -370,7 +371,7 @@ namespace Tests
                 var opened = belterel.ProjectManager.DeviceManager.GetDevice("Line 7");
                 Assert.NotNull(opened);
                 Assert.Equal("Lamp1", opened.GetDataStructure("IO", "DO").DataElements[5].Description);
-                Assert.Equal(9, belterel.ProjectManager.CustomPageContainers.Single().Pages.Single().Elements.Count);
+                Assert.Equal(10, belterel.ProjectManager.CustomPageContainers.Single().Pages.Single().Elements.Count);
             }
             finally
             {

@@ -116,6 +116,41 @@ namespace Tests
             g.Rows[row].Cells[0].Value = name;
         }
 
+        static readonly MethodInfo WndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        /// <summary>
+        /// Types into a grid from a cell on as the keyboard does: each key goes to the grid, or to
+        /// its editing control while a cell is edited, through the key preprocessing that Tab ("\t")
+        /// and Enter ("\n") move on in, then as WM_KEYDOWN and WM_CHAR.
+        /// </summary>
+        static void Type(DataGridView g, int column, int row, string keys)
+        {
+            g.CurrentCell = g[column, row];
+            foreach (char ch in keys)
+            {
+                Control c = g.IsCurrentCellInEditMode ? g.EditingControl : g;
+                var m = Message.Create(c.Handle, 0x100, (IntPtr)(int)(ch == '\t' ? Keys.Tab : ch == '\n' ? Keys.Enter : (Keys)char.ToUpper(ch)), IntPtr.Zero);
+                if (!c.PreProcessMessage(ref m))
+                {
+                    WndProc.Invoke(c, new object[] { m });
+                    WndProc.Invoke(c, new object[] { Message.Create(c.Handle, 0x102, (IntPtr)ch, IntPtr.Zero) });
+                }
+                Application.DoEvents();
+            }
+        }
+
+        /// <summary>The rows of a grid as shown, without the new-row placeholder.</summary>
+        static string[][] Shown(DataGridView g) =>
+            g.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells.Cast<DataGridViewCell>().Select(c => c.Value?.ToString()).ToArray()).ToArray();
+
+        /// <summary>The editor's default project with one motion and the given lines after a section header.</summary>
+        static string NewProjectFile(string folder, string section, string lines)
+        {
+            string path = NewProjectFile(folder);
+            File.WriteAllText(path, File.ReadAllText(path).Replace("[" + section + "]\r\n", "[" + section + "]\r\n" + lines));
+            return path;
+        }
+
         static Inf LoadInf(string path)
         {
             var inf = new Inf();
@@ -274,6 +309,78 @@ namespace Tests
             Assert.Equal("1280", Get<DataGridView>(f, "UserWarningTable").Rows[0].Cells[0].Value);
             Assert.Equal("Low air", Get<DataGridView>(f, "UserWarningTable").Rows[0].Cells[1].Value);
             Assert.Equal("Cycle done", Get<DataGridView>(f, "UserMessageTable").Rows[1].Cells[1].Value);
+            Close(f);
+        }
+
+        // Typed as a user does: a change to a cell of a row the project has, and a new row in the
+        // new-row placeholder, name first, Tab between its cells, Enter at its end.
+
+        [Fact]
+        public void SequenceStepsTypedAreShownSavedAndReopened()
+        {
+            string prj = NewProjectFile(NewMachine(true), "Sequence", "Step1=True" + D + "12" + D + "4000" + D + "ManualMode" + D + "AutoMode\r\n");
+            var f = Start(prj);
+            var seq = Get<DataGridView>(f, "SequenceEditor");
+            Focus(f, "SequenceEditorTab", seq);
+            Type(seq, 3, 0, "4500\n");
+            Type(seq, 0, seq.NewRowIndex, "Step2\t\t\t3000\tAutoMode\tStep1\n");
+            string[][] rows = { new[] { "Step1", "True", "12", "4500", "AutoMode", "ManualMode" }, new[] { "Step2", "False", "0", "3000", "AutoMode", "Step1" } };
+            Assert.Equal(rows, Shown(seq));
+            Click(f, "SaveProjectMenuItem_Click");
+            Close(f);
+
+            var inf = LoadInf(prj);
+            Assert.Equal("True" + D + "12" + D + "4500" + D + "ManualMode" + D + "AutoMode", Value(inf, "Sequence", "Step1"));
+            Assert.Equal("False" + D + "0" + D + "3000" + D + "Step1" + D + "AutoMode", Value(inf, "Sequence", "Step2"));
+            f = Start(prj);
+            Assert.Equal(rows, Shown(Get<DataGridView>(f, "SequenceEditor")));
+            Close(f);
+        }
+
+        [Fact]
+        public void RetainVarsTypedAreShownSavedAndReopened()
+        {
+            string prj = NewProjectFile(NewMachine(true), "RetainVars", "Speed1=line speed\r\n");
+            var f = Start(prj);
+            var retain = Get<DataGridView>(f, "RetainVarEditor");
+            Focus(f, "RetainVarListEditorTab", retain);
+            Type(retain, 1, 0, "belt speed\n");
+            Type(retain, 0, retain.NewRowIndex, "HoldTime\tdwell at work\n");
+            string[][] rows = { new[] { "Speed1", "belt speed" }, new[] { "HoldTime", "dwell at work" } };
+            Assert.Equal(rows, Shown(retain));
+            Click(f, "SaveProjectMenuItem_Click");
+            Close(f);
+
+            var inf = LoadInf(prj);
+            Assert.Equal(new[] { "belt speed", "dwell at work" }, new[] { Value(inf, "RetainVars", "Speed1"), Value(inf, "RetainVars", "HoldTime") });
+            f = Start(prj);
+            Assert.Equal(rows, Shown(Get<DataGridView>(f, "RetainVarEditor")));
+            Close(f);
+        }
+
+        /// <summary>With a new variable typed in the Variables tab, whose new rows went the same way.</summary>
+        [Fact]
+        public void OtherBitsTypedAreShownSavedAndReopened()
+        {
+            string prj = NewProjectFile(NewMachine(true), "OtherBits", "Ready=AutoMode\r\n");
+            var f = Start(prj);
+            var vars = Get<DataGridView>(f, "ProjectVariables");
+            Focus(f, "ProjectVarListEditorTab", vars);
+            Type(vars, 0, vars.NewRowIndex, "Lamp2\t\tsecond lamp\n");
+            var bits = Get<DataGridView>(f, "LogicalAssignmentEditor");
+            Focus(f, "LogicalAssignmentEditorTab", bits);
+            Type(bits, 1, 0, "ManualMode\n");
+            Type(bits, 0, bits.NewRowIndex, "Lamp2On\tLamp2\n");
+            string[][] rows = { new[] { "Ready", "ManualMode" }, new[] { "Lamp2On", "Lamp2" } };
+            Assert.Equal(rows, Shown(bits));
+            Assert.Equal(new[] { new[] { "Lamp2", "bool", "second lamp" } }, Shown(vars));
+            Click(f, "SaveProjectMenuItem_Click");
+            Close(f);
+
+            var inf = LoadInf(prj);
+            Assert.Equal(new[] { "ManualMode", "Lamp2", "bool" + D + "second lamp" }, new[] { Value(inf, "OtherBits", "Ready"), Value(inf, "OtherBits", "Lamp2On"), Value(inf, "Vars", "Lamp2") });
+            f = Start(prj);
+            Assert.Equal(rows, Shown(Get<DataGridView>(f, "LogicalAssignmentEditor")));
             Close(f);
         }
 

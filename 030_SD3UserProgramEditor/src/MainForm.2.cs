@@ -68,6 +68,9 @@ namespace SD3UserProgramEditor
                 {
                     if (setupinf != null && !StartingUp)
                     {
+                        if (HandledAfterNewRowEdit(ProjectVariables, ProjectVariables_CellValueChanged, sender, e))
+                            return;
+
                         // Empty cells are replaced with defaults so the rest of the code can call
                         // ToString on them. A new row's type becomes "bool".
                         if (ProjectVariables.Rows[e.RowIndex].Cells[0].Value == null)
@@ -689,6 +692,33 @@ namespace SD3UserProgramEditor
             colRemoteMappedVarName.Items.AddRange(GetBoolVars());
         }
 
+        /// <summary>
+        /// Mono commits a cell typed into a grid's new-row placeholder before it makes that row a
+        /// real one: until then the row's cells read as empty and the loops that store a grid leave
+        /// it out, and a grid refilled while Mono moves on to the next cell breaks. Such a change is
+        /// handled once the edit is over (the handler called again with no sender), with the edited
+        /// cell current as in .NET, and the cell the user moved to current again afterwards.
+        /// </summary>
+        private bool HandledAfterNewRowEdit(DataGridView grid, DataGridViewCellEventHandler handler, object sender, DataGridViewCellEventArgs e)
+        {
+            if (sender == null || !grid.Rows[e.RowIndex].IsNewRow)
+                return false;
+
+            BeginInvoke((Action)(() =>
+            {
+                // Committed without being ended (a save during the edit): handled when it ends.
+                if (e.RowIndex >= grid.NewRowIndex)
+                    return;
+
+                var at = grid.CurrentCellAddress;
+                grid.CurrentCell = grid[e.ColumnIndex, e.RowIndex];
+                handler(null, e);
+                if (at.X >= 0 && at.Y < grid.RowCount)
+                    grid.CurrentCell = grid[at.X, at.Y];
+            }));
+            return true;
+        }
+
         private void RetainVarEditor_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
             if (Mutex.GetMutex(ref UpdateMutex))
@@ -715,6 +745,9 @@ namespace SD3UserProgramEditor
                 {
                     if (setupinf != null && !StartingUp)
                     {
+                        if (HandledAfterNewRowEdit(RetainVarEditor, RetainVarEditor_CellValueChanged, sender, e))
+                            return;
+
                         if (RetainVarEditor.Rows[e.RowIndex].Cells[0].Value == null)
                             RetainVarEditor.Rows[e.RowIndex].Cells[0].Value = string.Empty;
 
@@ -827,6 +860,9 @@ namespace SD3UserProgramEditor
                 {
                     if (setupinf != null && !StartingUp)
                     {
+                        if (HandledAfterNewRowEdit(LogicalAssignmentEditor, LogicalAssignmentEditor_CellValueChanged, sender, e))
+                            return;
+
                         if (LogicalAssignmentEditor.Rows[e.RowIndex].Cells[0].Value == null)
                             LogicalAssignmentEditor.Rows[e.RowIndex].Cells[0].Value = string.Empty;
 

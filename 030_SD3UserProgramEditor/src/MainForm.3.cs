@@ -757,6 +757,11 @@ namespace SD3UserProgramEditor
             {
                 if (setupinf != null && !StartingUp)
                 {
+                    if (HandledAfterNewRowEdit(SequenceEditor, SequenceEditor_CellValueChanged, sender, e))
+                    {
+                        return;
+                    }
+
                     if (e.ColumnIndex == 0)
                     {
                         var currentname = SequenceEditor[e.ColumnIndex, e.RowIndex].Value?.ToString() ?? string.Empty;
@@ -859,7 +864,9 @@ namespace SD3UserProgramEditor
 
                 try
                 {
-                    if (!StartingUp)
+                    // Mono also removes its new-row placeholder for a moment when the grid's
+                    // window is made: the last step then reads as empty, so nothing is stored.
+                    if (!StartingUp && e.RowIndex < SequenceEditor.Rows.Count)
                     {
                         UpdateSequenceInfo();
                     }
@@ -873,6 +880,13 @@ namespace SD3UserProgramEditor
 
         private void SequenceEditor_UserDeletedRow(object sender, DataGridViewRowEventArgs e)
         {
+            // Mono also raises this when the user leaves its new-row placeholder: no step was
+            // deleted, and a step just typed must not be stored before its name is checked.
+            if (e.Row.IsNewRow)
+            {
+                return;
+            }
+
             if (Mutex.GetMutex(ref UpdateMutex))
             {
                 Changed = true;

@@ -525,14 +525,14 @@ namespace SD3UserProgramEditor
 
         /// <summary>
         /// The label of a point, named "IoLabel" and the point's number, shows the point's
-        /// variable, or "Spare".
+        /// variable, or "Spare" (also for a point left on the placeholder "bitbucket").
         /// </summary>
         private void SetIoLabelText(XmlNode node)
         {
             string name = node.Attributes["Name"].Value;
             if (!name.StartsWith("IoLabel")) return;
             string[] p = LocalPoint(name.Substring("IoLabel".Length));
-            SetXmlAttribute(node, "Text", p[0] == "Spare" ? "Spare" : p[1]);
+            SetXmlAttribute(node, "Text", p[0] == "Spare" || p[1] == "bitbucket" ? "Spare" : p[1]);
         }
 
         /// <summary>
@@ -563,13 +563,13 @@ namespace SD3UserProgramEditor
 
         /// <summary>
         /// Element "_n" of a DI/DO table describes point n: its variable when the point's direction
-        /// is the table's, else "Spare".
+        /// is the table's and it is not the placeholder "bitbucket", else "Spare".
         /// </summary>
         private void SetIoTableDescription(XmlNode node)
         {
             string[] p = LocalPoint(node.Name.TrimStart('_'));
             bool input = node.ParentNode.Attributes["Name"].Value.StartsWith("DI");
-            SetXmlAttribute(node, "Description", p[0] == (input ? "In" : "Out") ? p[1] : "Spare");
+            SetXmlAttribute(node, "Description", p[0] == (input ? "In" : "Out") && p[1] != "bitbucket" ? p[1] : "Spare");
         }
 
         /// <summary>
