@@ -114,6 +114,7 @@ namespace Tests
             int row = g.Rows.Add();
             for (int i = 0; i < cells.Length; i++) g.Rows[row].Cells[i + 1].Value = cells[i];
             g.Rows[row].Cells[0].Value = name;
+            Application.DoEvents();
         }
 
         static readonly MethodInfo WndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -260,6 +261,7 @@ namespace Tests
             // As typed into the grid: the name first (which refills the grid), then the other cells.
             Focus(f, "SequenceEditorTab", seq);
             seq.Rows.Add("Step1");
+            Application.DoEvents();
             seq.CurrentCell = seq.Rows[0].Cells[1];
             object[] step = { true, "12", "4000", "AutoMode", "Lamp1" };
             for (int i = 0; i < step.Length; i++) seq.Rows[0].Cells[i + 1].Value = step[i];
@@ -344,15 +346,15 @@ namespace Tests
             var f = Start(prj);
             var retain = Get<DataGridView>(f, "RetainVarEditor");
             Focus(f, "RetainVarListEditorTab", retain);
-            Type(retain, 1, 0, "belt speed\n");
+            Type(retain, 0, 0, "Speed2\tbelt speed\n");
             Type(retain, 0, retain.NewRowIndex, "HoldTime\tdwell at work\n");
-            string[][] rows = { new[] { "Speed1", "belt speed" }, new[] { "HoldTime", "dwell at work" } };
+            string[][] rows = { new[] { "Speed2", "belt speed" }, new[] { "HoldTime", "dwell at work" } };
             Assert.Equal(rows, Shown(retain));
             Click(f, "SaveProjectMenuItem_Click");
             Close(f);
 
             var inf = LoadInf(prj);
-            Assert.Equal(new[] { "belt speed", "dwell at work" }, new[] { Value(inf, "RetainVars", "Speed1"), Value(inf, "RetainVars", "HoldTime") });
+            Assert.Equal(new[] { "belt speed", "dwell at work" }, new[] { Value(inf, "RetainVars", "Speed2"), Value(inf, "RetainVars", "HoldTime") });
             f = Start(prj);
             Assert.Equal(rows, Shown(Get<DataGridView>(f, "RetainVarEditor")));
             Close(f);

@@ -68,7 +68,7 @@ namespace SD3UserProgramEditor
                 {
                     if (setupinf != null && !StartingUp)
                     {
-                        if (HandledAfterNewRowEdit(ProjectVariables, ProjectVariables_CellValueChanged, sender, e))
+                        if (HandledAfterEdit(ProjectVariables, ProjectVariables_CellValueChanged, sender, e))
                             return;
 
                         // Empty cells are replaced with defaults so the rest of the code can call
@@ -695,13 +695,14 @@ namespace SD3UserProgramEditor
         /// <summary>
         /// Mono commits a cell typed into a grid's new-row placeholder before it makes that row a
         /// real one: until then the row's cells read as empty and the loops that store a grid leave
-        /// it out, and a grid refilled while Mono moves on to the next cell breaks. Such a change is
-        /// handled once the edit is over (the handler called again with no sender), with the edited
-        /// cell current as in .NET, and the cell the user moved to current again afterwards.
+        /// it out. And a grid refilled (as a new name does) while Mono moves on to the next cell
+        /// breaks. Such a change is handled once the edit is over (the handler called again with no
+        /// sender), with the edited cell current as in .NET, and the cell the user moved to current
+        /// again afterwards.
         /// </summary>
-        private bool HandledAfterNewRowEdit(DataGridView grid, DataGridViewCellEventHandler handler, object sender, DataGridViewCellEventArgs e)
+        private bool HandledAfterEdit(DataGridView grid, DataGridViewCellEventHandler handler, object sender, DataGridViewCellEventArgs e)
         {
-            if (sender == null || !grid.Rows[e.RowIndex].IsNewRow)
+            if (sender == null || !grid.Rows[e.RowIndex].IsNewRow && e.ColumnIndex != 0)
                 return false;
 
             BeginInvoke((Action)(() =>
@@ -745,7 +746,7 @@ namespace SD3UserProgramEditor
                 {
                     if (setupinf != null && !StartingUp)
                     {
-                        if (HandledAfterNewRowEdit(RetainVarEditor, RetainVarEditor_CellValueChanged, sender, e))
+                        if (HandledAfterEdit(RetainVarEditor, RetainVarEditor_CellValueChanged, sender, e))
                             return;
 
                         if (RetainVarEditor.Rows[e.RowIndex].Cells[0].Value == null)
@@ -860,7 +861,7 @@ namespace SD3UserProgramEditor
                 {
                     if (setupinf != null && !StartingUp)
                     {
-                        if (HandledAfterNewRowEdit(LogicalAssignmentEditor, LogicalAssignmentEditor_CellValueChanged, sender, e))
+                        if (HandledAfterEdit(LogicalAssignmentEditor, LogicalAssignmentEditor_CellValueChanged, sender, e))
                             return;
 
                         if (LogicalAssignmentEditor.Rows[e.RowIndex].Cells[0].Value == null)

@@ -757,7 +757,7 @@ namespace SD3UserProgramEditor
             {
                 if (setupinf != null && !StartingUp)
                 {
-                    if (HandledAfterNewRowEdit(SequenceEditor, SequenceEditor_CellValueChanged, sender, e))
+                    if (HandledAfterEdit(SequenceEditor, SequenceEditor_CellValueChanged, sender, e))
                     {
                         return;
                     }
