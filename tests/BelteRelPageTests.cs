@@ -511,13 +511,14 @@ namespace Tests
             var c = (frmCustomPageConfig)Node(f, "HMI 1\\Page 1").FormRef;
             Click(c, "btnInsertElement_Click");
             SetCell(Find<DataGridView>(c, "dgvElementStaticAttributes"), "Type", "NavigationButton");
-            // The one container is chosen already; the user picks the page.
-            AttributeDialog(c, "Destination Page", m => m is frmPageSelector, m =>
-            {
-                var pages = Find<ComboBox>(m, "cmbxPageSelector");
-                pages.SelectedIndex = pages.Items.IndexOf("Page 2");
-                ButtonOf(m, "OK").PerformClick();
-            });
+            // The one container is chosen already; the user picks the page, (Exit) first.
+            foreach (var page in new[] { "(Exit)", "Page 2" })
+                AttributeDialog(c, "Destination Page", m => m is frmPageSelector, m =>
+                {
+                    var pages = Find<ComboBox>(m, "cmbxPageSelector");
+                    pages.SelectedIndex = pages.Items.IndexOf(page);
+                    ButtonOf(m, "OK").PerformClick();
+                });
 
             SaveCloseOpen(f, "nav.ksp");
             using (var zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(dir, "nav.ksp")))

@@ -58,8 +58,8 @@ namespace BelteRel
             PopulatePageContainerSelector();
 
             // A special initial destination skips the group lookup, so the group selector is left
-            // blank.
-            if (SpecialDestinations.Contains(InitialPageSelectionLink.PageName))
+            // blank, unless there is only one group to select.
+            if (SpecialDestinations.Contains(InitialPageSelectionLink.PageName) && DestinationPageContainers.Count != 1)
             {
                 SelectedPageLink.PageName = InitialPageSelectionLink.PageName;
                 UpdatePageContainerSelector();
@@ -80,9 +80,9 @@ namespace BelteRel
                     // An unknown initial page name leaves PageName empty while the group stays
                     // selected.
                     CustomPage FoundPage = this.SelectedPageContainer.Pages.Find(P => P.Name == InitialPageSelectionLink.PageName);
-                    if (FoundPage != null)
+                    if (FoundPage != null || SpecialDestinations.Contains(InitialPageSelectionLink.PageName))
                     {
-                        SelectedPageLink.PageName = FoundPage.Name;
+                        SelectedPageLink.PageName = InitialPageSelectionLink.PageName;
                     }
                 }
             }
