@@ -28,20 +28,6 @@ namespace Tests
 
         static T Control<T>(Control form, string name) where T : Control => Field<T>(form, name);
 
-        /// <summary>Runs act on the next visible modal form that matches, from a timer of the UI thread.</summary>
-        static void OnModal(Func<Form, bool> match, Action<Form> act)
-        {
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                var f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.Visible && match(x));
-                if (f != null) { timer.Stop(); timer.Dispose(); act(f); }
-            };
-            timer.Start();
-        }
-
-        static Button ButtonOf(Form f, string text) => Flatten(f).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == text);
-
         /// <summary>Clicks a button of the next message box; seen gets the box's text first.</summary>
         static void AnswerBox(string button, Action<string> seen = null) =>
             OnModal(f => ButtonOf(f, button) != null && f.GetType() == typeof(Form), f =>
@@ -50,24 +36,10 @@ namespace Tests
                 ButtonOf(f, button).PerformClick();
             });
 
-        static WorkspaceManager WM(frmMain f) => f.ProjectManager.WorkspaceManager;
-
         /// <summary>frmMain as Main starts it, Knight level, a new project with one device.</summary>
         frmMain NewProjectWithDevice()
         {
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            var f = new frmMain(new string[0]);
-            started.Add(f);
-            f.Show();
-            Pump(200);
-            OnModal(m => m is frmTextEntry, m =>
-            {
-                Flatten(m).OfType<TextBox>().First().Text = "<KNIGHT_PASSWORD_PREFIX>" + DateTime.Now.ToString("HHmm");
-                ButtonOf(m, "OK").PerformClick();
-            });
-            Call(f, "tsmiUserLevelEnterPassword_Click", f, EventArgs.Empty);
-            f.tsmiNewProject_Click(f, EventArgs.Empty);
-            WaitFor(() => f.ProjectManager.FileManager.ProjectIsOpened && WM(f).TreeForm != null, "the project to open");
+            var f = NewProject();
             Call(f, "tsmiInsertDevice_Click", f, EventArgs.Empty);
             WaitFor(() => f.ProjectManager.DeviceManager.DeviceList.Count == 1, "the device");
             return f;

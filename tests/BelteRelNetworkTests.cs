@@ -32,18 +32,6 @@ namespace Tests
         static void Click(frmMain f, string handler) =>
             typeof(frmMain).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(f, new object[] { f, EventArgs.Empty });
 
-        /// <summary>Runs act on the next visible modal form that matches, from a timer of the UI thread.</summary>
-        static void OnModal(Func<Form, bool> match, Action<Form> act)
-        {
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                var m = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.Visible && match(x));
-                if (m != null) { timer.Stop(); timer.Dispose(); act(m); }
-            };
-            timer.Start();
-        }
-
         static T Named<T>(Form f, string name) where T : Control => Flatten(f).OfType<T>().First(c => c.Name == name);
 
         /// <summary>Fills the next device dialog (address, profile; the Manual profile's fields) and clicks Load/Save.</summary>

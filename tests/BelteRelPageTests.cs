@@ -43,39 +43,19 @@ namespace Tests
 
         static void Click(object o, string handler) => Call(o, handler, o, EventArgs.Empty);
 
-        static T Field<T>(object o, string name) =>
-            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-
-        /// <summary>Runs act on the next modal form that matches, from a timer of the UI thread.</summary>
-        static void OnModal(Func<Form, bool> match, Action<Form> act)
-        {
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                var f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.Visible && match(x));
-                if (f != null) { timer.Stop(); timer.Dispose(); act(f); }
-            };
-            timer.Start();
-        }
-
         static T Find<T>(Control f, string name) where T : Control => Flatten(f).OfType<T>().First(c => c.Name == name);
 
-        static Button ButtonOf(Form f, string text) => Flatten(f).OfType<Button>().First(b => b.Text.Replace("&", "") == text);
-
-        static WorkspaceManager WM(frmMain f) => f.ProjectManager.WorkspaceManager;
-
-        frmMain NewProject()
+        /// <summary>A Modbus TCP device at the stand-in drive, with one data container holding one structure.</summary>
+        static KnightDevice ModbusDeviceWithStructure(frmMain f)
         {
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            var f = new frmMain(new string[0]);
-            started.Add(f);
-            f.Show();
-            Pump(200);
-            OnModal(m => m is frmTextEntry, m => { Flatten(m).OfType<TextBox>().First().Text = "<KNIGHT_PASSWORD_PREFIX>" + DateTime.Now.ToString("HHmm"); ButtonOf(m, "OK").PerformClick(); });
-            Click(f, "tsmiUserLevelEnterPassword_Click");
-            f.tsmiNewProject_Click(f, EventArgs.Empty);
-            WaitFor(() => f.ProjectManager.FileManager.ProjectIsOpened && WM(f).TreeForm != null, "the new project");
-            return f;
+            Insert(f, null, WorkspaceNodeType.Device);
+            var device = f.ProjectManager.DeviceManager.DeviceList[0];
+            device.Protocol = KnightProto.Protocols.ModbusTCP;
+            device.IPAddress = "127.0.0.1";
+            device.Port = "502,1";
+            Insert(f, "Device 1", WorkspaceNodeType.DataStructureContainer);
+            Insert(f, "Device 1\\Data Container 1", WorkspaceNodeType.DataStructure);
+            return device;
         }
 
         static WorkspaceNode Node(frmMain f, string path) =>
@@ -178,13 +158,7 @@ namespace Tests
         {
             var f = NewProject();
             var pm = f.ProjectManager;
-            Insert(f, null, WorkspaceNodeType.Device);
-            var device = pm.DeviceManager.DeviceList[0];
-            device.Protocol = KnightProto.Protocols.ModbusTCP;
-            device.IPAddress = "127.0.0.1";
-            device.Port = "502,1";
-            Insert(f, "Device 1", WorkspaceNodeType.DataStructureContainer);
-            Insert(f, "Device 1\\Data Container 1", WorkspaceNodeType.DataStructure);
+            var device = ModbusDeviceWithStructure(f);
             var structure = device.DataStructureContainers[0].DataStructures[0];
             structure.DataType = DataType.Int16;
             structure.Address = "3100";
@@ -334,13 +308,7 @@ namespace Tests
         {
             var f = NewProject();
             var pm = f.ProjectManager;
-            Insert(f, null, WorkspaceNodeType.Device);
-            var device = pm.DeviceManager.DeviceList[0];
-            device.Protocol = KnightProto.Protocols.ModbusTCP;
-            device.IPAddress = "127.0.0.1";
-            device.Port = "502,1";
-            Insert(f, "Device 1", WorkspaceNodeType.DataStructureContainer);
-            Insert(f, "Device 1\\Data Container 1", WorkspaceNodeType.DataStructure);
+            var device = ModbusDeviceWithStructure(f);
             Func<frmMain, DataStructure> structure = g => g.ProjectManager.DeviceManager.DeviceList[0].DataStructureContainers[0].DataStructures[0];
             structure(f).DataType = DataType.Int16;
             structure(f).Address = "3200";

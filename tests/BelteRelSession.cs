@@ -29,6 +29,17 @@ namespace Tests
             return f;
         }
 
+        /// <summary>Knight level and a new project, as a user starts one.</summary>
+        protected frmMain NewProject()
+        {
+            var f = Start();
+            OnModal(m => m is frmTextEntry, m => { Flatten(m).OfType<TextBox>().First().Text = "<KNIGHT_PASSWORD_PREFIX>" + DateTime.Now.ToString("HHmm"); ButtonOf(m, "OK").PerformClick(); });
+            Call(f, "tsmiUserLevelEnterPassword_Click", f, EventArgs.Empty);
+            f.tsmiNewProject_Click(f, EventArgs.Empty);
+            WaitFor(() => f.ProjectManager.FileManager.ProjectIsOpened && WM(f).TreeForm != null && Field<ToolStripMenuItem>(f, "tsmiFile").Enabled, "the new project");
+            return f;
+        }
+
         public void Dispose()
         {
             foreach (var f in started)
@@ -40,6 +51,22 @@ namespace Tests
             foreach (var form in Application.OpenForms.Cast<Form>().Where(x => x.GetType().Assembly == typeof(frmMain).Assembly).ToList()) form.Dispose();
             Pump(300);
         }
+
+        protected static WorkspaceManager WM(frmMain f) => f.ProjectManager.WorkspaceManager;
+
+        /// <summary>Runs act on the next visible modal form that matches, from a timer of the UI thread.</summary>
+        protected static void OnModal(Func<Form, bool> match, Action<Form> act)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.Visible && match(x));
+                if (f != null) { timer.Stop(); timer.Dispose(); act(f); }
+            };
+            timer.Start();
+        }
+
+        protected static Button ButtonOf(Form f, string text) => Flatten(f).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == text);
 
         protected static IEnumerable<Control> Flatten(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Flatten));
 

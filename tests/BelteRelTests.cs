@@ -23,20 +23,6 @@ namespace Tests
 
         static void Click(frmMain f, string handler) => Call(f, handler, f, EventArgs.Empty);
 
-        /// <summary>Runs act on the next modal form that matches, from a timer of the UI thread.</summary>
-        static void OnModal(Func<Form, bool> match, Action<Form> act)
-        {
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                var f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.Visible && match(x));
-                if (f != null) { timer.Stop(); timer.Dispose(); act(f); }
-            };
-            timer.Start();
-        }
-
-        static Button ButtonOf(Form f, string text) => Flatten(f).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == text);
-
         /// <summary>Types a path into the next open/save file dialog and confirms it.</summary>
         static void AnswerFile(string path) =>
             OnModal(f => ButtonOf(f, "Save") != null || ButtonOf(f, "Open") != null, f =>
@@ -57,7 +43,6 @@ namespace Tests
         static void AnswerBox(string button, Action<Form> seen = null) =>
             OnModal(f => ButtonOf(f, button) != null && !(f is frmTextEntry), f => { seen?.Invoke(f); ButtonOf(f, button).PerformClick(); });
 
-        static WorkspaceManager WM(frmMain f) => f.ProjectManager.WorkspaceManager;
         static FileManager FM(frmMain f) => f.ProjectManager.FileManager;
 
         static void WaitOpened(frmMain f) =>
@@ -67,15 +52,6 @@ namespace Tests
         {
             AnswerText(() => password == "knight" ? "<KNIGHT_PASSWORD_PREFIX>" + DateTime.Now.ToString("HHmm") : password);
             Click(f, "tsmiUserLevelEnterPassword_Click");
-        }
-
-        frmMain NewProject()
-        {
-            var f = Start();
-            LogIn(f, "knight");
-            f.tsmiNewProject_Click(f, EventArgs.Empty);
-            WaitOpened(f);
-            return f;
         }
 
         static void Save(frmMain f, string path)
