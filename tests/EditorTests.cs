@@ -386,6 +386,33 @@ namespace Tests
             Close(f);
         }
 
+        /// <summary>
+        /// Mono raises UserDeletedRow for a new-row placeholder left untouched; after a cancelled
+        /// rename that must not unmap the variable, while deleting its row still does.
+        /// </summary>
+        [Fact]
+        public void LeavingTheNewVariableRowKeepsItsIoPointAndDeletingTheRowFreesIt()
+        {
+            string prj = NewProjectFile(NewMachine(true), "Vars", "StartPB=bool" + D + "start button\r\n");
+            File.WriteAllText(prj, File.ReadAllText(prj).Replace("0=In" + D + "bitbucket", "0=In" + D + "StartPB"));
+            var f = Start(prj);
+            var vars = Get<DataGridView>(f, "ProjectVariables");
+            var local = Get<DataGridView>(f, "LocalIoMap");
+            Focus(f, "ProjectVarListEditorTab", vars);
+            Type(vars, 0, 0, "ab\x1b");
+            Type(vars, 0, vars.NewRowIndex, "");
+            Type(vars, 1, 0, "");
+            Assert.Equal("StartPB", local.Rows[0].Cells[2].Value);
+            Click(f, "SaveProjectMenuItem_Click");
+            Assert.Equal("In" + D + "StartPB", Value(LoadInf(prj), "Local", "0"));
+
+            vars.Rows[0].Selected = true;
+            Type(vars, 0, 0, "."); // the key code of Delete
+            Assert.Empty(Shown(vars));
+            Assert.Equal("bitbucket", local.Rows[0].Cells[2].Value);
+            Close(f);
+        }
+
         [Fact]
         public void NewOpenSaveAsAndExitWithSavePrompt()
         {

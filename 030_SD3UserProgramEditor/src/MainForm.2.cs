@@ -178,6 +178,13 @@ namespace SD3UserProgramEditor
 
         private void ProjectVariables_UserDeletedRow(object sender, DataGridViewRowEventArgs e)
         {
+            // Mono also raises this when the user leaves its new-row placeholder: no row was
+            // deleted, and the captured name may still be in use.
+            if (e.Row.IsNewRow)
+            {
+                return;
+            }
+
             if (Mutex.GetMutex(ref UpdateMutex))
             {
                 Changed = true;
@@ -720,6 +727,34 @@ namespace SD3UserProgramEditor
             return true;
         }
 
+        /// <summary>
+        /// Deletes a grid's selected rows on the Delete key through its UserDeletingRow and
+        /// UserDeletedRow handlers, as .NET's grid does: Mono's grid removes them without raising
+        /// either, which left their I/O points mapped.
+        /// </summary>
+        private static void DeleteRowsOnKey(DataGridView grid, KeyEventArgs e, DataGridViewRowCancelEventHandler deleting, DataGridViewRowEventHandler deleted)
+        {
+            if (e.KeyCode != Keys.Delete || grid.IsCurrentCellInEditMode || grid.SelectedRows.Count == 0)
+                return;
+
+            e.Handled = true;
+            var rows = new DataGridViewRow[grid.SelectedRows.Count];
+            grid.SelectedRows.CopyTo(rows, 0);
+            foreach (DataGridViewRow row in rows)
+            {
+                if (row.IsNewRow)
+                    continue;
+
+                var args = new DataGridViewRowCancelEventArgs(row);
+                deleting(grid, args);
+                if (args.Cancel)
+                    continue;
+
+                grid.Rows.Remove(row);
+                deleted(grid, new DataGridViewRowEventArgs(row));
+            }
+        }
+
         private void RetainVarEditor_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
             if (Mutex.GetMutex(ref UpdateMutex))
@@ -908,6 +943,13 @@ namespace SD3UserProgramEditor
 
         private void LogicalAssignmentEditor_UserDeletedRow(object sender, DataGridViewRowEventArgs e)
         {
+            // Mono also raises this when the user leaves its new-row placeholder: no row was
+            // deleted, and the captured name may still be in use.
+            if (e.Row.IsNewRow)
+            {
+                return;
+            }
+
             if (Mutex.GetMutex(ref UpdateMutex))
             {
                 Changed = true;

@@ -268,6 +268,7 @@ namespace SD3UserProgramEditor
             this.ProjectVariables.CellBeginEdit += new DataGridViewCellCancelEventHandler(this.ProjectVariables_CellBeginEdit);
             this.ProjectVariables.UserDeletedRow += new DataGridViewRowEventHandler(this.ProjectVariables_UserDeletedRow);
             this.ProjectVariables.UserDeletingRow += new DataGridViewRowCancelEventHandler(this.ProjectVariables_UserDeletingRow);
+            this.ProjectVariables.KeyDown += (sender, e) => DeleteRowsOnKey(this.ProjectVariables, e, this.ProjectVariables_UserDeletingRow, this.ProjectVariables_UserDeletedRow);
             this.ProjectVariables.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.DgvDataErrorDefaultHandler);
             this.DeleteProjectVariable.Click += new System.EventHandler(this.DeleteProjectVariable_Click);
 
@@ -305,6 +306,7 @@ namespace SD3UserProgramEditor
             this.LogicalAssignmentEditor.CellBeginEdit += new DataGridViewCellCancelEventHandler(this.LogicalAssignmentEditor_CellBeginEdit);
             this.LogicalAssignmentEditor.UserDeletedRow += new DataGridViewRowEventHandler(this.LogicalAssignmentEditor_UserDeletedRow);
             this.LogicalAssignmentEditor.UserDeletingRow += new DataGridViewRowCancelEventHandler(this.LogicalAssignmentEditor_UserDeletingRow);
+            this.LogicalAssignmentEditor.KeyDown += (sender, e) => DeleteRowsOnKey(this.LogicalAssignmentEditor, e, this.LogicalAssignmentEditor_UserDeletingRow, this.LogicalAssignmentEditor_UserDeletedRow);
             this.LogicalAssignmentEditor.RowsRemoved += new DataGridViewRowsRemovedEventHandler(this.LogicalAssignmentEditor_RowsRemoved);
             this.LogicalAssignmentEditor.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.DgvDataErrorDefaultHandler);
             this.MotionEditor.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(MotionEditor_CellValueChanged);
