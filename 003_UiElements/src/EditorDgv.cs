@@ -39,6 +39,7 @@ namespace UiElements
 
             // A drop below the last row gives -1 from the hit test.
             dragIndex = dgv.HitTest(cp.X, cp.Y).RowIndex;
+            if (dragIndex < 0) dragIndex = dgv.Rows.Count;
 
             if (e.Effect == DragDropEffects.Move)
             {
