@@ -177,7 +177,14 @@ namespace ftp
 				// server confirms the transfer.
 				if( req != null )
 				{
-					req.GetResponse();
+					try
+					{
+						req.GetResponse();
+					}
+					catch( Exception e )
+					{
+						result[result.Count - 1] = false;
+					}
 				}
 			}
 
