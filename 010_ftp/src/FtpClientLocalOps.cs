@@ -21,9 +21,9 @@ namespace ftp
 			string[] f_entries = Directory.GetFileSystemEntries( Directory.GetCurrentDirectory()  );
 			for( int i = 0; i < f_entries.Length; ++i )
 			{
-				// Entries come back as full paths; dropping the current directory plus one
-				// separator leaves bare names so the pattern matches names, not paths.
-				f_entries[i] = f_entries[i].Substring( Directory.GetCurrentDirectory().Length + 1 );
+				// Entries come back as full paths; taking the last path component
+				// leaves bare names so the pattern matches names, not paths.
+				f_entries[i] = Path.GetFileName( f_entries[i] );
 			}
 
 			// An empty result yields an empty array, which prints as zero successes and zero
