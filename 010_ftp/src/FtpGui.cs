@@ -48,9 +48,9 @@ namespace ftp
 		}		
 		
 		/// <summary>
-		/// KeyPreview routes keys here first. KeyDown only raises the flag; both lists reload on
-		/// the following KeyPress, and that keystroke is marked handled so it never reaches the
-		/// focused control.
+		/// KeyPreview routes keys here first. KeyDown reloads both lists when F5 is pressed; if
+		/// the flag is set, both lists reload on the following KeyPress, and that keystroke is
+		/// marked handled so it never reaches the focused control.
 		/// </summary>
 		private void FtpGui_KeyPress(object sender, KeyPressEventArgs e)
 		{
@@ -67,7 +67,9 @@ namespace ftp
 		{
 			if( e.KeyCode == Keys.F5 )
 			{
-				RefreshDisplays = true;
+				ReloadLocalFiles();
+				ReloadRemoteFiles();
+				e.Handled = true;
 			}
 		}
 		
@@ -294,9 +296,9 @@ namespace ftp
 			string[] files = System.IO.Directory.GetFileSystemEntries(System.IO.Directory.GetCurrentDirectory());			
 			for(int i=0;i<files.Length;i++)
 			{
-				// Strips the directory and its separator: "C:\data\a.txt" under "C:\data" (7
-				// characters, plus 1) leaves "a.txt".
-				files[i] = files[i].Substring(System.IO.Directory.GetCurrentDirectory().Length+1);
+				// Strips the directory and its separator: "C:\data\a.txt" under "C:\data"
+				// leaves "a.txt".
+				files[i] = System.IO.Path.GetFileName(files[i]);
 			}
 			return files;			
 		}       		
