@@ -14,8 +14,8 @@ namespace ftp
         {
             bool IsWhitespaceVal = true;
 
-            // An empty string counts as whitespace, so the loop at 89 stops only because input
-            // becomes empty and the outer loop then ends.
+            // An empty string counts as whitespace, so a loop that skips whitespace also checks
+            // for an empty input.
             if (s != "")
             {
                 switch(s[0])
@@ -54,7 +54,7 @@ namespace ftp
                         tokenpart = "";
                     }
                     // Several whitespace characters in a row count as one separator.
-                    while (IsWhiteSpace(input))
+                    while ((input != "") && IsWhiteSpace(input))
                     {
                         input = input.Substring(1);
                     }
@@ -121,7 +121,11 @@ namespace ftp
             if (input.StartsWith(@"\"))
             {
                 input = input.Substring(1);
-                // Substring(0,1) throws when the backslash is the last character of the input.
+                // A backslash that is the last character of the input escapes nothing.
+                if (input == "")
+                {
+                    return;
+                }
                 switch(input.Substring(0,1))
                 {
                     case " ":
@@ -146,13 +150,8 @@ namespace ftp
                         input = input.Substring(1);
                         input = input.Insert(0, "\n");
                         break;
-                    // Any other escaped character is dropped along with its backslash, so \x
-                    // yields nothing.
+                    // Any other escaped character is kept as plain text, so \x yields x.
                     default:
-                        if (input.Length > 0)
-                        {
-                            input = input.Substring(1);
-                        }
                         break;
                 }
             }
