@@ -488,7 +488,7 @@ namespace BelteRel
 
             //Visibility
             string V_VisibilityExpression = XMLAgent.GetAttribute(PageElementXML, "VisibilityExpression");
-            DataElementLink V_VisibilityDataLink = null;
+            DataElementLink V_VisibilityDataLink = new DataElementLink(null);
             // On a page owned by a device, links always point at that device, whatever device name
             // the file stores.
             string V_VisibilityDataElementDeviceName = ParentPage.ParentContainer.ParentDevice != null ? ParentPage.ParentContainer.ParentDevice.Name : XMLAgent.GetAttribute(PageElementXML, "VisibilityDataLinkDevice");
@@ -496,7 +496,7 @@ namespace BelteRel
             string V_VisibilityDataElementStructure = XMLAgent.GetAttribute(PageElementXML, "VisibilityDataLinkStructure");
             int V_VisibilityDataElementIndex = Utilities.IntFromString(XMLAgent.GetAttribute(PageElementXML, "VisibilityDataLinkIndex"));
             // A link is built only when device, container and structure are all present and the
-            // index is not -1. Otherwise the visibility link stays null.
+            // index is not -1. Otherwise the visibility link stays a link with no data element.
             if (!string.IsNullOrEmpty(V_VisibilityDataElementDeviceName) && !string.IsNullOrEmpty(V_VisibilityDataElementContainer) && !string.IsNullOrEmpty(V_VisibilityDataElementStructure) && V_VisibilityDataElementIndex != -1)
             {
                 V_VisibilityDataLink = new DataElementLink(DeviceManager, V_VisibilityDataElementDeviceName, V_VisibilityDataElementContainer, V_VisibilityDataElementStructure, V_VisibilityDataElementIndex);
