@@ -222,13 +222,13 @@ namespace BelteRel
                     #endregion
 
                     // DataElement is never null by this point because of the skip above, so this
-                    // branch always substitutes the online value. A bare-ID replace also hits "I1"
-                    // inside "I12" when I1 comes first in the list.
+                    // branch always substitutes the online value. The bare ID is only replaced
+                    // where no further digit follows, so "I1" does not match inside "I12".
                     if (Expr.Contains(ID))
                         if (Link.DataElement == null)
                             EvaluationFailureMessage += "Broken data link for " + ID + "\n";
                         else
-                            Expr = Expr.Replace(ID, Link.DataElement.OnlineValue);
+                            Expr = Regex.Replace(Expr, Regex.Escape(ID) + @"(?!\d)", m => Link.DataElement.OnlineValue);
                 }
 
                 return (Expr);
