@@ -33,9 +33,8 @@ namespace BelteRel
 			{
 				if(Description_File == "")
 				{
-					// Unlike QuickViewElement there is no null check, so a broken link with no
-					// edited description throws here.
-					return DataLink.DataElement.Description;
+					// A broken link with no edited description gives an empty text.
+					return DataLink.DataElement?.Description ?? "";
 				}
 				else
 				{
