@@ -365,7 +365,19 @@ namespace BelteRel
 
                 if (ProjectStream != null)
                 {
-                    ZipArchive ProjectZip = new ZipArchive(ProjectStream, ZipArchiveMode.Read);
+                    ZipArchive ProjectZip;
+
+                    try
+                    {
+                        ProjectZip = new ZipArchive(ProjectStream, ZipArchiveMode.Read);
+                    }
+                    catch (Exception SMEx)
+                    {
+                        ProjectLoader_Message += ProjectLoader_Message.StartsWith("Invalid file. ") ? "" : "Invalid file. ";
+                        ProjectLoader_Message += SMEx.Message;
+
+                        return false;
+                    }
 
                     switch (Command)
                     {
