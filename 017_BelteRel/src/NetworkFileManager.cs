@@ -496,6 +496,10 @@ namespace BelteRel
 
             //Get download profile
             OperationOutcome TempResult = SelectFileNetworkProfile(NetworkProfileType.Download, ResourceType);
+            // Auto is resolved to the profile the device uses before anything is downloaded, as the
+            // project loader does.
+            if (TempResult == OperationOutcome.Success && SelectedDownloadProfile.Name == DownloadProfile_Auto.Name && !SelectProfileAutomatically())
+                TempResult = OperationOutcome.Failure;
 
             switch (TempResult)
             {
