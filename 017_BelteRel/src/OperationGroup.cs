@@ -173,11 +173,9 @@ namespace BelteRel
                     DataElementLink NewLink = new DataElementLink(DeviceManager, DataLinkXML);
                     Outputs.Add(NewLink);
 
-                    // DataLinkXML is overwritten by the operation text, and that text is what the
-                    // while test checks. An output whose Operation attribute is empty ends the
-                    // scan even when more outputs follow.
-                    DataLinkXML = klibXMLAgent.XMLAgent.GetAttribute(AttributeSetXML, "Operation" + Scans);
-                    Operations.Add(DataLinkXML);
+                    // The operation text is added directly to Operations, so the while test
+                    // checks only the output link text.
+                    Operations.Add(klibXMLAgent.XMLAgent.GetAttribute(AttributeSetXML, "Operation" + Scans));
                 }
                 Scans++;
             }
