@@ -2,6 +2,7 @@ using Knight;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Xml.Linq;
 
 namespace BelteRel
@@ -116,7 +117,8 @@ namespace BelteRel
                 // The timer tag is substituted first, so "TimerCount * 2" at count 5 becomes "5 *
                 // 2".
                 Expr = Expr.Replace(Utilities.GetUserEnvironmentInputTag(UserEnvironmentInput.TimerCount), TimerCount.ToString());
-                foreach (DataElementLink Link in Inputs)
+                // Later inputs go first, so I1 does not match inside I12.
+                foreach (DataElementLink Link in Inputs.Reverse<DataElementLink>())
                 {
                     string ID = GetInputID(Link);
 
@@ -141,10 +143,6 @@ namespace BelteRel
                     }
                     #endregion
 
-                    // This replacement runs for every link with no null check. A null DataElement
-                    // therefore throws out of the method, and the checks below never see a
-                    // remaining ID.
-                    Expr = Expr.Replace(ID, Link.DataElement.OnlineValue);
                     if (Expr.Contains(ID))
                         if (Link.DataElement == null)
                             EvaluationFailureMessage += "Broken data link for " + ID + "\n";
