@@ -127,7 +127,7 @@ namespace BelteRel
             // the textbox's element.
             if (ElementID.EndsWith(CustomPageElement.BorderControlSuffix))
             {
-                ElementID = ElementID.TrimEnd(CustomPageElement.BorderControlSuffix.ToCharArray());
+                ElementID = ElementID.Substring(0, ElementID.Length - CustomPageElement.BorderControlSuffix.Length);
             }
 
             // Reset "Apply changes to all states" when a state change occurs
@@ -215,7 +215,7 @@ namespace BelteRel
                 string ElementID = SelectionID;
                 if (ElementID.EndsWith(CustomPageElement.BorderControlSuffix))
                 {
-                    ElementID = ElementID.TrimEnd(CustomPageElement.BorderControlSuffix.ToCharArray());
+                    ElementID = ElementID.Substring(0, ElementID.Length - CustomPageElement.BorderControlSuffix.Length);
                 }
                 CustomPageElement SelectedElement = Page.Elements.Find(PE => PE.SelectionID == ElementID);
 
@@ -1834,7 +1834,7 @@ namespace BelteRel
         private void dgvElementDynamicAttributes_CellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
             // Only value cells of rows registered as clickable open a dialog.
-            if (e.ColumnIndex == 1)
+            if ((e.ColumnIndex == 1) && (e.RowIndex >= 0))
             {
                 if (DynamicAttributesClickRows.Contains(dgvElementDynamicAttributes.Rows[e.RowIndex]))
                 {
