@@ -205,6 +205,7 @@ namespace BelteRel
             // after the dialog closes.
             this.SelectedPageLink = new PageLink(WorkspaceManager.ProjectManager, "", "", "");
             SelectedPageContainer = null;
+            cmbxPageContainerSelector.Enabled = ContainerOptions.Count > 0;
 
             PopulatePageContainerSelector();
             PopulatePageSelector();
