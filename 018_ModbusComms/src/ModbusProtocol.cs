@@ -495,8 +495,8 @@ namespace ModbusComms
 
         /// <summary>
         /// A new batch starts when adding a value would pass Size registers, or when the base
-        /// register changes. Values with the same register but different indexes share one batch
-        /// and are addressed from the first one's index.
+        /// register changes or the index does not follow on. Values with the same register and
+        /// consecutive indexes share one batch and are addressed from the first one's index.
         /// </summary>
         protected List<List<ModbusVar>> SplitVarList(int Size, List<ModbusVar> input)  // Size = number of registers per packet
         {
@@ -513,7 +513,8 @@ namespace ModbusComms
                     baseaddress = input[i].Address;
                 }
 
-                if ((buffersize + VarSize(input[i].VarType) <= Size) && (input[i].Address.register == baseaddress.register))
+                if ((buffersize + VarSize(input[i].VarType) <= Size) && (input[i].Address.register == baseaddress.register)
+                    && (input[i].Address.index == baseaddress.index + (uint)curlist.Count))
                     buffersize += VarSize(input[i].VarType);
                 else
                 {
