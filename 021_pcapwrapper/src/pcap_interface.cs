@@ -244,10 +244,12 @@ namespace pcap_wrapper
 				{
 					// Optimize 0 and netmask 0 are passed as they stand.
 					int err = pcap_compile(pc_handle, p, p_s, 0, 0);
+					if (err != 0) throw new System.InvalidOperationException("Filter expression could not be compiled.");
 					err = pcap_setfilter(pc_handle, p);
 					// The filter is installed before the compiled code is freed. prg is a field,
 					// so it is pinned while native code writes into it.
 					pcap_freecode(p);
+					if (err != 0) throw new System.InvalidOperationException("Filter could not be set on the interface.");
 				}
 			}
 		}
