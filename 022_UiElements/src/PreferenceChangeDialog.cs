@@ -33,8 +33,9 @@ namespace UiElements
 		{
 			// The cast does not copy the object, so swatch edits written through ResetTheme change
 			// the theme held by Preferences, and that theme is what gets saved on close. Load
-			// fires before Shown, so only a Preferences assigned by the caller before showing
-			// fills the swatches here.
+			// fires before Shown, so the Shown handler's loading is run here first, and the
+			// loaded or caller-assigned Preferences fills the swatches.
+			PreferenceChangeDialog_Shown(sender, e);
 			ExampleEditor.Theme = Preferences?.Theme as TextColorizer.EditorTheme;
 			if (ExampleEditor.Theme != null)
 			{
