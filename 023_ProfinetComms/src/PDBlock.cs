@@ -29,8 +29,7 @@ namespace ProfinetComms
             byte[] hostname = Encoding.UTF8.GetBytes(PeerChassisID.ToLower());
             payload.Add((byte)(hostname.Length < 240 ? hostname.Length : 240));
             payload.AddRange(hostname.Length < 240 ? hostname : hostname.Take(240).ToArray());
-            // This trailing zero is written but not consumed by FromByteArray, so encoding and
-            // then decoding a peer is one byte shorter per peer.
+            // This trailing zero is written here and consumed by FromByteArray.
             payload.Add(0x00);
             return payload.ToArray();
         }
@@ -38,7 +37,7 @@ namespace ProfinetComms
 
         /// <summary>
         /// Returns the count of bytes consumed, which is two length bytes plus both names and
-        /// excludes the trailing zero written by ToByteArray.
+        /// includes the trailing zero written by ToByteArray.
         /// </summary>
         public override int FromByteArray(byte[] payload, int offset = 0, int len = 0)
         {
@@ -52,6 +51,8 @@ namespace ProfinetComms
             nameLen = payload[offset];
             PeerChassisID = Encoding.UTF8.GetString(payload.Skip(offset + 1).Take(nameLen).ToArray(), 0, nameLen);
             offset += nameLen + 1;
+            // Skip the trailing zero.
+            offset++;
 
             return offset - initOffset;
         }
