@@ -109,11 +109,16 @@ namespace RunCommand
                         // exited process makes Kill throw, and that exception is ignored.
                         try { proc.Kill(); } catch (Exception) { }
                         try { proc.CloseMainWindow(); } catch (Exception) { }
+                        proc.WaitForExit();
 
                         // Either message puts a line in stderr, which stops the remaining
                         // commands.
-                        if (proc.ExitCode != 0) stderr.Add("Program exited with non-zero exit code: " + proc.ExitCode);
-                        else if (cancel) stderr.Add("Operation cancelled.");
+                        if (cancel) stderr.Add("Operation cancelled.");
+                        else if (proc.ExitCode != 0) stderr.Add("Program exited with non-zero exit code: " + proc.ExitCode);
+                    }
+                    catch (Exception ex)
+                    {
+                        stderr.Add("Program could not be run: " + ex.Message);
                     }
                     finally
                     {
@@ -316,6 +321,7 @@ namespace RunCommand
         {
             if (!cancelops && !finished && !error)
             {
+                if (commands != null && currentop < commands.Length) commands[currentop].Abort();
                 cancelops = true;
                 e.Cancel = true;
             } //prevent form from closing if some operations are still incomplete, instead just cancel them and let the next event call occur.
