@@ -78,8 +78,9 @@ namespace S7Comms
                 if (index > -1) { matrixElement += index; }
             }
 
-            // Only the DO number and the block number are checked here. The other helpers return 0
-            // for a missing or unreadable part, never -1, so the later -1 checks never fire.
+            // Only the DO number and the block number are checked here. The index helper returns 0
+            // for a missing or unreadable part, never -1; the sub-element helper returns -1 only when
+            // no sub-element is given.
             if(parameterNumber == -1 || blockNumber == -1) { throw new ArgumentException("Address is invalid."); }
             if (indexElement == -1) { indexElement = 0; }
             // Extra bracketed indexes are summed. They go onto the sub-element when one was given,
@@ -153,9 +154,9 @@ namespace S7Comms
                 string IndexStr = "";
                 Address = Address.Substring(1);
 
-                // This consumes everything after the ".", so any "[x]" indexes after a sub-element
-                // are read as part of its text, fail to parse, and give 0.
-                while (Address != "")
+                // This consumes everything after the "." up to any "[x]" indexes, which are left for
+                // the caller to read.
+                while (Address != "" && !Address.StartsWith("["))
                 {
                     IndexStr += Address.Substring(0, 1);
                     Address = Address.Substring(1);
@@ -167,7 +168,7 @@ namespace S7Comms
                 if (int.TryParse(IndexStr, out result)) { return result; }
                 else { return 0; }
             }
-            else { return 0; }
+            else { return -1; }
         }
     }
 }
