@@ -158,7 +158,10 @@ namespace sd3setup_launcher
             procInfo.RedirectStandardError = true;
             procInfo.UseShellExecute = false;
             procInfo.WorkingDirectory = dir;
-            return Process.Start(procInfo);
+            Process proc = Process.Start(procInfo);
+            proc.BeginOutputReadLine();
+            proc.BeginErrorReadLine();
+            return proc;
         } // CreateProcess
     }
 }
