@@ -311,7 +311,8 @@ namespace SD3UserProgramEditor
 
         /// <summary>
         /// Duplicates the selected motion under the name "&lt;name&gt;_Copy", for example "Clamp"
-        /// becomes "Clamp_Copy". Names inside the content are rewritten to match.
+        /// becomes "Clamp_Copy", adding further "_Copy" suffixes while that name is taken. Names
+        /// inside the content are rewritten to match.
         /// </summary>
         private void CopyMotionButton_Click(object sender, EventArgs e)
         {
@@ -350,13 +351,21 @@ namespace SD3UserProgramEditor
                         motionsection.Items.Add(new inf.Inf.Value("unnamed_motion_Copy", ConcatString(DefaultMotionString, "0", "0", "0", "0",
                             "0", "0", "5000", "0", "0", "0", "0", "0", "0", "0", "5000", "0", "0")));
                         MotionSelector.Items.Add("unnamed_motion_Copy");
+                        CurrentlyCopyingMotionData = false;
+                        return;
                     }
 
                     string[] tempstrings = motion.Content.Split('\x7F');
                     string[] tempvarname = tempstrings[0].Split('/');
                     string[] tempmotionstrings = MotionStrings(motion.Name, tempstrings[0]);
-                    string[] newmotionstrings = MotionStrings(motion.Name + "_Copy", tempstrings[0]);
-                    inf.Inf.Value newmotion = new(motion.Name + "_Copy", motion.Content);
+                    string copyname = motion.Name + "_Copy";
+                    while (IsMotionName(copyname))
+                    {
+                        copyname += "_Copy";
+                    }
+
+                    string[] newmotionstrings = MotionStrings(copyname, tempstrings[0]);
+                    inf.Inf.Value newmotion = new(copyname, motion.Content);
                     // Each occurrence of an old derived name in the copied content is replaced by
                     // its "_Copy" counterpart, pairing the two arrays by index.
                     for (var i = 0; i < tempmotionstrings.Length; i++)
@@ -985,7 +994,7 @@ namespace SD3UserProgramEditor
             for (var i = 0; i < SequenceEditor.Rows.Count - 1; i++)
             {
                 if (!sequencesection.TryGetValue(
-                        SequenceEditor.Rows[i].Cells[0].Value.ToString(), out tempvalue))
+                        SequenceEditor.Rows[i].Cells[0].Value?.ToString() ?? string.Empty, out tempvalue))
                 {
                     var s = SequenceEditor.Rows[i].Cells[0].Value?.ToString() ?? string.Empty;
 
