@@ -98,6 +98,7 @@ namespace SD3UserProgramEditor
                             // with empty content.
                             s.Items[i].Content = string.Empty;
                         }
+                        HashSet<inf.Inf.Value> seen = new HashSet<inf.Inf.Value>();
                         for (int i = 0; i < RemoteIoMap.Rows.Count; i++)
                         {
                             inf.Inf.Value v;
@@ -112,7 +113,7 @@ namespace SD3UserProgramEditor
                             // null value adds only the separator, so positions still line up with
                             // rows.
                             v.Content = v.Content.ToString() +
-                                (v.Content.ToString() != string.Empty ? (char.ConvertFromUtf32(0x7F)).ToString() : string.Empty) +
+                                (!seen.Add(v) ? (char.ConvertFromUtf32(0x7F)).ToString() : string.Empty) +
                                 (RemoteIoMap.Rows[i].Cells[2].Value == null ? string.Empty : RemoteIoMap.Rows[i].Cells[2].Value.ToString());
                         }
                     }
@@ -256,8 +257,8 @@ namespace SD3UserProgramEditor
             if (setupinf != null && setupinf.TryGetSection("OtherCode", out s) && s.TryGetValue("Custom", out v)) v.Content = Convert.ToBase64String(Encoding.UTF8.GetBytes(OtherCodeEditor.Code));
             else
             {
-                // When the section or value is missing, this call only creates it with empty
-                // content. The code itself is written on a later call that finds the entry.
+                // When the section or value is missing, this call creates it and stores the code
+                // in the new entry.
                 if (setupinf != null)
                 {
                     if (!setupinf.TryGetSection("OtherCode", out s))
@@ -265,7 +266,7 @@ namespace SD3UserProgramEditor
                         s = new inf.Inf.Section("OtherCode");
                         setupinf.Sections.Add(s);
                     }
-                    if (!s.TryGetValue("Custom", out v)) s.Items.Add(new inf.Inf.Value("Custom", string.Empty));
+                    if (!s.TryGetValue("Custom", out v)) s.Items.Add(new inf.Inf.Value("Custom", Convert.ToBase64String(Encoding.UTF8.GetBytes(OtherCodeEditor.Code))));
                 }
             }
         }
