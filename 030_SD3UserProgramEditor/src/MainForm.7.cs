@@ -79,11 +79,11 @@ namespace SD3UserProgramEditor
                 workenable = string.Format(mtp.Enabled, name, types[0], types[1]);
                 workclr += string.Format(mtp.WorkClr, name, types[0], types[1]);
                 workmanualstart = string.Format(mtp.WorkManualPB, name, types[0], types[1]);
-                workautostart += string.Format(mtp.WorkAutoStart, name, types[0], types[1]);
+                workautostart = string.Format(mtp.WorkAutoStart, name, types[0], types[1]);
 
                 homeclr += string.Format(mtp.HomeClr, name, types[0], types[1]);
                 homemanualstart = string.Format(mtp.HomeManualPB, name, types[0], types[1]);
-                homeautostart += string.Format(mtp.HomeAutoStart, name, types[0], types[1]);
+                homeautostart = string.Format(mtp.HomeAutoStart, name, types[0], types[1]);
 
                 // An empty first button gets a generated name such as "ClampPB", while empty
                 // second and common buttons become the constant "0".
