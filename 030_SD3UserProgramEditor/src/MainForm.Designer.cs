@@ -90,7 +90,7 @@ namespace SD3UserProgramEditor
                     {
                         TextBoxBase t = (TextBoxBase)control;
                         var textitem = this.FindInText(t.Text, term, casesensitive, startingitem < 0 ? 0 : startingitem);
-                        if (textitem > startingitem)
+                        if (textitem >= 0)
                         {
                             startingitem = textitem;
                             startingcontrol = controlnum;
@@ -124,6 +124,8 @@ namespace SD3UserProgramEditor
                             }
                         }
                     }
+
+                    startingitem = -1;
                 }
 
                 startingtab++;
