@@ -984,7 +984,10 @@ namespace SD3UserProgramEditor
                     // indexes valid.
                     for (int row = 0; row < rows.Count; row++)
                     {
-                        RemoteConnectionConfig.Rows.Remove(RemoteConnectionConfig.Rows[rows[row]]);
+                        if (!RemoteConnectionConfig.Rows[rows[row]].IsNewRow)
+                        {
+                            RemoteConnectionConfig.Rows.Remove(RemoteConnectionConfig.Rows[rows[row]]);
+                        }
                     }
                     UpdateRemotes();
                 }
