@@ -56,8 +56,10 @@ namespace SD3UserProgramEditor
 
             // Both lists were cleared above, so index 0 needs at least one loaded entry. This
             // fires the template handler; the next line then sets the type back to index 0.
-            MotionTemplateSelection.SelectedIndex = 0;
-            MotionTypeSelection.SelectedIndex = 0;
+            if (MotionTemplateSelection.Items.Count > 0)
+                MotionTemplateSelection.SelectedIndex = 0;
+            if (MotionTypeSelection.Items.Count > 0)
+                MotionTypeSelection.SelectedIndex = 0;
 
             // Index 0 is the "<default>" item from the designer.
             Button1Source.SelectedIndex = 0;
