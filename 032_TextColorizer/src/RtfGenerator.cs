@@ -75,6 +75,7 @@ namespace TextColorizer
                     {
                         output.Append('\\');
                         output.Append(text[i]);
+                        wasChar = false;
                     }
                     else
                     {
