@@ -175,7 +175,7 @@ namespace ftp
 
 					for( int i = 0; i < f_entries.Length; ++i )
 					{
-						f_entries[i] = f_entries[i].Substring( Directory.GetCurrentDirectory().Length + 1 );
+						f_entries[i] = Path.GetFileName( f_entries[i] );
 					}
 
 					filelist = Parsing.GlobbedFileList( param, f_entries );
