@@ -274,14 +274,15 @@ namespace SD3UserProgramEditor
 			DataGridView dgv = (DataGridView)sender;
 			Point clientPoint = dgv.PointToClient(new Point(e.X, e.Y));
 			dragIndex = dgv.HitTest(clientPoint.X, clientPoint.Y).RowIndex;
+			// A drop below the last row gives -1 from the hit test.
+			if (dragIndex < 0) dragIndex = dgv.Rows.Count;
 			if (e.Effect == DragDropEffects.Move)
 			{
 				try
 				{
 					DataGridViewRow rowToMove = e.Data.GetData(typeof(DataGridViewRow)) as DataGridViewRow;
 					// The source row is removed before the insert, so dragIndex is clamped against
-					// the shorter row count. A drop outside any row gives -1 and makes Insert
-					// throw. That exception, like any other from the move, is swallowed.
+					// the shorter row count. An exception from the move is swallowed.
 					dgv.Rows.RemoveAt(fromIndex);
 					dgv.Rows.Insert((dragIndex > dgv.Rows.Count-1) ? dgv.Rows.Count-1 : dragIndex, rowToMove);
 				}
