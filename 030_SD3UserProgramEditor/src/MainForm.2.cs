@@ -227,6 +227,7 @@ namespace SD3UserProgramEditor
 
                     for (int i = 0; i < rows.Count; ++i)
                     {
+                        if (ProjectVariables.Rows[rows[i]].IsNewRow) continue;
                         // The I/O maps are cleared before the row is removed, while its name can
                         // still be read.
                         FixLocalIoMap(ProjectVariables.Rows[rows[i]].Cells[0].Value.ToString(), string.Empty);
@@ -859,6 +860,7 @@ namespace SD3UserProgramEditor
 
                     for (int i = 0; i < rows.Count; ++i)
                     {
+                        if (RetainVarEditor.Rows[rows[i]].IsNewRow) continue;
                         RetainVarEditor.Rows.Remove(RetainVarEditor.Rows[rows[i]]);
                     }
 
@@ -1002,6 +1004,7 @@ namespace SD3UserProgramEditor
 
                     for (int i = 0; i < rows.Count; ++i)
                     {
+                        if (LogicalAssignmentEditor.Rows[rows[i]].IsNewRow) continue;
                         FixLocalIoMap(LogicalAssignmentEditor.Rows[rows[i]].Cells[0].Value.ToString(), string.Empty);
                         FixRemoteIoMap(LogicalAssignmentEditor.Rows[rows[i]].Cells[0].Value.ToString(), string.Empty);
                         LogicalAssignmentEditor.Rows.Remove(LogicalAssignmentEditor.Rows[rows[i]]);

@@ -46,6 +46,7 @@ namespace SD3UserProgramEditor
                     RowsToBeDeleted.Reverse();
                     for (int r = 0; r < RowsToBeDeleted.Count; r++)
                     {
+                        if (SequenceEditor.Rows[RowsToBeDeleted[r]].IsNewRow) continue;
                         // The I/O maps are cleared of the sequence name, and of every
                         // "name.member" form from SeqStrings, before the row is removed. The name
                         // is read from that row, so it must still exist.
