@@ -159,6 +159,7 @@ namespace Tests
         {
             File.WriteAllText(Path.Combine(dir, "wiring.pdf"), "wiring");
             File.WriteAllText(Path.Combine(dir, "safety.pdf"), "safety");
+            WriteProject(Path.Combine(web, "KnightServoProject.ksp"), "S&M line");
             var f = Start();
             foreach (var kind in new[] { "Manuals", "Drawings" })
             {
@@ -173,7 +174,8 @@ namespace Tests
 
                 string target = Repo.NewFolder();
                 AnswerFolder(target);
-                AnswerDevice("127.0.0.1", "S&M");
+                // Auto finds the profile by the project file the drive holds
+                AnswerDevice("127.0.0.1", kind == "Drawings" ? "Auto" : "S&M");
                 Click(f, "tsmiCopy" + kind + "FromDevice_Click");
                 Assert.Equal("wiring", File.ReadAllText(Path.Combine(target, "wiring.pdf")));
                 Assert.Equal("safety", File.ReadAllText(Path.Combine(target, "safety.pdf")));

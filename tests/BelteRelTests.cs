@@ -137,6 +137,18 @@ namespace Tests
             OpenFile(f, ksp);
             Assert.Equal(new[] { "Quick View", "Data Trace", "Device 1" }, TreeTexts(f));
             Assert.False(FM(f).UnsavedChanges);
+
+            // A file that is no project archive is refused, and the box says why
+            string notes = Path.Combine(dir, "notes.ksp");
+            File.WriteAllText(notes, "not a project");
+            Close(f);
+            string message = null;
+            AnswerBox("OK", box => message = box.Text + ": " + string.Join("\n", Flatten(box).OfType<Label>().Select(l => l.Text)));
+            AnswerFile(notes);
+            f.tsmiOpenFromFile_Click(f, EventArgs.Empty);
+            WaitFor(() => message != null, "the refusal");
+            Assert.StartsWith("Project Failed to Load: Invalid file.", message);
+            Assert.False(FM(f).ProjectIsOpened);
         }
 
         [Fact]

@@ -245,12 +245,21 @@ namespace Tests
             var f = Start(prj);
 
             TypeRow(f, "ProjectVarListEditorTab", "ProjectVariables", "Lamp1", "bool", "stack lamp");
+            // The row dropped below the last row goes to the end, not away
+            var vars = Get<DataGridView>(f, "ProjectVariables");
+            var cell = vars.GetCellDisplayRectangle(0, 0, false);
+            Call(f, "DgvMouseDown", vars, new MouseEventArgs(MouseButtons.Left, 1, cell.X + 2, cell.Y + 2, 0));
+            var below = vars.PointToScreen(new Point(cell.X + 2, vars.ClientSize.Height - 2));
+            Call(f, "DgvDragDrop", vars, new DragEventArgs(new DataObject(vars.Rows[0]), 0, below.X, below.Y, DragDropEffects.Move, DragDropEffects.Move));
             TypeRow(f, "RetainVarListEditorTab", "RetainVarEditor", "Speed1", "line speed");
             TypeRow(f, "LogicalAssignmentEditorTab", "LogicalAssignmentEditor", "Ready", "AutoMode && Lamp1");
 
             var remote = Get<DataGridView>(f, "RemoteConnectionConfig");
             remote.Rows.Add("", true, "127.0.0.9", "502", "Modbus/TCP", "0", "1", "100", "1");
             remote.Rows[0].Cells[0].Value = "Rack1";
+            // Delete with a cell of the new-entry row selected leaves the remotes as they are
+            remote.CurrentCell = remote[0, remote.NewRowIndex];
+            Click(f, "DeleteRemoteConnection_Click");
             Get<DataGridView>(f, "RemoteIoMap").Rows[1].Cells[2].Value = "Lamp1";
             var local = Get<DataGridView>(f, "LocalIoMap");
             local.Rows[5].Cells[1].Value = "Out";
@@ -474,6 +483,18 @@ namespace Tests
             Click(f, "DeleteMotionButton_Click");
             Assert.Null(inf.Sections["Motions"].Items["Gate_Copy"]);
             Assert.Equal(new object[] { "Clamp", "Gate" }, selector.Items.Cast<object>());
+            // Copied twice, the second copy takes the next free name
+            foreach (var copy in new[] { "Gate_Copy", "Gate_Copy_Copy" })
+            {
+                selector.SelectedItem = "Gate";
+                Click(f, "CopyMotionButton_Click");
+                Assert.NotNull(inf.Sections["Motions"].Items[copy]);
+            }
+            foreach (var copy in new[] { "Gate_Copy", "Gate_Copy_Copy" })
+            {
+                selector.SelectedItem = copy;
+                Click(f, "DeleteMotionButton_Click");
+            }
 
             code.Code = "GateHomePB = 1;\n";
             OnModal(m => m is UiElements.FindReplace, m =>
@@ -564,6 +585,11 @@ namespace Tests
             Assert.Equal(new[] { Tuple.Create(8, 3) }, loc.Macros.Select(t => Tuple.Create(t.Start, t.Length)));
             Assert.Equal(new[] { Tuple.Create(15, 3) }, loc.Literals.Select(t => Tuple.Create(t.Start, t.Length)));
             Assert.Equal(new[] { Tuple.Create(21, 7) }, loc.Comments.Select(t => Tuple.Create(t.Start, t.Length)));
+
+            // Colouring keeps the text as typed, also where the colour changes at a brace
+            var box = new UiElements.BetterRichTextBox { Text = "else{x = 1;}" };
+            new CCodeColorizer().ColorizeText(box);
+            Assert.Equal("else{x = 1;}", box.Text);
         }
     }
 }

@@ -70,7 +70,7 @@ namespace Tests
             File.WriteAllText(Path.Combine(local, "a.txt"), "console");
             drive.Dir("/con");
             var script = string.Join("\n", "open 127.0.0.1", "user test test", "cd /con", "mkdir box", "cd box",
-                "lcd " + local, "put a.txt", "rename a.txt b.txt", "ls", "lcd " + back, "get b.txt",
+                "lcd " + local, "put a.txt", "rename a.txt c.txt ", "rename c.txt b.txt", "ls", "lcd " + back, "get b.txt",
                 "delete b.txt", "cd ..", "mkdir gone", "rmdir gone", "cd /nowhere", "pwd", "quit", "");
             var start = Directory.GetCurrentDirectory();
             var (oldIn, oldOut) = (Console.In, Console.Out);

@@ -63,6 +63,11 @@ namespace Tests
             m.Connect("127.0.0.1", "502,1");
             Assert.Equal(Protocol.ErrorCode.NONE, m.LastError);
             Assert.Equal(FourValues, SetThenGet(m, FourTypes("100", "200", "300", "400")));
+            // Two values on one register with a gap between their indexes each go where they belong
+            m.Set(new List<DriveVar> { Var("500[0]", typeof(short), 11), Var("500[3]", typeof(short), 44) });
+            var fourth = Var("500[3]", typeof(short), 0);
+            m.Get(new List<DriveVar> { fourth });
+            Assert.Equal(new[] { "44" }, fourth.ToStringArray());
             m.Disconnect();
         }
 
