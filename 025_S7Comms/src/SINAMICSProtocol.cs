@@ -111,10 +111,10 @@ namespace S7Comms
                         Address = Address.Substring(1);
                     }
                     if (Address.StartsWith(".")) { Address = Address.Substring(1); }
-                    int whatever = int.Parse(s);
+                    int doNumber = int.Parse(s);
                     // DO numbers outside 0 to 511 are rejected with -1.
-                    if (whatever < 0 || whatever > 511) { whatever = -1; }
-                    return whatever;
+                    if (doNumber < 0 || doNumber > 511) { doNumber = -1; }
+                    return doNumber;
                 }
                 catch (Exception) { return -1; }
             }
