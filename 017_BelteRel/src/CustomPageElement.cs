@@ -224,21 +224,21 @@ namespace BelteRel
                 // If the page belongs to one device, only that device is locked. A page with no
                 // parent device can read links into any device, so every device in the project is
                 // locked.
-                List<KnightDevice> states = new List<KnightDevice>();
+                List<KnightDevice> devices = new List<KnightDevice>();
                 if (ParentPage.ParentContainer.ParentDevice != null)
                 {
-                    states.Add(ParentPage.ParentContainer.ParentDevice);
+                    devices.Add(ParentPage.ParentContainer.ParentDevice);
                 }
                 else
                 {
-                    states.AddRange(ParentPage.ParentContainer.WorkspaceManager.ProjectManager.DeviceManager.DeviceList);
+                    devices.AddRange(ParentPage.ParentContainer.WorkspaceManager.ProjectManager.DeviceManager.DeviceList);
                 }
 
                 try
                 {
                     // All device locks are held for the whole evaluation. Every input value
                     // substituted below then comes from one consistent snapshot of device data.
-                    foreach (KnightDevice dev in states)
+                    foreach (KnightDevice dev in devices)
                     {
                         System.Threading.Monitor.Enter(dev.DeviceDataStateUpdateLock);
                     }
@@ -416,7 +416,7 @@ namespace BelteRel
                 finally
                 {
                     // Every device lock taken above is released here, even when evaluation throws.
-                    foreach (KnightDevice dev in states)
+                    foreach (KnightDevice dev in devices)
                     {
                         System.Threading.Monitor.Exit(dev.DeviceDataStateUpdateLock);
                     }
