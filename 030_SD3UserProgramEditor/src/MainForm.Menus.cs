@@ -113,7 +113,7 @@ namespace SD3UserProgramEditor
                             // values "X" and "Y" give "X" + 0x7F + "Y". A row with an empty or
                             // null value adds only the separator, so positions still line up with
                             // rows.
-                            v.Content = v.Content.ToString() +
+                            v.Content = v.Content +
                                 (!seen.Add(v) ? (char.ConvertFromUtf32(0x7F)).ToString() : string.Empty) +
                                 (RemoteIoMap.Rows[i].Cells[2].Value == null ? string.Empty : RemoteIoMap.Rows[i].Cells[2].Value.ToString());
                         }
