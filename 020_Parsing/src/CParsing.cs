@@ -194,8 +194,9 @@ namespace Parsing
                 s = s.Substring(1);
                 while (s.Length > 0 && s[0] != quote)
                 {
-                    // An escaped character inside the literal, such as a quote, is skipped so that
-                    // it does not end the string. An unterminated literal consumes the rest of the input.
+                    // An escaped character inside the literal, such as a quote, is skipped so
+                    // that it does not end the string. An unterminated literal consumes the rest
+                    // of the input.
                     if (s.StartsWith("\\") && s.Length > 1)
                     {
                         s = s.Substring(2);

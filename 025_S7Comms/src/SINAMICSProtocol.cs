@@ -79,8 +79,8 @@ namespace S7Comms
             }
 
             // Only the DO number and the block number are checked here. The index helper returns 0
-            // for a missing or unreadable part, never -1; the sub-element helper returns -1 only when
-            // no sub-element is given.
+            // for a missing or unreadable part, never -1; the sub-element helper returns -1 only
+            // when no sub-element is given.
             if(parameterNumber == -1 || blockNumber == -1) { throw new ArgumentException("Address is invalid."); }
             if (indexElement == -1) { indexElement = 0; }
             // Extra bracketed indexes are summed. They go onto the sub-element when one was given,
@@ -154,8 +154,8 @@ namespace S7Comms
                 string IndexStr = "";
                 Address = Address.Substring(1);
 
-                // This consumes everything after the "." up to any "[x]" indexes, which are left for
-                // the caller to read.
+                // This consumes everything after the "." up to any "[x]" indexes, which are left
+                // for the caller to read.
                 while (Address != "" && !Address.StartsWith("["))
                 {
                     IndexStr += Address.Substring(0, 1);
