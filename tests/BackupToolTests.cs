@@ -153,6 +153,19 @@ namespace Tests
                 File.WriteAllText(local, "mirror");
                 ssh.Connect();
                 Assert.True(SD3FileAgent.UploadFilesAndSetPermissionsFromMirror(ftp, ssh, mirror, paths, "root", "root", "640"));
+
+                // A file that cannot go up (a folder holds its name), in a subfolder or in the folder itself, fails a merge
+                var tree = Repo.NewFolder();
+                File.WriteAllText(Path.Combine(tree, "a.txt"), "a");
+                File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(tree, "s")).FullName, "b.txt"), "b");
+                drive.Dir("/merged/s/b.txt/x");
+                Assert.False(SD3FileAgent.MergeDirectoryAndSetPermissions(ftp, ssh, tree, "/merged", "root", "root", "750"));
+                Assert.Equal("a", File.ReadAllText(Path.Combine(drive.Root, "merged", "a.txt")));
+                Directory.Delete(Path.Combine(drive.Root, "merged", "s", "b.txt"), true);
+                File.Delete(Path.Combine(drive.Root, "merged", "a.txt"));
+                drive.Dir("/merged/a.txt/x");
+                Assert.False(SD3FileAgent.MergeDirectoryAndSetPermissions(ftp, ssh, tree, "/merged", "root", "root", "750"));
+                Assert.Equal("b", File.ReadAllText(Path.Combine(drive.Root, "merged", "s", "b.txt")));
             }
             var onDrive = Path.Combine(drive.Root, "opt", "DRALAVIA", "www", "htdocs", "m.txt");
             Assert.Equal("mirror", File.ReadAllText(onDrive));

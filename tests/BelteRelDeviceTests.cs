@@ -250,6 +250,12 @@ namespace Tests
             Call(display, "btnDownload_Click", display, EventArgs.Empty);
             WaitFor(() => Registers("200", 1)[0] == "42" && Column(display, frmDataDisplay.ColumnIndex.Online)[0] == "42", "the download");
             WaitFor(() => Control<Button>(display, "btnCommit").BackColor == System.Drawing.Color.Yellow, "the commit to be asked for");
+            // Closing the project asks about the download that is not committed
+            string asked = null;
+            AnswerBox("No", seen => asked = seen);
+            Call(f, "tsmiCloseProject_Click", f, EventArgs.Empty);
+            WaitFor(() => asked != null, "the close prompt");
+            Assert.StartsWith("Uncommitted Changes", asked);
             Call(display, "btnCommit_Click", display, EventArgs.Empty);
             WaitFor(() => !device.UncommittedDownloads && Control<Button>(display, "btnCommit").BackColor != System.Drawing.Color.Yellow, "the commit");
 
@@ -259,6 +265,23 @@ namespace Tests
             WaitFor(() => Registers("200", 1)[0] == "43", "the second download");
             Call(display, "btnRevert_Click", display, EventArgs.Empty);
             WaitFor(() => Registers("200", 1)[0] == "42" && Column(display, frmDataDisplay.ColumnIndex.Online)[0] == "42", "the revert");
+
+            // A commit that the drive never acknowledges ends with a disconnect
+            Registers("9100", 1, 0);
+            Structure(f, "9100", DataType.Int16, 1);
+            OnModal(m => m is frmCommitRevertConfig, m =>
+            {
+                Select("Device 1\\Data Container 1\\Structure 3\\[0] ");
+                Call(m, "txtbxCommitParameter_MouseDown", m, null);
+                ButtonOf(m, "OK").PerformClick();
+            });
+            device.ConfigureCommitRevert();
+            WaitFor(() => device.CommitDataLink.DataElement.ClientDataInitialized, "the commit parameter to be read");
+            Call(display, "btnCommit_Click", display, EventArgs.Empty);
+            WaitFor(() => Registers("9100", 1)[0] == "1", "the commit command");
+            var overview = OpenOverview(f);
+            Call(overview, "btnConnect_Click", overview, EventArgs.Empty);
+            WaitState(device, DeviceConnectionState.Disconnected);
         }
 
         /// <summary>Types a path into the next save/open file dialog and confirms it.</summary>
@@ -307,6 +330,12 @@ namespace Tests
             AnswerBox("Yes");
             Call(overview, "btnRestore_Click", overview, EventArgs.Empty);
             WaitFor(() => Registers("300", 2).SequenceEqual(new[] { "31", "32" }), "the restore");
+
+            // A restore that cannot read the drive loses the connection instead of hanging on it
+            Structure(f, "65535", DataType.Int32, 1);
+            AnswerBox("Yes");
+            Call(overview, "btnRestore_Click", overview, EventArgs.Empty);
+            WaitState(device, DeviceConnectionState.Disconnected_Lost);
         }
 
         /// <summary>Saves the project to the file, closes it and opens the file again.</summary>

@@ -416,6 +416,13 @@ namespace Tests
             Raise(title(), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, width + 18, 10, 0));
             var titleElement = PageOf(f, "Page Container 1\\Page 1").Elements.First(e => e.Name == "Title");
             Assert.All(titleElement.States, s => Assert.Equal(new[] { 70, 45, 220 }, new[] { s.AttributeSet.LocationX, s.AttributeSet.LocationY, s.AttributeSet.Width }));
+            // A rebuild of the preview disposes the controls that the rebuild before last replaced
+            var replaced = title();
+            c.PopulateDisplay();
+            c.PopulateDisplay();
+            Assert.False(replaced.IsDisposed);
+            c.PopulateDisplay();
+            Assert.True(replaced.IsDisposed);
 
             // Copied, pasted where the page is right-clicked, and deleted again
             Click(c, "tsmiCopyElement_Click");
@@ -542,6 +549,12 @@ namespace Tests
                 text.TextExpression = "Load #{I1 / }#";
                 Assert.Throws<Exception>(() => text.TextOutput);
                 Assert.Equal("Load ?", text.TextOutput);
+                // Beside a block that evaluates, a failing block throws once too
+                text.TextExpression = "Speed #{I1 * 2}#";
+                Assert.Equal("Speed 10", text.TextOutput);
+                text.TextExpression = "Speed #{I1 * 2}# #{I1 / }#";
+                Assert.Throws<Exception>(() => text.TextOutput);
+                Assert.Equal("Speed 10 ?", text.TextOutput);
 
                 // A shift adds its expression of inputs and timer count to the origin
                 var shift = new ShiftExpressionGroup(ShiftGroupType.Location);

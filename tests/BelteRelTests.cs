@@ -217,6 +217,15 @@ namespace Tests
             AnswerText(() => "Jog");
             TreeMenu(f, "Page Container 1\\Page 1", "Copy Page");
             TreeMenu(f, "Press", "Duplicate Device");
+            // Renaming one device's container leaves the links to the other's container of that name
+            var quick = new QuickViewElement(f.ProjectManager.QuickViewElements, f.ProjectManager.DeviceManager);
+            quick.DataLink = new DataElementLink(f.ProjectManager.DeviceManager, "Press - Copy", "Data Container 1", "Structure 1", 0);
+            f.ProjectManager.QuickViewElements.Add(quick);
+            AnswerText(() => "Axis");
+            TreeMenu(f, "Press\\Data Container 1", "Rename");
+            Assert.Equal("Press - Copy-Data Container 1:Structure 1[0]", quick.DataLink.LinkID);
+            AnswerText(() => "Data Container 1");
+            TreeMenu(f, "Press\\Axis", "Rename");
             TreeMenu(f, "Page Container 1", "Move Up");
             TreeMenu(f, "Press", "Move Down");
             AnswerBox("Yes");

@@ -590,6 +590,29 @@ namespace Tests
             var box = new UiElements.BetterRichTextBox { Text = "else{x = 1;}" };
             new CCodeColorizer().ColorizeText(box);
             Assert.Equal("else{x = 1;}", box.Text);
+
+            // The code tab colours an edit after a pause, unless its colouring is switched off
+            var form = new Form();
+            var tab = new UiElements.CodeEditorTab();
+            var tabs = new TabControl { Dock = DockStyle.Fill };
+            tabs.TabPages.Add(tab);
+            form.Controls.Add(tabs);
+            form.Show();
+            var editor = (RichTextBox)typeof(UiElements.CodeEditorTab).GetField("CodeEditor", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tab);
+            Func<string, bool> keywordColoured = code =>
+            {
+                tab.Code = code;
+                var sw = Stopwatch.StartNew();
+                while (sw.ElapsedMilliseconds < 500) { Application.DoEvents(); Thread.Sleep(10); }
+                editor.Select(0, 1);
+                var keyword = editor.SelectionColor;
+                editor.Select(4, 1);
+                return keyword != editor.SelectionColor;
+            };
+            Assert.True(keywordColoured("int x;"));
+            tab.EnableColoring = false;
+            Assert.False(keywordColoured("int y;"));
+            form.Dispose();
         }
     }
 }

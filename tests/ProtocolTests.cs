@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using BelneNo;
 using cip_rw;
 using ModbusComms;
@@ -106,6 +109,41 @@ namespace Tests
                 }
                 p.Disconnect();
             }
+        }
+
+        /// <summary>A peer on a free port: confirms the transport, answers the setup with the error class, then closes.</summary>
+        static int S7Peer(byte errorClass)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Task.Run(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                {
+                    var s = client.GetStream();
+                    Action read = () => { var h = new byte[4]; s.Read(h, 0, 4); s.Read(new byte[(h[2] << 8 | h[3]) - 4], 0, (h[2] << 8 | h[3]) - 4); };
+                    read();
+                    s.Write(new byte[] { 3, 0, 0, 11, 6, 0xD0, 0, 1, 0, 1, 0 }, 0, 11);
+                    read();
+                    s.Write(new byte[] { 3, 0, 0, 27, 2, 0xF0, 0x80, 0x32, 3, 0, 0, 0, 0, 0, 8, 0, 0, errorClass, 0, 0xF0, 0, 0, 1, 0, 1, 1, 0xE0 }, 0, 27);
+                }
+                listener.Stop();
+            });
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        [Fact]
+        public void S7RejectedSetupAndAClosedConnectionAreErrors()
+        {
+            var s7 = new S7Protocol();
+            s7.Connect("127.0.0.1", S7Peer(0x81) + ",258,256");
+            Assert.Equal(Protocol.ErrorCode.ConnectionFailure, s7.LastError);
+
+            // The peer closes after the setup: a read ends with an error instead of waiting for ever
+            s7.Connect("127.0.0.1", S7Peer(0) + ",258,256");
+            Assert.Equal(Protocol.ErrorCode.NoError, s7.LastError);
+            Assert.True(Task.Run(() => s7.Get(new List<DriveVar> { Var("DB1[0]", typeof(short), 0) })).Wait(10000));
+            Assert.Equal(Protocol.ErrorCode.ReceiveError, s7.LastError);
         }
 
         [Fact]

@@ -238,16 +238,17 @@ namespace ABEthIPComms
                     else if(var.Buffer.Count > 1) {
                         if(var.VarType == typeof(sbyte)) {
                             Tag<SintPlcMapper, sbyte[]> tag = BuildTag<SintPlcMapper, sbyte[]>(var.StartAddress, var.Buffer.Count);
+                            // A new tag's Value is null until a read, so the elements go into an
+                            // array of the tag's length.
+                            tag.Value = new sbyte[var.Buffer.Count];
                             for(int i = 0; i < var.Buffer.Count; i++) {
-                                // The elements are written into the tag's own Value array in
-                                // place. This assumes the mapper has allocated an array of size
-                                // length for the ArrayDimensions given in BuildTag.
                                 tag.Value[i] = (sbyte)var.Buffer[i].y0;
                             }
                             tag.Write();
                         }
                         else if(var.VarType == typeof(short)) {
                             Tag<IntPlcMapper, short[]> tag = BuildTag<IntPlcMapper, short[]>(var.StartAddress, var.Buffer.Count);
+                            tag.Value = new short[var.Buffer.Count];
                             for(int i = 0; i < var.Buffer.Count; i++) {
                                 tag.Value[i] = var.Buffer[i].i16;
                             }
@@ -255,6 +256,7 @@ namespace ABEthIPComms
                         }
                         else if(var.VarType == typeof(int)) {
                             Tag<DintPlcMapper, int[]> tag = BuildTag<DintPlcMapper, int[]>(var.StartAddress, var.Buffer.Count);
+                            tag.Value = new int[var.Buffer.Count];
                             for(int i = 0; i < var.Buffer.Count; i++) {
                                 tag.Value[i] = var.Buffer[i].i32;
                             }
@@ -262,6 +264,7 @@ namespace ABEthIPComms
                         }
                         else if(var.VarType == typeof(long)) {
                             Tag<LintPlcMapper, long[]> tag = BuildTag<LintPlcMapper, long[]>(var.StartAddress, var.Buffer.Count);
+                            tag.Value = new long[var.Buffer.Count];
                             for(int i = 0; i < var.Buffer.Count; i++) {
                                 tag.Value[i] = var.Buffer[i].i64;
                             }
@@ -269,6 +272,7 @@ namespace ABEthIPComms
                         }
                         else if(var.VarType == typeof(float)) {
                             Tag<RealPlcMapper, float[]> tag = BuildTag<RealPlcMapper, float[]>(var.StartAddress, var.Buffer.Count);
+                            tag.Value = new float[var.Buffer.Count];
                             for(int i = 0; i < var.Buffer.Count; i++) {
                                 tag.Value[i] = var.Buffer[i].f;
                             }
@@ -276,6 +280,7 @@ namespace ABEthIPComms
                         }
                         else if(var.VarType == typeof(double)) {
                             Tag<LrealPlcMapper, double[]> tag = BuildTag<LrealPlcMapper, double[]>(var.StartAddress, var.Buffer.Count);
+                            tag.Value = new double[var.Buffer.Count];
                             for(int i = 0; i < var.Buffer.Count; i++) {
                                 tag.Value[i] = var.Buffer[i].d;
                             }

@@ -14,6 +14,7 @@ namespace UiElements
         BetterRichTextBox CodeEditor;
         CCodeColorizer Highlighter;
         Timer ColorizeTimer;
+        bool ColoringEnabled = true;
         /// <summary>
         /// Height reserved below the editor for the status strip; the editor is sized to the tab
         /// height minus this.
@@ -97,6 +98,7 @@ namespace UiElements
         {
             set
             {
+                ColoringEnabled = value;
                 if (value)
                 {
                     // Turning colouring on unhooks the text-changed handler, so later edits
@@ -247,8 +249,11 @@ namespace UiElements
             }
 
             // Each edit pushes the colouring 100 ms further out, so fast typing is coloured only
-            // after a pause.
-            restarttimer();
+            // after a pause. With colouring switched off, edits leave the timer stopped.
+            if (ColoringEnabled)
+            {
+                restarttimer();
+            }
         }
 
         /// <summary>

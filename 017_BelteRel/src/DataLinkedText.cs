@@ -43,7 +43,7 @@ namespace BelteRel
         #region Run-time fields
         /// <summary>
         /// This latch makes TextOutput throw only once per run of failures. It is cleared by the
-        /// next successful sub-expression.
+        /// next evaluation without a failure.
         /// </summary>
         private bool EvaluationFailure = false;
         private string EvaluationFailureMessage = "";
@@ -262,7 +262,6 @@ namespace BelteRel
                         // / 2" gives 7.5. The result goes through the current culture's ToString,
                         // so the decimal separator depends on the locale.
                         string Result = Convert.ToDouble(dt.Compute(RawExpr, null)).ToString();
-                        EvaluationFailure = false;
                         // Replace changes every identical occurrence, so a repeated block is
                         // evaluated once and substituted everywhere.
                         UnevalExpr = UnevalExpr.Replace(NumExpr, Result);
@@ -287,7 +286,6 @@ namespace BelteRel
                         DataTable dt = new DataTable();
                         // A non-boolean result makes the cast throw, and the block becomes "?".
                         bool Result = (bool)dt.Compute(RawExpr, null);
-                        EvaluationFailure = false;
                         UnevalExpr = UnevalExpr.Replace(BoolExpr, Result ? "TRUE" : "FALSE");
                     }
                     catch
@@ -299,9 +297,12 @@ namespace BelteRel
                 #endregion
 
                 // Throws only on the first failing evaluation after a success. Later failures
-                // return text containing "?" without throwing, until some sub-expression evaluates
-                // cleanly again.
-                if (!EvaluationFailure && !string.IsNullOrEmpty(EvaluationFailureMessage))
+                // return text containing "?" without throwing, until an evaluation has no failure.
+                if (string.IsNullOrEmpty(EvaluationFailureMessage))
+                {
+                    EvaluationFailure = false;
+                }
+                else if (!EvaluationFailure)
                 {
                     EvaluationFailure = true;
                     throw new Exception(EvaluationFailureMessage);

@@ -94,7 +94,8 @@ namespace BelteRel
         private void DeviceDiscoveryWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             // The results are cleared because the worker fills this same list each time it runs.
-            this.DiscoveryResults.Clear();
+            // The list is locked while it changes, as the UI thread reads it for the tree.
+            lock (this.DiscoveryResults) this.DiscoveryResults.Clear();
 
             // Step 1 - discover Modbus
             if (this.ProtocolToSearch == Protocols.None || this.ProtocolToSearch == Protocols.ModbusTCP)
@@ -123,7 +124,7 @@ namespace BelteRel
                     NewResult.IsSerial = ModbusDevice.IsSerial;
 
                     // Add the result to the output
-                    this.DiscoveryResults.Add(NewResult);
+                    lock (this.DiscoveryResults) this.DiscoveryResults.Add(NewResult);
                 }
             }
             // Cancellation is only checked between steps, so a GetXxxDevices call that has already
@@ -147,7 +148,7 @@ namespace BelteRel
                     NewResult.IsSerial = SiemensDevice.IsSerial;
 
                     // Add the result to the output
-                    this.DiscoveryResults.Add(NewResult);
+                    lock (this.DiscoveryResults) this.DiscoveryResults.Add(NewResult);
                 }
             }
             if (this.DeviceDiscoveryWorker.CancellationPending) return;
@@ -169,7 +170,7 @@ namespace BelteRel
                     NewResult.IsSerial = EthIPDevice.IsSerial;
 
                     // Add the result to the output
-                    this.DiscoveryResults.Add(NewResult);
+                    lock (this.DiscoveryResults) this.DiscoveryResults.Add(NewResult);
                 }
             }
             if (this.DeviceDiscoveryWorker.CancellationPending) return;
@@ -191,7 +192,7 @@ namespace BelteRel
                     NewResult.IsSerial = U5KDevice.IsSerial;
 
                     // Add the result to the output
-                    this.DiscoveryResults.Add(NewResult);
+                    lock (this.DiscoveryResults) this.DiscoveryResults.Add(NewResult);
                 }
             }
         }
@@ -222,17 +223,20 @@ namespace BelteRel
             // This also runs when the worker was cancelled, and after the last step even if it
             // found nothing.
             this.picbxSearching.Visible = false;
-            this.lblSearchStatus.Text = "Search complete";
+            this.lblSearchStatus.Text = e.Error == null ? "Search complete" : "Search failed: " + e.Error.Message;
             this.PopulateResultTree();
         }
 
         private void PopulateResultTree()
         {
             this.treeResults.Nodes.Clear();
+            // A copy taken under the lock, as the worker may still be adding results.
+            List<DeviceDiscoveryResult> Results;
+            lock (this.DiscoveryResults) Results = this.DiscoveryResults.ToList();
 
             // Load Modbus results into the tree
             TreeNode ModbusNode = new TreeNode("Modbus");
-            foreach (DeviceDiscoveryResult DiscoveryResult in this.DiscoveryResults.FindAll(x => x.Protocol == Protocols.ModbusTCP))
+            foreach (DeviceDiscoveryResult DiscoveryResult in Results.FindAll(x => x.Protocol == Protocols.ModbusTCP))
             {
                 // The same DisplayTreeNode objects are reused on every rebuild, so the warning
                 // state is cleared before the filter runs again. Otherwise a flag from an earlier
@@ -257,7 +261,7 @@ namespace BelteRel
 
             // Load Siemens results into the tree
             TreeNode SiemensNode = new TreeNode("Siemens");
-            foreach (DeviceDiscoveryResult DiscoveryResult in this.DiscoveryResults.FindAll(x => x.Protocol == Protocols.S7 || x.Protocol == Protocols.SINAMICS))
+            foreach (DeviceDiscoveryResult DiscoveryResult in Results.FindAll(x => x.Protocol == Protocols.S7 || x.Protocol == Protocols.SINAMICS))
             {
                 DiscoveryResult.DisplayTreeNode.StateImageIndex = -1;
                 if (!this.ResultMatchesFilter(DiscoveryResult))
@@ -275,7 +279,7 @@ namespace BelteRel
 
             // Load EtherNet/IP results into the tree
             TreeNode EtherNetIPNode = new TreeNode("EtherNet/IP");
-            foreach (DeviceDiscoveryResult DiscoveryResult in this.DiscoveryResults.FindAll(x => x.Protocol == Protocols.EtherNetIP_AB))
+            foreach (DeviceDiscoveryResult DiscoveryResult in Results.FindAll(x => x.Protocol == Protocols.EtherNetIP_AB))
             {
                 DiscoveryResult.DisplayTreeNode.StateImageIndex = -1;
                 if (!this.ResultMatchesFilter(DiscoveryResult))
@@ -293,7 +297,7 @@ namespace BelteRel
 
             // Load U5K results into the tree
             TreeNode U5KNode = new TreeNode("U5K");
-            foreach (DeviceDiscoveryResult DiscoveryResult in this.DiscoveryResults.FindAll(x => x.Protocol == Protocols.U5K))
+            foreach (DeviceDiscoveryResult DiscoveryResult in Results.FindAll(x => x.Protocol == Protocols.U5K))
             {
                 DiscoveryResult.DisplayTreeNode.StateImageIndex = -1;
                 if (!this.ResultMatchesFilter(DiscoveryResult))
@@ -382,7 +386,7 @@ namespace BelteRel
                 this.treeResults.SelectedNode = e.Node;
                 // Clicking a protocol group node matches no result, so SelectedDevice becomes null
                 // and the details table goes blank.
-                this.SelectedDevice = this.DiscoveryResults.Find(x => x.DisplayTreeNode == e.Node);
+                lock (this.DiscoveryResults) this.SelectedDevice = this.DiscoveryResults.Find(x => x.DisplayTreeNode == e.Node);
                 this.PopulateResultDisplayTable();
             }
         }

@@ -1370,13 +1370,14 @@ namespace BelteRel
 
                         // The pass blocks here until the device reads back "0" for the commit
                         // parameter, polling every 50 ms. It is taken as acknowledgement that the
-                        // device has finished the commit. No timeout applies.
+                        // device has finished the commit. No timeout applies, but a disconnect,
+                        // asked for or after a failed read, ends the wait.
                         do
                         {
                             Thread.Sleep(50);
                             UploadElement(CommitDataLink.DataElement);
                         }
-                        while (CommitDataLink.DataElement.OnlineValue != "0");
+                        while (CommitDataLink.DataElement.OnlineValue != "0" && !DisconnectTriggered);
                         AnyTasksRan = true;
                     }
                 }
@@ -1391,13 +1392,13 @@ namespace BelteRel
                         RevertTriggered = false;
 
                         // This is the same handshake as commit: poll the revert parameter every 50
-                        // ms until the device reports "0".
+                        // ms until the device reports "0" or a disconnect is triggered.
                         do
                         {
                             Thread.Sleep(50);
                             UploadElement(RevertDataLink.DataElement);
                         }
-                        while (RevertDataLink.DataElement.OnlineValue != "0");
+                        while (RevertDataLink.DataElement.OnlineValue != "0" && !DisconnectTriggered);
                         AnyTasksRan = true;
                         AnyMoreValuesDownloaded = true;
                     }
@@ -1470,13 +1471,14 @@ namespace BelteRel
                 }
 
                 // A disconnect waits while a bulk download is still in progress. After a
-                // connection failure, it happens immediately. Otherwise it waits until all queued
-                // writes are done.
-                if (DisconnectTriggered && !BulkDownloadRequested)
+                // connection failure, it happens immediately and drops the bulk download.
+                // Otherwise it waits until all queued writes are done.
+                if (DisconnectTriggered && (!BulkDownloadRequested || ConnectionFailure))
                 {
                     if (ConnectionFailure)
                     {
                         Disconnect(true);
+                        ProjectManager.DevicesToDownloadAllOfflineValues.Remove(this);
                         DisconnectTriggered = false;
                         ConnectionFailure = false;
                         AnyTasksRan = true;

@@ -392,7 +392,8 @@ namespace BelteRel
 
         public void UpdateDeviceDisplayFormsForConnectionStateChange(KnightDevice Device) 
         {
-            // Update the connection state on the data and custom screens associated with the device
+            // Update the connection state on the data and custom screens associated with the device.
+            // The updates are posted, not waited for, as the UI thread may be waiting on the lock.
             lock(FormOpenCloseLock)
             {
                 foreach (FormStatus DataDisplay in OpenDataDisplayForms)
@@ -400,7 +401,7 @@ namespace BelteRel
                     frmDataDisplay DataDisplayForm = (frmDataDisplay)DataDisplay.FormRef;
                     if (DataDisplayForm.Structure.ParentDevice == Device)
                     {
-                        DataDisplayForm.Invoke(new MethodInvoker(() =>
+                        DataDisplayForm.BeginInvoke(new MethodInvoker(() =>
                         {
                             DataDisplayForm.UpdateInterface();
                         }));
@@ -414,7 +415,7 @@ namespace BelteRel
                     // every device's connection change.
                     if (CustomPageDisplayForm.Page.ParentContainer.ParentDevice == null || CustomPageDisplayForm.Page.ParentContainer.ParentDevice == Device) // Global or container linked to device
                     {
-                        CustomPageDisplayForm.Invoke(new MethodInvoker(() =>
+                        CustomPageDisplayForm.BeginInvoke(new MethodInvoker(() =>
                         {
                             CustomPageDisplayForm.UpdateDisplay(false);
                         }));
@@ -1331,7 +1332,7 @@ namespace BelteRel
                                     }
                                     foreach (QuickViewElement QVE in ProjectManager.QuickViewElements)
                                     {
-                                        if (QVE.DataLink.ContainerName == OldName)
+                                        if (QVE.DataLink.DeviceName == Device.Name && QVE.DataLink.ContainerName == OldName)
                                         {
                                             QVE.DataLink.ContainerName = NewName;
                                         }
@@ -1340,22 +1341,21 @@ namespace BelteRel
                                     {
                                         foreach (DataTraceElement Element in Collection.TraceElements)
                                         {
-                                            if (Element.DataLink.ContainerName == OldName)
+                                            if (Element.DataLink.DeviceName == Device.Name && Element.DataLink.ContainerName == OldName)
                                             {
                                                 Element.DataLink.ContainerName = NewName;
                                             }
                                         }
                                     }
-                                    // The rewrite goes through the pages of all containers. It
-                                    // matches on the container name alone and does not check which
-                                    // device a link belongs to.
+                                    // The rewrite goes through the pages of all containers, and
+                                    // changes only the links to this device's container.
                                     foreach (CustomPageContainer CPC in ProjectManager.CustomPageContainers)
                                     {
                                         foreach (CustomPage Page in CPC.Pages)
                                         {
                                             foreach (DataElementLink Link in Page.AllDataLinks)
                                             {
-                                                if (Link.ContainerName == OldName)
+                                                if (Link.DeviceName == Device.Name && Link.ContainerName == OldName)
                                                 {
                                                     Link.ContainerName = NewName;
                                                 }
@@ -1394,9 +1394,9 @@ namespace BelteRel
 
                                     // Update references in heartbeat, commit, revert, quickview elements, data traces, and custom pages
                                     string ParentDataContainerName = DataStructure.ParentContainer.Name;
-                                    // A structure link is renamed only when both its container
-                                    // name and its structure name match, so structures with the
-                                    // same name in other containers are left alone.
+                                    // A structure link is renamed only when its device, container
+                                    // and structure names all match, so structures with the same
+                                    // name in other containers or devices are left alone.
                                     if (Device.HeartbeatDataLink.ContainerName == ParentDataContainerName && Device.HeartbeatDataLink.StructureName == OldName)
                                     {
                                         Device.HeartbeatDataLink.StructureName = NewName;
@@ -1411,7 +1411,7 @@ namespace BelteRel
                                     }
                                     foreach (QuickViewElement QVE in ProjectManager.QuickViewElements)
                                     {
-                                        if (QVE.DataLink.ContainerName == ParentDataContainerName && QVE.DataLink.StructureName == OldName)
+                                        if (QVE.DataLink.DeviceName == Device.Name && QVE.DataLink.ContainerName == ParentDataContainerName && QVE.DataLink.StructureName == OldName)
                                         {
                                             QVE.DataLink.StructureName = NewName;
                                         }
@@ -1420,7 +1420,7 @@ namespace BelteRel
                                     {
                                         foreach (DataTraceElement Element in Collection.TraceElements)
                                         {
-                                            if (Element.DataLink.ContainerName == ParentDataContainerName && Element.DataLink.StructureName == OldName)
+                                            if (Element.DataLink.DeviceName == Device.Name && Element.DataLink.ContainerName == ParentDataContainerName && Element.DataLink.StructureName == OldName)
                                             {
                                                 Element.DataLink.StructureName = NewName;
                                             }
@@ -1432,7 +1432,7 @@ namespace BelteRel
                                         {
                                             foreach (DataElementLink Link in Page.AllDataLinks)
                                             {
-                                                if (Link.ContainerName == ParentDataContainerName && Link.StructureName == OldName)
+                                                if (Link.DeviceName == Device.Name && Link.ContainerName == ParentDataContainerName && Link.StructureName == OldName)
                                                 {
                                                     Link.StructureName = NewName;
                                                 }

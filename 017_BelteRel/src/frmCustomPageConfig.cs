@@ -54,6 +54,10 @@ namespace BelteRel
         /// cell that was not changed, so each value cell keeps its built value in its Tag.
         /// </summary>
         private bool PopulatingAttributeTables = false;
+        /// <summary>
+        /// The preview controls the last two rebuilds detached, oldest first; see PopulateDisplay.
+        /// </summary>
+        private Queue<List<Control>> DetachedPreviewControls = new Queue<List<Control>>();
 
         public frmCustomPageConfig(WorkspaceManager WorkspaceManager, CustomPage Page) : base(WorkspaceManager)
         {
@@ -2545,16 +2549,23 @@ namespace BelteRel
 
         public void PopulateDisplay()
         {
-            // Controls.Clear only detaches the old controls and does not dispose them. Their
-            // MouseDown handlers read the control's Name when they fire, not when they were
-            // attached. Renaming them to "null" means any late event from a removed control finds
-            // no matching control, and ControlClickHandler falls back to selecting the page.
+            // Controls.Clear only detaches the old controls. Their MouseDown handlers read the
+            // control's Name when they fire, not when they were attached. Renaming them to "null"
+            // means any late event from a removed control finds no matching control, and
+            // ControlClickHandler falls back to selecting the page. A click may rebuild twice, on
+            // its mouse-down and on its mouse-up, so only the controls detached two rebuilds ago
+            // are disposed here.
             foreach (Control C in picbxPageDisplay.Controls)
             {
                 C.Name = "null";
             }
             picbxPageDisplay.Name = Page.SelectionID;
+            DetachedPreviewControls.Enqueue(picbxPageDisplay.Controls.Cast<Control>().ToList());
             picbxPageDisplay.Controls.Clear();
+            if (DetachedPreviewControls.Count > 2)
+            {
+                DetachedPreviewControls.Dequeue().ForEach(C => C.Dispose());
+            }
 
             if (Page.ParentContainer.Type == CustomPageContainerType.HMI)
             {

@@ -262,10 +262,10 @@ namespace BelteRel
             // The first No stops the device loop, and later devices are not asked about.
             foreach (var D in ProjectManager.DeviceManager.DeviceList)
             {
+                bool BreakLoop = false;
+
                 if (D.PendingNewValues)
                 {
-                    bool BreakLoop = false;
-
                     switch (FlexibleMessageBox.Show(this, "There are parameter changes that have not been downloaded for " + D.Name + ". Close anyway?", "Pending Changes", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, Color.White, false))
                     {
                         case DialogResult.Yes:
@@ -275,29 +275,29 @@ namespace BelteRel
                             BreakLoop = true;
                             break;
                     }
+                }
 
-                    if (Continue)
+                if (Continue)
+                {
+                    // Only devices with CommitDefined are asked about uncommitted downloads.
+                    if (D.CommitDefined && D.UncommittedDownloads)
                     {
-                        // Only devices with CommitDefined are asked about uncommitted downloads.
-                        if (D.CommitDefined && D.UncommittedDownloads)
+                        switch (FlexibleMessageBox.Show(this, "There are downloads that have not been committed for " + D.Name + ". Close anyway?", "Uncommitted Changes", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, Color.White, false))
                         {
-                            switch (FlexibleMessageBox.Show(this, "There are downloads that have not been committed for " + D.Name + ". Close anyway?", "Uncommitted Changes", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, Color.White, false))
-                            {
-                                case DialogResult.Yes:
-                                    break;
-                                case DialogResult.No:
-                                    Continue = false;
-                                    BreakLoop = true;
-                                    break;
-                            }
-
+                            case DialogResult.Yes:
+                                break;
+                            case DialogResult.No:
+                                Continue = false;
+                                BreakLoop = true;
+                                break;
                         }
-                    }
 
-                    if (BreakLoop)
-                    {
-                        break;
                     }
+                }
+
+                if (BreakLoop)
+                {
+                    break;
                 }
             }
 

@@ -111,11 +111,17 @@ namespace S7Comms
                 return;
             }
 
-            // The setup reply is read but not checked here. Status is already Connected after the
-            // transport confirm.
+            // A setup request the device rejects fails the connect like a refused transport.
             data = TPKT.BuildDataPacket(this.S7ConnectPacket());
             sock.Write(data, 0, data.Length);
-            data = this.ReadTPKT();
+            data = this.ReadPacket();
+            if (!this.S7ConnectResult(data))
+            {
+                this.sock.Close();
+                Status = TPKT.Status.ConnectFailure;
+                LastError = ErrorCode.ConnectionFailure;
+                return;
+            }
 
             LastError = ErrorCode.NoError;
         }
@@ -358,12 +364,9 @@ namespace S7Comms
             int count = 0;
 
             // Occasional a packet may be late, so give wait here instead of upon each read of partial worked poorly.
-            do
-            {
-                // Zero-byte reads are retried without limit until the four header bytes come, so
-                // this can block forever.
-                count = sock.Read(rval, 0, 4);
-            } while (count == 0);
+            // Read waits for the four header bytes up to the socket's receive timeout; it returns
+            // zero only when the peer has closed the connection, which the check below rejects.
+            count = sock.Read(rval, 0, 4);
 
             if (count != 4)
                 throw new Exception("Socket read failure.");

@@ -296,8 +296,11 @@ namespace cydaTix
             try
             {
                 // The file is sent unchanged. A missing remote folder is created, and an existing
-                // remote file is overwritten.
-                FTPClient.UploadFile(SourcePath, TargetPath, FtpRemoteExists.Overwrite, true, FtpVerify.OnlyChecksum, null);
+                // remote file is overwritten. A failed checksum check is returned, not thrown.
+                if (FTPClient.UploadFile(SourcePath, TargetPath, FtpRemoteExists.Overwrite, true, FtpVerify.OnlyChecksum, null) != FtpStatus.Success)
+                {
+                    error_StreamUpload = "The file was not uploaded.";
+                }
             }
             catch (Exception Ex)
             {
@@ -370,6 +373,7 @@ namespace cydaTix
         {
             string error_GetFiles = "";
             string error_StreamUpload = "";
+            string error_Incomplete = "";
             string error_chown = "";
             string error_chgrp = "";
             string error_chmod = "";
@@ -417,8 +421,11 @@ namespace cydaTix
                     try
                     {
                         // With FtpError.None, one failing file does not stop the rest of the batch
-                        // from being uploaded.
-                        FTPClient.UploadFiles(SourceFiles, TargetPath, FtpRemoteExists.Overwrite, true, FtpVerify.OnlyChecksum, FtpError.None);
+                        // from being uploaded; the count of files uploaded tells of the others.
+                        if (FTPClient.UploadFiles(SourceFiles, TargetPath, FtpRemoteExists.Overwrite, true, FtpVerify.OnlyChecksum, FtpError.None) != SourceFiles.Count)
+                        {
+                            error_Incomplete = "Not every file or subdirectory was uploaded.";
+                        }
                     }
                     catch (Exception Ex)
                     {
@@ -434,7 +441,11 @@ namespace cydaTix
                         // Local and remote paths are built from the same folder name with their
                         // own separators. For example, dirname "conf" gives "C:\src\conf" locally
                         // and "/opt/app/conf" on the server.
-                        MergeDirectoryAndSetPermissions(FTPClient, SSHClient, (SourcePath + "\\" + dirname), (TargetPath + "/" + dirname), Owner, Group, Permissions);
+                        // A subdirectory reports its own errors; it only marks this one as failed.
+                        if (!MergeDirectoryAndSetPermissions(FTPClient, SSHClient, (SourcePath + "\\" + dirname), (TargetPath + "/" + dirname), Owner, Group, Permissions))
+                        {
+                            error_Incomplete = "Not every file or subdirectory was uploaded.";
+                        }
                     }
                 }
 
@@ -459,7 +470,7 @@ namespace cydaTix
             }
 
             //If there is an error, report it and return false, otherwise, return true.
-            if ((error_GetFiles != "") || (error_StreamUpload != "") || (error_SSH != "") || (error_chown != "") || (error_chgrp != "") || (error_chmod != ""))
+            if ((error_GetFiles != "") || (error_StreamUpload != "") || (error_Incomplete != "") || (error_SSH != "") || (error_chown != "") || (error_chgrp != "") || (error_chmod != ""))
             {
                 ConsoleAgent.WriteLine("Error when uploading " + TargetPath, ConsoleColor.Red, ConsoleColor.Black);
                 if (error_GetFiles != "")
@@ -470,6 +481,11 @@ namespace cydaTix
                 if (error_StreamUpload != "")
                 {
                     ConsoleAgent.WriteLine("\tFTP Error: " + error_StreamUpload, ConsoleColor.Red, ConsoleColor.Black);
+                }
+
+                if (error_Incomplete != "")
+                {
+                    ConsoleAgent.WriteLine("\tFTP Error: " + error_Incomplete, ConsoleColor.Red, ConsoleColor.Black);
                 }
 
                 if (error_SSH != "")

@@ -46,16 +46,12 @@ namespace libplctag
         public T Value { get; set; }
 
         /// <summary>
-        /// Setting it sizes Value for an array tag (all elements 0).
+        /// The length of an array tag; Value stays null until a read, as in the library.
         /// </summary>
         public int[] ArrayDimensions
         {
             get { return mapper.ArrayDimensions; }
-            set
-            {
-                mapper.ArrayDimensions = value;
-                Value = mapper.Decode(NewElements());
-            }
+            set { mapper.ArrayDimensions = value; }
         }
 
         public void Read()
